@@ -1,0 +1,6 @@
+namespace PelriRa.Client.Components.ButtonContainer
+{
+    public partial class ApproveButton
+    {
+    }
+}

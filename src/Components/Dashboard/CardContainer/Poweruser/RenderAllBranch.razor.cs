@@ -1,0 +1,279 @@
+using MudBlazor;
+using MudBlazor.Interfaces;
+using PelriRa.Shared.Response;
+using System;
+using System.Collections.Generic;
+using System.Security.Claims;
+using System.Threading.Tasks;
+using static MudBlazor.Icons;
+using PelriRa.Client.Services.ClientBranchService;
+using PelriRa.Client.Services.ClientMasterLocationService.PerBranch;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+
+namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
+{
+    /// <summary>
+    /// Only authorized users can render this component; the branch list and totals are fetched
+    /// after that check passes.
+    /// </summary>
+    [Authorize]
+    public class RenderAllBranch : ComponentBase
+    {
+        [Inject]
+        private ISnackbar Snackbar { get; set; }
+
+        [Inject]
+        private IClientBranchService ClientBranchService { get; set; }
+
+        [Inject]
+        private IClientMasterPerBranchService ClientMasterPerBranchService { get; set; }
+
+        /// <summary>
+        /// Controls whether the branch sections render. Only FilterBranch sets it to true, and
+        /// CloseBranch sets it back to false.
+        /// </summary>
+        private bool RenderBranch;
+        /// <summary>
+        /// Bound two-way to the select. It may differ from displayBranch until the filter button is
+        /// pressed.
+        /// </summary>
+        private string selectedBranch = string.Empty;
+        /// <summary>
+        /// Holds the branch whose totals are currently shown. It is set only after a non-empty
+        /// selection, so the header text never lags behind loaded totals.
+        /// </summary>
+        private string displayBranch = string.Empty;
+        /// <summary>
+        /// Starts empty so the first render, before OnInitializedAsync finishes, shows the disabled
+        /// placeholder item rather than failing.
+        /// </summary>
+        private List<string> branchNames = new List<string>();
+
+        /// <summary>
+        /// Each card starts as an empty response so the child containers always receive a non-null
+        /// value before any filter has run.
+        /// </summary>
+        private DashboardCardResponse TodaySalesTotal = new DashboardCardResponse();
+        private DashboardCardResponse WeeklySalesTotal = new DashboardCardResponse();
+        private DashboardCardResponse MonthlySalesTotal = new DashboardCardResponse();
+        private DashboardCardResponse YearlySalesTotal = new DashboardCardResponse();
+
+        private DashboardCardResponse TodayInvoiceTotal = new DashboardCardResponse();
+        private DashboardCardResponse WeeklyInvoiceTotal = new DashboardCardResponse();
+        private DashboardCardResponse MonthlyInvoiceTotal = new DashboardCardResponse();
+        private DashboardCardResponse YearlyInvoiceTotal = new DashboardCardResponse();
+
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        {
+            // These style rules are emitted inside the component, so they apply page-wide to every
+            // outlined dense MudBlazor input while this component is mounted.
+            __builder.AddMarkupContent(0, "<style>\r\n    .mud-input.mud-input-outlined.mud-input-adorned-end {\r\n        background-color: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n\r\n    .mud-input > textarea.mud-input-root-outlined.mud-input-root-margin-dense, .mud-input > input.mud-input-root-outlined.mud-input-root-margin-dense, div.mud-input-slot.mud-input-root-outlined.mud-input-root-margin-dense {\r\n        background: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n</style>\r\n\r\n");
+            __builder.OpenComponent<MudText>(1);
+            __builder.AddComponentParameter(2, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.h4));
+            __builder.AddComponentParameter(3, "Class", "mt-7 mb-5");
+            __builder.AddComponentParameter(4, "Style", "font-size: 17px!important; letter-spacing: -.2px!important");
+            __builder.AddAttribute(5, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            {
+                __builder2.OpenComponent<MudImage>(6);
+                __builder2.AddComponentParameter(7, "Style", "height:23px; width:23px;");
+                __builder2.AddComponentParameter(8, "Class", "mb-1 mr-1");
+                __builder2.AddComponentParameter(9, "Src", "images/form_tables_imgs/filter1.png");
+                __builder2.CloseComponent();
+                __builder2.AddMarkupContent(10, "\r\n    BRANCH FILTER\r\n");
+            }
+            ));
+            __builder.CloseComponent();
+            __builder.AddMarkupContent(11, "\r\n\r\n");
+            __builder.OpenElement(12, "div");
+            __builder.AddAttribute(13, "class", "d-flex mb-4");
+            __builder.OpenComponent<MudSelect<string>>(14);
+            __builder.AddComponentParameter(15, "Class", "mb-5");
+            __builder.AddComponentParameter(16, "AnchorOrigin", Origin.BottomCenter);
+            __builder.AddComponentParameter(17, "Margin", Margin.Dense);
+            __builder.AddComponentParameter(18, "Label", "Branches");
+            __builder.AddComponentParameter(19, "Variant", Variant.Outlined);
+            // Value and ValueChanged together form a two-way binding. Choosing a branch only
+            // updates selectedBranch and loads nothing until the filter button is pressed.
+            __builder.AddComponentParameter(20, "Value", selectedBranch);
+            __builder.AddComponentParameter(21, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedBranch = __value, selectedBranch)));
+            __builder.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+                        {
+                            // With no branches, a single disabled item is shown so the dropdown is
+                            // never blank. Because it is disabled, it cannot become the selected
+                            // value.
+                            if (branchNames.Count == 0)
+                            {
+                                __builder2.OpenComponent<MudSelectItem<string>>(23);
+                                __builder2.AddComponentParameter(24, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("YOU HAVE NO BRANCH"));
+                                __builder2.AddComponentParameter(25, "Disabled", true);
+                                __builder2.CloseComponent();
+                            }
+                            else
+                            {
+                                // Branch names serve as both the value and the visible text. Two
+                                // branches with the same name would be indistinguishable here and
+                                // would query the same data.
+                                foreach (var branches in branchNames)
+                                {
+                                    __builder2.OpenComponent<MudSelectItem<string>>(26);
+                                    __builder2.AddComponentParameter(27, "Value", branches);
+                                    __builder2.AddAttribute(28, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                                    {
+                                        __builder3.AddContent(29, branches);
+                                    }
+                                    ));
+                                    __builder2.CloseComponent();
+                                }
+                            }
+                        }
+                        ));
+            __builder.CloseComponent();
+            __builder.AddMarkupContent(30, "\r\n    ");
+            __builder.OpenComponent<MudTooltip>(31);
+            __builder.AddComponentParameter(32, "Text", "Filter");
+            __builder.AddComponentParameter(33, "Arrow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+            __builder.AddAttribute(34, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            {
+                __builder2.OpenComponent<MudFab>(35);
+                __builder2.AddComponentParameter(36, "Style", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>($"color:{Colors.Green.Lighten5}; background:{Colors.Green.Darken1}; margin-top: 4px"));
+                __builder2.AddComponentParameter(37, "StartIcon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Material.Filled.Search));
+                __builder2.AddComponentParameter(38, "Size", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(Size.Small));
+                __builder2.AddComponentParameter(39, "Class", "custom-button rounded ml-2");
+                __builder2.AddComponentParameter(40, "DisableElevation", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                // The lambda reads selectedBranch when clicked, not when rendered, so it always
+                // filters on the current selection.
+                __builder2.AddComponentParameter(41, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => FilterBranch(selectedBranch))));
+                __builder2.CloseComponent();
+            }
+            ));
+            __builder.CloseComponent();
+            __builder.CloseElement();
+            // The whole results block is left out of the tree while RenderBranch is false.
+            // Reopening it recreates the child containers.
+            if (RenderBranch == true)
+            {
+                __builder.OpenElement(42, "div");
+                __builder.AddAttribute(43, "class", "position-relative mt-16 scroll-class");
+                __builder.AddMarkupContent(44, "<div class=\"mt-4 mb-10\"></div>\r\n\r\n        ");
+                __builder.OpenComponent<PelriRa.Client.Components.Dashboard.CardContainer.Franchiser.FSalesContainer>(45);
+                __builder.AddComponentParameter(46, "TodaySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.TodaySalesTotal));
+                __builder.AddComponentParameter(47, "WeeklySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.WeeklySalesTotal));
+                __builder.AddComponentParameter(48, "MonthlySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.MonthlySalesTotal));
+                __builder.AddComponentParameter(49, "YearlySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.YearlySalesTotal));
+                // The card header receives displayBranch rather than selectedBranch, so changing
+                // the dropdown alone does not relabel totals that are already loaded.
+                __builder.AddComponentParameter(50, "branchName", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.displayBranch));
+                __builder.CloseComponent();
+                __builder.AddMarkupContent(51, "\r\n\r\n        <div class=\"mt-4 mb-8\" style=\"border-bottom: 1px solid #DAE4F3\"></div>\r\n\r\n        ");
+                __builder.OpenComponent<PelriRa.Client.Components.Dashboard.CardContainer.Franchiser.FInvoiceContainer>(52);
+                __builder.AddComponentParameter(53, "TodayInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.TodayInvoiceTotal));
+                __builder.AddComponentParameter(54, "WeeklyInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.WeeklyInvoiceTotal));
+                __builder.AddComponentParameter(55, "MonthlyInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.MonthlyInvoiceTotal));
+                __builder.AddComponentParameter(56, "YearlyInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.YearlyInvoiceTotal));
+                __builder.CloseComponent();
+                __builder.AddMarkupContent(57, "\r\n\r\n        <div class=\"mt-4 mb-8\"></div>\r\n        ");
+                __builder.OpenElement(58, "div");
+                __builder.AddAttribute(59, "class", "position-absolute");
+                // These negative offsets place the branch title and the close button above the
+                // results block, overlapping the space reserved by mt-16 on the parent.
+                __builder.AddAttribute(60, "style", "top: -73px; left: 0;");
+                __builder.OpenComponent<MudText>(61);
+                __builder.AddComponentParameter(62, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.h4));
+                __builder.AddComponentParameter(63, "Class", "mt-7 mb-5 text-uppercase");
+                __builder.AddComponentParameter(64, "Style", "font-size: 15px!important; letter-spacing: -.2px!important");
+                __builder.AddAttribute(65, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+                {
+                    __builder2.OpenComponent<MudImage>(66);
+                    __builder2.AddComponentParameter(67, "Style", "height:23px; width:23px;");
+                    __builder2.AddComponentParameter(68, "Class", "mb-1 mr-2 ml-1");
+                    __builder2.AddComponentParameter(69, "Src", "images/form_tables_imgs/shops.png");
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(70, "\r\n                ");
+                    __builder2.AddContent(71, displayBranch);
+                }
+                ));
+                __builder.CloseComponent();
+                __builder.CloseElement();
+                __builder.AddMarkupContent(72, "\r\n        ");
+                __builder.OpenElement(73, "div");
+                __builder.AddAttribute(74, "class", "position-absolute");
+                __builder.AddAttribute(75, "style", "top: -48px; right: 0;");
+                __builder.OpenComponent<MudButton>(76);
+                __builder.AddComponentParameter(77, "Variant", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(Variant.Filled));
+                __builder.AddComponentParameter(78, "Size", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(Size.Small));
+                __builder.AddComponentParameter(79, "Color", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Color>(Color.Error));
+                __builder.AddComponentParameter(80, "DisableElevation", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                __builder.AddComponentParameter(81, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, CloseBranch)));
+                __builder.AddAttribute(82, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+                {
+                    __builder2.AddContent(83, "Close");
+                }
+                ));
+                __builder.CloseComponent();
+                __builder.CloseElement();
+                __builder.CloseElement();
+            }
+        }
+
+        /// <summary>
+        /// Runs once per component instance. The branch list is not refreshed while the page stays
+        /// open.
+        /// </summary>
+        protected override async Task OnInitializedAsync()
+        {
+            branchNames = await ClientBranchService.GetAllBranches();
+        }
+
+        /// <summary>
+        /// Loads the four sales periods and the four purchase-order periods one after another. Each
+        /// await finishes before the next request starts, so eight sequential calls are made per
+        /// click.
+        /// </summary>
+        private async Task FilterBranch(string branchName)
+        {
+            TodaySalesTotal = await ClientMasterPerBranchService.GetTodaySales(branchName);
+            WeeklySalesTotal = await ClientMasterPerBranchService.GetWeeklySales(branchName);
+            MonthlySalesTotal = await ClientMasterPerBranchService.GetMonthlySales(branchName);
+            YearlySalesTotal = await ClientMasterPerBranchService.GetYearlySales(branchName);
+
+            TodayInvoiceTotal = await ClientMasterPerBranchService.GetTodayBranchPO(branchName);
+            WeeklyInvoiceTotal = await ClientMasterPerBranchService.GetWeeklyBranchPO(branchName);
+            MonthlyInvoiceTotal = await ClientMasterPerBranchService.GetMonthlyBranchPO(branchName);
+            YearlyInvoiceTotal = await ClientMasterPerBranchService.GetYearlyBranchPO(branchName);
+
+            // An empty or null branch hides the results and shows a warning. displayBranch keeps
+            // its previous value in that case.
+            if (!string.IsNullOrEmpty(branchName))
+            {
+                RenderBranch = true;
+            }
+            else
+            {
+                RenderBranch = false;
+                // The toast runs 200 ms in, stays 2500 ms and takes 400 ms out, about 3.1 s in
+                // all. The empty string is passed as the key argument.
+                Snackbar.Add("Please select a branch.", Severity.Warning, config =>
+                {
+                    config.ShowTransitionDuration = 200;
+                    config.HideTransitionDuration = 400;
+                    config.VisibleStateDuration = 2500;
+                }, string.Empty);
+                return;
+            }
+
+            // This is assigned after the check so that only a non-empty name ever becomes the
+            // displayed branch.
+            displayBranch = branchName;
+        }
+
+        /// <summary>
+        /// Only hides the results. The loaded totals and the selection stay, so the next filter
+        /// call overwrites them.
+        /// </summary>
+        private void CloseBranch()
+        {
+            RenderBranch = false;
+        }
+    }
+}

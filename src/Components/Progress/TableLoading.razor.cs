@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+
+namespace PelriRa.Client.Components.Progress
+{
+    public partial class TableLoading : ComponentBase
+    {
+    }
+}

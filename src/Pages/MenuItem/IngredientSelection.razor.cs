@@ -1,0 +1,488 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.CompilerServices;
+using PelriRa.Client.Components.ButtonContainer;
+using PelriRa.Client.Components.Dialog;
+using PelriRa.Client.Utilities;
+using PelriRa.Shared.Models.MasterProduct;
+using MudBlazor;
+using PelriRa.Shared.DTOs;
+using PelriRa.Shared.DTOs.MenuItemDTO;
+
+namespace PelriRa.Client.Pages.MenuItem
+{
+    /// <summary>
+    /// Builds the ingredient list for a menu item. The product name is picked by autocomplete and
+    /// the count typed in, and rows are edited in a dialog or removed.
+    /// </summary>
+    public class IngredientSelection : ComponentBase
+    {
+        [Inject] private ModifiedSnackBar ModifiedSnackBar { get; set; }
+        [Parameter]
+        public List<MasterProduct> MasterProductList { get; set; } = new List<MasterProduct>();
+        [Parameter]
+        public IngredientsDTO IngredientsDTO { get; set; } = new IngredientsDTO();
+        [Parameter]
+        public MenuItemsDTO MenuItemsDTO { get; set; } = new MenuItemsDTO();
+        [Parameter]
+        public List<IngredientsDTO> IngredientsDTOList { get; set; } = new List<IngredientsDTO>();
+        [Parameter]
+        public MasterProduct MasterProduct { get; set; } = new MasterProduct();
+        [Parameter]
+        public int Id { get; set; }
+        [Parameter]
+        public Dictionary<int, string> productNames { get; set; } = new Dictionary<int, string>();
+
+        DialogOptions dialogOptionsEditProduct = new()
+            {
+                MaxWidth = MaxWidth.Large,
+                FullWidth = true,
+                CloseButton = true,
+            };
+
+        bool visibleEditProduct;
+        bool productSelect = true;
+        bool buttonStatus = true;
+        bool showDeliveryItems;
+        string selectedProductName = "";
+
+        private void OpenDialogEditProfile()
+        {
+            visibleEditProduct = true;
+        }
+
+        /// <summary>
+        /// Returns every product name when the search text is null or empty, so the dropdown lists
+        /// the whole catalogue before typing. The match is a case-insensitive substring; "cup"
+        /// matches "Plastic Cups (16oz)". Runs synchronously despite the async signature.
+        /// </summary>
+        private async Task<IEnumerable<string>> SearchProduct(string value)
+        {
+            var matchingProducts = new List<string>();
+
+            foreach (var product in MasterProductList)
+            {
+                // Throws if a product has a null Name.
+                if (string.IsNullOrEmpty(value) || product.Name.Contains(value, StringComparison.OrdinalIgnoreCase))
+                {
+                    matchingProducts.Add(product.Name);
+                }
+            }
+
+            return matchingProducts;
+        }
+
+        /// <summary>
+        /// Resolves the chosen name back to an id by exact, case-sensitive equality; the first
+        /// product with that name wins. With no match, the previous id is left in place.
+        /// </summary>
+        void GetProductId()
+        {
+            var product = MasterProductList.FirstOrDefault(product => product.Name == selectedProductName);
+            if (product != null)
+            {
+                this.MasterProduct.Id = product.Id;
+            }
+        }
+
+        private void AddProduct()
+        {
+            // For an existing item (Id not 0) the working list is pointed at the menu item's own
+            // list, so adds and removes below change MenuItemsDTO.IngredientsDTO in place. The
+            // same step opens UpdateProduct and RemoveProduct.
+            if (Id != 0)
+            {
+                IngredientsDTOList = MenuItemsDTO.IngredientsDTO;
+            }
+            string productName = "";
+            // Result is unused; on a missing key productName is set to null.
+            productNames.TryGetValue(MasterProduct.Id, out productName);
+            // MasterProduct.Id stays 0 until GetProductId matches a product name, and it keeps the
+            // last match afterwards, even if the text is later changed to a name that matches
+            // nothing.
+            if (MasterProduct.Id == 0)
+            {
+                ModifiedSnackBar.ShowMessage("Please select a Product.", Severity.Warning);
+            }
+            else if (IngredientsDTO.Count <= 0)
+            {
+                ModifiedSnackBar.ShowMessage("Please enter a valid qty.", Severity.Warning);
+            }
+            else if (!IngredientsDTOList.Any(s => s.MasterProductId == MasterProduct.Id) )
+            {
+
+                // A fresh object is added so the list does not share the input-bound
+                // IngredientsDTO; the next line replaces the input object so the count field
+                // starts at its default for the next entry.
+                IngredientsDTO ingredients = new()
+                {
+                    MasterProductId = MasterProduct.Id,
+                    Count = IngredientsDTO.Count
+                };    
+                IngredientsDTOList.Add(ingredients);
+                IngredientsDTO = new();
+            }
+            else
+            {
+                ModifiedSnackBar.ShowMessage("Product already exists on the list.", Severity.Warning);
+            }
+                     
+        }
+
+        void UpdateProduct(int id)
+        {
+            if (Id != 0)
+            {
+                IngredientsDTOList = MenuItemsDTO.IngredientsDTO;
+            }
+            // Toggles rather than sets, so the dialog state flips even when the row lookup below
+            // finds nothing.
+            visibleEditProduct = !visibleEditProduct;
+            // Searches MenuItemsDTO.IngredientsDTO even when Id is 0, so on a new item the row is
+            // looked up in the menu item's list, not in IngredientsDTOList shown in the table.
+            var ingredients = MenuItemsDTO.IngredientsDTO.Find(c => c.MasterProductId == id);
+            // Same pattern as in RemoveProduct: an id missing from MasterProductList throws here.
+            // The lookup runs even when the ingredient row is not found.
+            var masterProduct = MasterProductList.FirstOrDefault(product => product.Id == id).Name;
+            if (ingredients != null)
+            {
+                productSelect = true;
+                // Binds the existing row object, not a copy, so edits made in the dialog change
+                // the listed ingredient directly.
+                IngredientsDTO = ingredients;
+                buttonStatus = false;
+                selectedProductName = masterProduct;
+            }
+        }
+
+        void RemoveProduct(int id)
+        {
+            if (Id != 0)
+            {
+                IngredientsDTOList = MenuItemsDTO.IngredientsDTO;
+            }
+            var ingredients = IngredientsDTOList.Find(c => c.MasterProductId == id);
+            // Throws NullReferenceException when the id is not in MasterProductList, because
+            // FirstOrDefault returns null before .Name is read. This happens before the null check
+            // on ingredients below.
+            var masterProduct = MasterProductList.FirstOrDefault(product => product.Id == id).Name;
+            if (ingredients != null)
+            {
+                ModifiedSnackBar.ShowMessage($"{masterProduct} has been removed.", Severity.Error);
+                IngredientsDTOList.Remove(ingredients);
+
+                // Throws KeyNotFoundException when id has no entry in productNames, after the row
+                // was already removed from the list above, so the pair step is skipped and the
+                // fields below are not reset.
+                string productName = productNames[id];
+                // Each cup maps to its lid and each lid to its cup, so removing either side of a
+                // size removes the other. Lookup is by exact display name; a product renamed even
+                // by case or spacing no longer pairs. Adding a size means adding both directions.
+                Dictionary<string, string> packingMapping = new Dictionary<string, string>
+                {
+                    { "Dome Lids (32oz)", "Plastic Cups (32oz)" },
+                    { "Plastic Cups (32oz)", "Dome Lids (32oz)" },
+                    { "Dome Lids (22oz)", "Plastic Cups (22oz)" },
+                    { "Plastic Cups (22oz)", "Dome Lids (22oz)" },
+                    { "Dome Lids (16oz)", "Plastic Cups (16oz)" },
+                    { "Plastic Cups (16oz)", "Dome Lids (16oz)" },
+                    { "Dome Lids (12oz)", "Plastic Cups (12oz)" },
+                    { "Plastic Cups (12oz)", "Dome Lids (12oz)" }
+                };
+
+                if (packingMapping.TryGetValue(productName, out string relatedProductName))
+                {
+                    // Reverse lookup by name takes the first matching key, so with two products
+                    // sharing the name only the first id is considered. When no name matches,
+                    // FirstOrDefault yields the default pair whose key is 0, which the next check
+                    // treats as "not found".
+                    var relatedProductId = productNames.FirstOrDefault(x => x.Value == relatedProductName).Key;
+
+                    if (relatedProductId != 0)
+                    {
+                        // FindAll copies the matches into a new list first, so removing from
+                        // IngredientsDTOList inside the loop does not modify the collection being
+                        // enumerated. AddProduct keeps ids unique, so this normally finds one row;
+                        // one message is shown per row removed.
+                        var relatedIngredients = IngredientsDTOList.FindAll(item => item.MasterProductId == relatedProductId);
+
+                        foreach (var relatedIngredient in relatedIngredients)
+                        {
+                            ModifiedSnackBar.ShowMessage($"{relatedProductName} has been removed.", Severity.Error);
+                            IngredientsDTOList.Remove(relatedIngredient);
+                        }
+                    }
+                }
+
+                productSelect = true;
+                // Clears the input-bound row so the count field no longer points at a removed or
+                // edited row.
+                IngredientsDTO = new IngredientsDTO();
+            }
+        }
+
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        {
+            __builder.AddMarkupContent(0, "<style>\n    .mud-table-empty-row {\n        background: #fff !important;\n        border-radius: 12px !important;\n    }\n\n    .add-btn {\n        color: #FBFFFD !important;\n        background: #FFDC50 !important;\n        height: 40px;\n        border-radius: 9px;\n        font-weight: 400;\n    }\n\n        .add-btn:hover {\n            background: #FFD117 !important;\n        }\n\n    .update-btn {\n        color: #FBFFFD !important;\n        background: #27E485 !important;\n        height: 40px;\n        border-radius: 9px;\n        font-weight: 400;\n    }\n\n        .update-btn:hover {\n            background: #21B66B !important;\n        }\n\n    .order-list:first-child {\n        border-top-right-radius: 8px;\n        border-top-left-radius: 8px;\n    }\n\n    .order-list:last-child {\n        border-bottom-right-radius: 8px;\n        border-bottom-left-radius: 8px;\n    }\n\n    .p-table-div {\n        /* background: #E2C6A4; */\n    }\n\n    .tbl-parent {\n        box-shadow: none;\n        background-color: white;\n        border-radius: 12px;\n    }\n\n        .tbl-parent th {\n            font-family: \'Poppins\' !important;\n            font-weight: 600 !important;\n            white-space: nowrap !important;\n            padding-bottom: 18px !important;\n            padding-top: 21px !important;\n            letter-spacing: .3px !important;\n            text-transform: uppercase !important;\n            color: #43576F !important;\n            font-size: 13px !important;\n            border-bottom: 0px !important;\n            border-top: 0px !important;\n            background-color: #F6F7FB;\n            border-bottom: 1px solid #E4E7EF !important;\n        }\n\n        .tbl-parent td {\n            font-family: \'Poppins\' !important;\n            font-weight: 400 !important;\n            letter-spacing: -.2px !important;\n            color: #43576F !important;\n            border-bottom: 1px solid #E4E7EF !important;\n        }\n\n    .mud-typography-subtitle1 {\n        font-family: \'Poppins\' !important;\n        color: #43576F !important;\n        font-weight: 500 !important;\n        font-size: 13px !important;\n        margin-top: 2px !important;\n        text-transform: uppercase;\n    }\n</style>");
+            // An existing menu item (Id not 0) binds the table to MenuItemsDTO.IngredientsDTO; a
+            // new one binds it to IngredientsDTOList. Both branches build the same controls, so a
+            // change to the layout has to be made in both.
+            if (Id !=0)
+            {
+                __builder.OpenElement(1, "div");
+                __builder.AddAttribute(2, "Class", "mb-6");
+                __builder.OpenComponent<MudBlazor.MudGrid>(3);
+                __builder.AddComponentParameter(4, "Spacing", (object)RuntimeHelpers.TypeCheck<int>(2));
+                __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
+                {
+                    __builder2.OpenComponent<MudBlazor.MudItem>(6);
+                    __builder2.AddComponentParameter(7, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    __builder2.AddComponentParameter(8, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    __builder2.AddAttribute(9, "ChildContent", (RenderFragment)((__builder3) =>
+                    {
+                        if (MasterProductList != null)
+                        {
+                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(__builder3, 10, 11, "Products", 12, 100, 13, new Func<string, System.Threading.Tasks.Task<IEnumerable<string>>>(SearchProduct), 14, Margin.Dense, 15, false, 16, "mt-2", 17, Variant.Outlined, 18, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 19, selectedProductName, 20, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
+                        }
+                    }
+                    ));
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(21, "\n\n        ");
+                    __builder2.OpenComponent<MudBlazor.MudItem>(22);
+                    __builder2.AddComponentParameter(23, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    __builder2.AddComponentParameter(24, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    __builder2.AddAttribute(25, "ChildContent", (RenderFragment)((__builder3) =>
+                    {
+                        __builder3.OpenElement(26, "div");
+                        __builder3.AddAttribute(27, "class", "d-flex align-items-center");
+                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_1<int>(__builder3, 28, 29, "w-100 mt-2", 30, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 31, Adornment.End, 32, "Count", 33, InputType.Number, 34, Variant.Outlined, 35, Margin.Dense, 36, true, 37, IngredientsDTO.Count, 38, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => IngredientsDTO.Count = __value, IngredientsDTO.Count)));
+                        __builder3.AddMarkupContent(39, "\n\n                ");
+                        __builder3.OpenComponent<MudBlazor.MudButton>(40);
+                        __builder3.AddComponentParameter(41, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
+                        __builder3.AddComponentParameter(42, "Class", (object)"add-btn mt-1 ml-2");
+                        __builder3.AddComponentParameter(43, "Style", (object)"font-size: 13px!important;");
+                        __builder3.AddComponentParameter(44, "DisableElevation", (object)true);
+                        __builder3.AddComponentParameter(45, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
+                        __builder3.AddAttribute(46, "ChildContent", (RenderFragment)((__builder4) =>
+                        {
+                            __builder4.AddContent(47, "ADD");
+                        }
+                        ));
+                        __builder3.CloseComponent();
+                        __builder3.CloseElement();
+                    }
+                    ));
+                    __builder2.CloseComponent();
+                }
+                ));
+                __builder.CloseComponent();
+                __builder.CloseElement();
+                // The table is hidden when the list is empty, so removing the last row makes it
+                // disappear.
+                if (MenuItemsDTO.IngredientsDTO.Count > 0)
+                {
+                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_2<IngredientsDTO>(__builder, 48, 49, MenuItemsDTO.IngredientsDTO, 50, "tbl-parent", 51, true, 52, Breakpoint.Sm, 53, Color.Info, 54, 0, 55, ((__builder2) =>
+                    {
+                        __builder2.OpenComponent<MudBlazor.MudTh>(56);
+                        __builder2.AddComponentParameter(57, "Class", (object)"pl-sm-7");
+                        __builder2.AddAttribute(58, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.AddContent(59, "Product");
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(60, "\n                ");
+                        __builder2.OpenComponent<MudBlazor.MudTh>(61);
+                        __builder2.AddComponentParameter(62, "Class", (object)"text-center");
+                        __builder2.AddAttribute(63, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.AddContent(64, "Count");
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(65, "\n                ");
+                        __builder2.OpenComponent<MudBlazor.MudTh>(66);
+                        __builder2.AddComponentParameter(67, "Class", (object)"text-center");
+                        __builder2.CloseComponent();
+                    }
+                    ), 68, ((IngredientsDTO orders) => ((__builder2) =>
+                    {
+                        __builder2.OpenComponent<MudBlazor.MudTd>(69);
+                        __builder2.AddComponentParameter(70, "DataLabel", (object)"Product");
+                        __builder2.AddComponentParameter(71, "Class", (object)"pl-sm-7");
+                        __builder2.AddAttribute(72, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            // Indexer lookup throws if a listed product id has no name in
+                            // productNames.
+                            __builder3.AddContent(73, productNames[orders.MasterProductId]);
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(74, "\n                    ");
+                        __builder2.OpenComponent<MudBlazor.MudTd>(75);
+                        __builder2.AddComponentParameter(76, "DataLabel", (object)"Count");
+                        __builder2.AddComponentParameter(77, "Class", (object)"text-center");
+                        __builder2.AddAttribute(78, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.AddContent(79, orders.Count);
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(80, "\n                    ");
+                        __builder2.OpenComponent<MudBlazor.MudTd>(81);
+                        __builder2.AddComponentParameter(82, "DataLabel", (object)"Actions");
+                        __builder2.AddComponentParameter(83, "Class", (object)"text-center");
+                        __builder2.AddAttribute(84, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.OpenComponent<AddRemoveProduct>(85);
+                            // Captures the row's product id, not the row, so Edit and Remove act
+                            // on whichever row currently has that id.
+                            __builder3.AddComponentParameter(86, "Edit", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => UpdateProduct(orders.MasterProductId)))));
+                            __builder3.AddComponentParameter(87, "Remove", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => RemoveProduct(orders.MasterProductId)))));
+                            __builder3.CloseComponent();
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                    }
+                    )));
+                }
+            }
+            else
+            {
+                __builder.OpenElement(88, "div");
+                __builder.AddAttribute(89, "Class", "mb-6");
+                __builder.OpenComponent<MudBlazor.MudGrid>(90);
+                __builder.AddComponentParameter(91, "Spacing", (object)RuntimeHelpers.TypeCheck<int>(2));
+                __builder.AddAttribute(92, "ChildContent", (RenderFragment)((__builder2) =>
+                {
+                    __builder2.OpenComponent<MudBlazor.MudItem>(93);
+                    __builder2.AddComponentParameter(94, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    __builder2.AddComponentParameter(95, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    __builder2.AddAttribute(96, "ChildContent", (RenderFragment)((__builder3) =>
+                    {
+                        if (MasterProductList != null)
+                        {
+                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_3<string>(__builder3, 97, 98, "Products", 99, 100, 100, new Func<string, System.Threading.Tasks.Task<IEnumerable<string>>>(SearchProduct), 101, Margin.Dense, 102, false, 103, "mt-2", 104, Variant.Outlined, 105, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 106, selectedProductName, 107, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
+                        }
+
+                    }
+                    ));
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(108, "\n\n         ");
+                    __builder2.OpenComponent<MudBlazor.MudItem>(109);
+                    __builder2.AddComponentParameter(110, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    __builder2.AddComponentParameter(111, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    __builder2.AddAttribute(112, "ChildContent", (RenderFragment)((__builder3) =>
+                    {
+                        __builder3.OpenElement(113, "div");
+                        __builder3.AddAttribute(114, "class", "d-flex align-items-center");
+                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_4<int>(__builder3, 115, 116, "w-100 mt-2", 117, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 118, Adornment.End, 119, "Count", 120, InputType.Number, 121, Variant.Outlined, 122, Margin.Dense, 123, true, 124, IngredientsDTO.Count, 125, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => IngredientsDTO.Count = __value, IngredientsDTO.Count)));
+                        __builder3.AddMarkupContent(126, "\n\n                    ");
+                        __builder3.OpenComponent<MudBlazor.MudButton>(127);
+                        __builder3.AddComponentParameter(128, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
+                        __builder3.AddComponentParameter(129, "Class", (object)"add-btn mt-1 ml-2");
+                        __builder3.AddComponentParameter(130, "Style", (object)"font-size: 13px!important;");
+                        __builder3.AddComponentParameter(131, "DisableElevation", (object)true);
+                        __builder3.AddComponentParameter(132, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
+                        __builder3.AddAttribute(133, "ChildContent", (RenderFragment)((__builder4) =>
+                        {
+                            __builder4.AddContent(134, "ADD");
+                        }
+                        ));
+                        __builder3.CloseComponent();
+                        __builder3.CloseElement();
+                    }
+                    ));
+                    __builder2.CloseComponent();
+                }
+                ));
+                __builder.CloseComponent();
+                __builder.CloseElement();
+                if (IngredientsDTOList.Count > 0)
+                {
+                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_5<IngredientsDTO>(__builder, 135, 136, IngredientsDTOList, 137, "tbl-parent", 138, true, 139, Breakpoint.Sm, 140, Color.Info, 141, 0, 142, ((__builder2) =>
+                    {
+                        __builder2.OpenComponent<MudBlazor.MudTh>(143);
+                        __builder2.AddComponentParameter(144, "Class", (object)"pl-sm-7");
+                        __builder2.AddAttribute(145, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.AddContent(146, "Product");
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(147, "\n                ");
+                        __builder2.OpenComponent<MudBlazor.MudTh>(148);
+                        __builder2.AddComponentParameter(149, "Class", (object)"text-center");
+                        __builder2.AddAttribute(150, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.AddContent(151, "Count");
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(152, "\n                ");
+                        __builder2.OpenComponent<MudBlazor.MudTh>(153);
+                        __builder2.AddComponentParameter(154, "Class", (object)"text-center");
+                        __builder2.CloseComponent();
+                    }
+                    ), 155, ((IngredientsDTO orders) => ((__builder2) =>
+                    {
+                        __builder2.OpenComponent<MudBlazor.MudTd>(156);
+                        __builder2.AddComponentParameter(157, "DataLabel", (object)"Product");
+                        __builder2.AddComponentParameter(158, "Class", (object)"pl-sm-7");
+                        __builder2.AddAttribute(159, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            // Same lookup as the other table branch: every listed id needs an
+                            // entry in productNames.
+                            __builder3.AddContent(160, productNames[orders.MasterProductId]);
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(161, "\n                    ");
+                        __builder2.OpenComponent<MudBlazor.MudTd>(162);
+                        __builder2.AddComponentParameter(163, "DataLabel", (object)"Count");
+                        __builder2.AddComponentParameter(164, "Class", (object)"text-center");
+                        __builder2.AddAttribute(165, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.AddContent(166, orders.Count);
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                        __builder2.AddMarkupContent(167, "\n                    ");
+                        __builder2.OpenComponent<MudBlazor.MudTd>(168);
+                        __builder2.AddComponentParameter(169, "DataLabel", (object)"Actions");
+                        __builder2.AddComponentParameter(170, "Class", (object)"text-center");
+                        __builder2.AddAttribute(171, "ChildContent", (RenderFragment)((__builder3) =>
+                        {
+                            __builder3.OpenComponent<AddRemoveProduct>(172);
+                            __builder3.AddComponentParameter(173, "Edit", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => UpdateProduct(orders.MasterProductId)))));
+                            __builder3.AddComponentParameter(174, "Remove", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => RemoveProduct(orders.MasterProductId)))));
+                            __builder3.CloseComponent();
+                        }
+                        ));
+                        __builder2.CloseComponent();
+                    }
+                    )));
+                }
+            }
+            // The dialog is rendered in both modes and receives the same IngredientsDTO instance
+            // that UpdateProduct bound to the selected row.
+            __builder.OpenComponent<MudBlazor.MudDialog>(175);
+            __builder.AddComponentParameter(176, "Class", "no-dialog");
+            __builder.AddComponentParameter(177, "Options", (object)RuntimeHelpers.TypeCheck<DialogOptions>(dialogOptionsEditProduct));
+            __builder.AddComponentParameter(178, "IsVisible", (object)RuntimeHelpers.TypeCheck<bool>(visibleEditProduct));
+            __builder.AddComponentParameter(179, "IsVisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => visibleEditProduct = __value, visibleEditProduct))));
+            __builder.AddAttribute(180, "DialogContent", (RenderFragment)((__builder2) =>
+            {
+                __builder2.OpenComponent<PelriRa.Client.Components.Dialog.CEditProduct>(181);
+                __builder2.AddComponentParameter(182, "ProductNames", (object)RuntimeHelpers.TypeCheck<Dictionary<int, string>>(productNames));
+                __builder2.AddComponentParameter(183, "IngredientsDTO", (object)RuntimeHelpers.TypeCheck<IngredientsDTO>(IngredientsDTO));
+                __builder2.CloseComponent();
+            }
+            ));
+            __builder.CloseComponent();
+        }
+    }
+}
