@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using PelriRa.Shared.DTOs.NotificationSubscriptionDTO;
-using PelriRa.Shared.TargetedModels;
 using PelriRa.Client.Components.Dashboard;
 using PelriRa.Client.Components.Dashboard.CardContainer.Poweruser;
 using PelriRa.Client.Components.Dashboard.CardContainer.Warehouse;

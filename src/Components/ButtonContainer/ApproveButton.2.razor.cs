@@ -8,7 +8,7 @@ namespace PelriRa.Client.Components.ButtonContainer
     /// <summary>
     /// Small approve button with a check icon and tooltip; the click goes to OnClick.
     /// </summary>
-    public class ApproveButton : ComponentBase
+    public partial class ApproveButton : ComponentBase
     {
         [Parameter]
         public EventCallback OnClick { get; set; }
@@ -27,7 +27,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 content.AddComponentParameter(7, "Size", Size.Small);
                 // Horizontal margins keep it apart from neighbouring buttons in the same row.
                 content.AddComponentParameter(8, "Class", "mr-2 ml-2 custom-button");
-                content.AddComponentParameter(9, "DisableElevation", true);
+                content.AddComponentParameter(9, "DropShadow", false);
                 // The mouse event is dropped; the parent receives a plain callback.
                 content.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
                 content.CloseComponent();

@@ -9,7 +9,7 @@ namespace PelriRa.Client.Components.ButtonContainer
     /// Small round icon button with a "Reject" tooltip; the click goes straight to the parent
     /// OnClick.
     /// </summary>
-    public class RejectButton : ComponentBase
+    public partial class RejectButton : ComponentBase
     {
         private const string CloseIcon =
             "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z\"/>";
@@ -32,7 +32,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 // No right margin here, unlike the proof of payment button, so it can sit last in
                 // a row.
                 content.AddComponentParameter(8, "Class", "custom-button");
-                content.AddComponentParameter(9, "DisableElevation", true);
+                content.AddComponentParameter(9, "DropShadow", false);
                 content.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
                 content.CloseComponent();
             }));

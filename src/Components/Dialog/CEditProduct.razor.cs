@@ -4,14 +4,12 @@ using PelriRa.Client.Services.ClientBlobStorageService;
 using PelriRa.Client.Utilities;
 using PelriRa.Shared.DTOs.MenuItemDTO;
 using PelriRa.Shared.Models;
-using PelriRa.Shared.Models.Responses;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using PelriRa.Client.Enum;
 using PelriRa.Shared.Enums;
 
 namespace PelriRa.Client.Components.Dialog

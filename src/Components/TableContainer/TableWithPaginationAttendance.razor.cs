@@ -1,5 +1,4 @@
 using PelriRa.Client.Response;
-using PelriRa.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;

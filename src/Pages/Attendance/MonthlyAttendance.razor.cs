@@ -1,6 +1,5 @@
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientAttendanceService;
-using PelriRa.Shared.Adjustments.SearchAdjustment;
 using PelriRa.Shared.DTOs;
 using PelriRa.Shared.DTOs.AttendanceDTO;
 using PelriRa.Shared.Enums;

@@ -1,7 +1,6 @@
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.Progress;
-using PelriRa.Client.Components.Table;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientAttendanceService;
 using PelriRa.Shared.DTOs.AttendanceDTO;

@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using PelriRa.Client.Components.Table;
 using PelriRa.Client.Components.Progress;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;

@@ -6,7 +6,6 @@ using PelriRa.Client.Utilities;
 using PelriRa.Shared.DTOs;
 using PelriRa.Shared.DTOs.PaymentCycleDTO;
 using PelriRa.Shared.Enums;
-using PelriRa.Shared.Models.Authentication;
 using PelriRa.Shared.Models.PaymentCycle;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
-using PelriRa.Client.Components.Pagination;
 using PelriRa.Client.Components.Progress;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientMasterUserService;

@@ -1,9 +1,6 @@
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.Progress;
-using PelriRa.Client.Components.Table;
-using PelriRa.Client.Helpers.MenuItem;
-using PelriRa.Client.Helpers.Quill;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientMenuItemService;
 using PelriRa.Shared.Models;

@@ -6,7 +6,6 @@ using MudBlazor;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Progress;
-using PelriRa.Client.Components.Table;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -2,7 +2,6 @@ using System.Net;
 using System.Net.Http.Json;
 using PelriRa.Shared.DTOs.AttendanceDTO;
 using Microsoft.AspNetCore.Components;
-using PelriRa.Shared.Helper;
 using PelriRa.Client.Utilities;
 using MudBlazor;
 using PelriRa.Shared.Models.Attendance;

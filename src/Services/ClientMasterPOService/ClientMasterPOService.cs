@@ -1,11 +1,10 @@
 using PelriRa.Client.Utilities;
+using System.Net.Http.Json;
 using PelriRa.Shared.DTOs.PaymentCycleDTO;
-using PelriRa.Shared.Models.Order;
 using PelriRa.Shared.Models.PaymentCycle;
 using PelriRa.Shared.Response;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using observe.Shared;
 using System;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 

@@ -1,4 +1,3 @@
-using PelriRa.Shared.Domain.Models.Requests;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;

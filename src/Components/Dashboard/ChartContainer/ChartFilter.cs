@@ -1,5 +1,4 @@
 using PelriRa.Client.Components.Dashboard.ChartContainer;
-using PelriRa.Client.Pages.SaleType;
 using PelriRa.Client.Services.ClientChartService;
 using PelriRa.Shared.Enums;
 using PelriRa.Shared.Response;

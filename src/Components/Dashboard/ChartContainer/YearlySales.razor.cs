@@ -1,7 +1,5 @@
 using PelriRa.Client.Services.ClientDashboardService;
-using PelriRa.Shared.Dtos.Dashboard;
 using PelriRa.Shared.Enums;
-using PelriRa.Shared.Parameters;
 using PelriRa.Shared.Response;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

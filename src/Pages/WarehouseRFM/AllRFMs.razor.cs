@@ -1,6 +1,5 @@
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Progress;
-using PelriRa.Client.Components.Table;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientWarehouseService;
 using PelriRa.Shared.DTOs.WarehouseDTO;

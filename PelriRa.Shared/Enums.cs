@@ -1,0 +1,19 @@
+namespace PelriRa.Shared.Enums
+{
+    public enum UserRoles { POWERUSER, CUSTOMER, WAREHOUSE_ADMIN, WAREHOUSE_EMPLOYEE, User, FRANCHISEE, WHADMIN, WHEMPLOYEE }
+    public enum AuthRoles { POWERUSER, WAREHOUSE_ADMIN }
+    public enum ApprovalStatus { Pending, Approved, Rejected, NotPaid, InReview }
+    public enum DeliveryStatus { Pending, Preparing, InTransit, Arrived, Delivered }
+    public enum DateStatus { Today, Weekly, Monthly, Yearly }
+    public enum CardStatus { Increase, Decrease, NoChange }
+    public enum CustomChartType { Bar, Line }
+    public enum AttendanceState { TimeIn, TimeOut, TIME_IN, TIME_OUT }
+    public enum AnnouncementRole { All }
+    public enum ExpenseCategories { Other }
+    public enum TaxType { Vat }
+    public enum DeliveryMethod { Pickup, Delivery }
+    public enum OrderReceiveStatus { Pending, Received, Rejected }
+    public enum MenuVariant { Regular }
+    public enum FruitType { Mango }
+}
+
