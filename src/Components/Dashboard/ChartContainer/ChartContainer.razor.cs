@@ -75,7 +75,7 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
             body.CloseComponent();
             body.OpenComponent<MudText>(9);
             body.AddComponentParameter(10, "Typo", Typo.subtitle2);
-            body.AddComponentParameter(11, "Style", "color:" + Colors.BlueGrey.Darken1 + "; font-size: 13px !important;");
+            body.AddComponentParameter(11, "Style", "color:" + Colors.BlueGray.Darken1 + "; font-size: 13px !important;");
             body.AddAttribute(12, "ChildContent", (RenderFragment)(subtitle => subtitle.AddContent(0, "Chart Overview")));
             body.CloseComponent();
             body.CloseElement();

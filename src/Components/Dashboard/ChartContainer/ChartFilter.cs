@@ -55,9 +55,8 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
             builder.OpenComponent<MudGrid>(7);
             builder.AddAttribute(8, "ChildContent", (RenderFragment)(grid =>
             {
-                // The child chart components draw only on their first render. Data that arrives
-                // after the first render is never redrawn. The colour and label lists also start
-                // empty or null until OnInitializedAsync fills them in.
+                // The child chart components draw once the data has arrived. The colour and label
+                // lists also start empty or null until OnInitializedAsync fills them in.
                 grid.AddContent(0, ChartBox("QUARTERLY NET", QuarterlyNetResponse.Percentage, chart =>
                 {
                     chart.OpenComponent<QuarterlyNet>(0);

@@ -48,8 +48,8 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
 
         protected async override Task OnAfterRenderAsync(bool firstRender)
         {
-            // The chart is built only once. Later changes to the parameters do not update it.
-            if (firstRender)
+            // The chart is drawn once the data has arrived, and drawn again when it changes.
+            if (Data.Data is not null)
             {
                 List<object> data = new List<object>();
 

@@ -120,7 +120,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Franchiser
                 item.AddComponentParameter(49, "Typo", Typo.subtitle2);
                 // Placed after the class style, so the inline colour wins over the subtitle2 rule
                 // unless !important applies there too.
-                item.AddComponentParameter(50, "Style", "color:" + Colors.BlueGrey.Darken1 + "; font-size: 13px !important;");
+                item.AddComponentParameter(50, "Style", "color:" + Colors.BlueGray.Darken1 + "; font-size: 13px !important;");
                 item.AddAttribute(51, "ChildContent", (RenderFragment)(text =>
                 {
                     text.AddContent(52, Date);
@@ -147,28 +147,32 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Franchiser
                 // the button inside the padded block.
                 item.CloseElement();
 
-                item.OpenComponent<MudTooltip>(65);
-                item.AddComponentParameter(66, "Text", "View Report");
-                item.AddComponentParameter(67, "Arrow", true);
-                item.AddAttribute(68, "ChildContent", (RenderFragment)(tooltip =>
+                // The view button is drawn only where a report opens: StatusCard, which is this
+                // card without OnClick, shows the figures alone.
+                if (OnClick.HasDelegate)
                 {
-                    tooltip.OpenComponent<MudButton>(69);
-                    tooltip.AddComponentParameter(70, "Variant", Variant.Filled);
-                    tooltip.AddComponentParameter(71, "Size", Size.Small);
-                    tooltip.AddComponentParameter(72, "Color", Color.Primary);
-                    tooltip.AddComponentParameter(73, "Style", "background: #5AC0FF !important; width: 70px!important; font-family: 'Poppins'!important; font-weight: 500!important; letter-spacing: .5px!important; border-radius: 6px;");
-                    tooltip.AddComponentParameter(74, "Class", "custom-button mt-2 mr-2");
-                    tooltip.AddComponentParameter(75, "DisableElevation", true);
-                    // Forwards the button click to the parent's OnClick; with no callback given,
-                    // InvokeAsync does nothing.
-                    tooltip.AddComponentParameter(76, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
-                    tooltip.AddAttribute(77, "ChildContent", (RenderFragment)(button =>
+                    item.OpenComponent<MudTooltip>(65);
+                    item.AddComponentParameter(66, "Text", "View Report");
+                    item.AddComponentParameter(67, "Arrow", true);
+                    item.AddAttribute(68, "ChildContent", (RenderFragment)(tooltip =>
                     {
-                        button.AddContent(78, "VIEW");
+                        tooltip.OpenComponent<MudButton>(69);
+                        tooltip.AddComponentParameter(70, "Variant", Variant.Filled);
+                        tooltip.AddComponentParameter(71, "Size", Size.Small);
+                        tooltip.AddComponentParameter(72, "Color", Color.Primary);
+                        tooltip.AddComponentParameter(73, "Style", "background: #5AC0FF !important; width: 70px!important; font-family: 'Poppins'!important; font-weight: 500!important; letter-spacing: .5px!important; border-radius: 6px;");
+                        tooltip.AddComponentParameter(74, "Class", "custom-button mt-2 mr-2");
+                        tooltip.AddComponentParameter(75, "DropShadow", false);
+                        // Forwards the button click to the parent's OnClick.
+                        tooltip.AddComponentParameter(76, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
+                        tooltip.AddAttribute(77, "ChildContent", (RenderFragment)(button =>
+                        {
+                            button.AddContent(78, "VIEW");
+                        }));
+                        tooltip.CloseComponent();
                     }));
-                    tooltip.CloseComponent();
-                }));
-                item.CloseComponent();
+                    item.CloseComponent();
+                }
 
                 item.CloseElement();
                 item.CloseElement();

@@ -55,7 +55,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder2.AddAttribute(16, "class", "mt-6 mb-2");
                 __builder2.OpenComponent<MudText>(17);
                 __builder2.AddComponentParameter(18, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.subtitle2));
-                __builder2.AddComponentParameter(19, "Style", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("color:" + Colors.BlueGrey.Darken1 + "; font-size: 13px !important;"));
+                __builder2.AddComponentParameter(19, "Style", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("color:" + Colors.BlueGray.Darken1 + "; font-size: 13px !important;"));
                 __builder2.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                 {
                     // Date and title are joined with one space. If Date is empty, the title is
@@ -90,7 +90,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                     __builder3.AddComponentParameter(39, "Color", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Color>(Color.Primary));
                     __builder3.AddComponentParameter(40, "Style", "background: #5AC0FF !important; width: 70px!important; font-family: 'Poppins'!important; font-weight: 500!important; letter-spacing: .5px!important; border-radius: 6px;");
                     __builder3.AddComponentParameter(41, "Class", "custom-button mt-2 mr-2");
-                    __builder3.AddComponentParameter(42, "DisableElevation", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
+                    __builder3.AddComponentParameter(42, "DropShadow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
                     // The callback is wrapped so the MouseEventArgs from the button is dropped,
                     // because the parent's OnClick takes no arguments.
                     __builder3.AddComponentParameter(43, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OnClick.InvokeAsync())));

@@ -39,7 +39,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
         }
 
         /// <summary>
-        /// Bound to the dialog's IsVisible; the IsVisibleChanged callback writes it back when the
+        /// Bound to the dialog's Visible; the VisibleChanged callback writes it back when the
         /// dialog closes itself.
         /// </summary>
         private bool visible;
@@ -113,10 +113,10 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
             builder.OpenComponent<MudDialog>(31);
             builder.AddComponentParameter(32, "Options", dialogOptions);
             builder.AddComponentParameter(33, "Style", "overflow-y: auto!important;");
-            builder.AddComponentParameter(34, "IsVisible", visible);
+            builder.AddComponentParameter(34, "Visible", visible);
             // Keeps visible in step when the dialog is closed from inside, such as by its close
             // button; without it the next ShowSession would flip it the wrong way.
-            builder.AddComponentParameter(35, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => { visible = value; }));
+            builder.AddComponentParameter(35, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => { visible = value; }));
             builder.AddAttribute(36, "DialogContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<SalesReportDialog>(37);
