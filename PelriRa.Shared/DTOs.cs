@@ -39,8 +39,19 @@ namespace PelriRa.Shared.DTOs.AttendanceDTO
         public TimeSpan? LunchIn { get; set; }
         public TimeSpan? LunchOut { get; set; }
     }
-    public class WarehouseAttendanceDTO { }
-    public class CredValidationDTO { }
+    public class WarehouseAttendanceDTO
+    {
+        public string Email { get; set; }
+        public string Pin { get; set; }
+        public string ImageUrl { get; set; }
+        public AttendanceState AttendanceState { get; set; }
+    }
+    public class CredValidationDTO
+    {
+        public bool IsValid { get; set; }
+        public string FullName { get; set; }
+        public AttendanceState? CurrentState { get; set; }
+    }
 }
 namespace PelriRa.Shared.DTOs.AuthDTO
 {
@@ -66,7 +77,12 @@ namespace PelriRa.Shared.DTOs.AuthDTO
         public string BranchLocation { get; set; }
         public DateTime? StartOfContract { get; set; }
     }
-    public class ChangePassDTO { }
+    public class ChangePassDTO
+    {
+        public string CurrentPassword { get; set; }
+        public string NewPassword { get; set; }
+        public string ConfirmPassword { get; set; }
+    }
     public class ForgotPasswordDTO { }
     public class VerifyCodeDTO { }
     public class EmailVerificationDTO { }

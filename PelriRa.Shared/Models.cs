@@ -26,6 +26,8 @@ namespace PelriRa.Shared.Models.MasterProduct
     }
     public class MasterInventory
     {
+        public int Id { get; set; }
+        public int MasterProductId { get; set; }
         public int Qty { get; set; }
         public int MinimumQty { get; set; }
         public decimal SRP { get; set; }

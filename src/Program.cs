@@ -20,6 +20,7 @@ using PelriRa.Client.Services.ClientMasterInvoiceService;
 using PelriRa.Client.Services.ClientMasterLocationService.PerBranch;
 using PelriRa.Client.Services.ClientMasterPaymentService;
 using PelriRa.Client.Services.ClientMasterPOService;
+using PelriRa.Client.Services.ClientMasterProductService;
 using PelriRa.Client.Services.ClientMasterUserService;
 using PelriRa.Client.Services.ClientMenuItemService;
 using PelriRa.Client.Services.ClientNotificationSubService;
@@ -69,6 +70,7 @@ namespace PelriRa.Client
             services.AddScoped<IClientMasterPerBranchService, ClientMasterPerBranchService>();
             services.AddScoped<IClientMasterPaymentService, ClientMasterPaymentService>();
             services.AddScoped<IClientMasterPOService, ClientMasterPOService>();
+            services.AddScoped<IClientMasterProductService, ClientMasterProductService>();
             services.AddScoped<IClientMasterUserService, ClientMasterUserService>();
             services.AddScoped<IClientMenuItemService, ClientMenuItemService>();
             services.AddScoped<IClientNotificationSubService, ClientNotificationSubService>();

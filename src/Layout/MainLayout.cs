@@ -136,7 +136,7 @@ namespace PelriRa.Client.Layout
                     badge.OpenComponent<MudAvatar>(34);
                     badge.AddComponentParameter(35, "Style", "cursor: pointer; height:29px; width:29px;");
                     badge.AddComponentParameter(36, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleEndDrawer));
-                    badge.AddComponentParameter(37, "Image", "images/beltaren_imgs/user-account.png");
+                    badge.AddComponentParameter(37, "ChildContent", (RenderFragment)(avatar => { avatar.OpenComponent<MudImage>(0); avatar.AddComponentParameter(1, "Src", "images/beltaren_imgs/user-account.png"); avatar.CloseComponent(); }));
                     badge.CloseComponent();
                 }));
                 bar.CloseComponent();

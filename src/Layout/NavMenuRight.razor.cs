@@ -46,20 +46,6 @@ namespace PelriRa.Client.Layout
                 content.OpenComponent<CEditProfile>(56);
                 content.CloseComponent();
             });
-            builder.AddMarkupContent(57, "\n\n");
-
-            BuildDialog(builder, 58, dialogOptionsProfile, visibleEditProfile, value => visibleEditProfile = value, content =>
-            {
-                content.OpenComponent<CEditProfile>(64);
-                content.CloseComponent();
-            });
-            builder.AddMarkupContent(65, "\n\n");
-
-            BuildDialog(builder, 66, dialogOptionsProfile, visibleEditProfile, value => visibleEditProfile = value, content =>
-            {
-                content.OpenComponent<CEditProfile>(72);
-                content.CloseComponent();
-            });
         }
 
         /// <summary>
@@ -137,11 +123,11 @@ namespace PelriRa.Client.Layout
             builder.OpenComponent<MudDialog>(sequence);
             builder.AddComponentParameter(sequence + 1, "Class", "no-dialog");
             builder.AddComponentParameter(sequence + 2, "Options", options);
-            builder.AddComponentParameter(sequence + 3, "IsVisible", isVisible);
+            builder.AddComponentParameter(sequence + 3, "Visible", isVisible);
             // Two-way binding. When the dialog closes itself, through the close button or a
             // backdrop click, this writes false back into the flag. Without it, the next toggle
             // would flip the stale true to false and the dialog would not reopen.
-            builder.AddComponentParameter(sequence + 4, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, setVisible));
+            builder.AddComponentParameter(sequence + 4, "VisibleChanged", EventCallback.Factory.Create<bool>(this, setVisible));
             builder.AddAttribute(sequence + 5, "DialogContent", dialogContent);
             builder.CloseComponent();
         }

@@ -27,7 +27,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 content.AddComponentParameter(6, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
                 content.AddComponentParameter(7, "Size", Size.Small);
                 content.AddComponentParameter(8, "Class", "custom-button");
-                content.AddComponentParameter(9, "DisableElevation", true);
+                content.AddComponentParameter(9, "DropShadow", false);
                 // The mouse event is dropped; the parent gets only a plain callback.
                 content.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
                 content.CloseComponent();

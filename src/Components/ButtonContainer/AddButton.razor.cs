@@ -42,7 +42,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 content.AddComponentParameter(7, "Variant", Variant.Filled);
                 content.AddComponentParameter(8, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
                 content.AddComponentParameter(9, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
-                content.AddComponentParameter(10, "DisableElevation", true);
+                content.AddComponentParameter(10, "DropShadow", false);
                 content.AddComponentParameter(11, "Style", "color: #FFFCEA ; background: #FFE378; border: none!important;");
                 content.AddAttribute(12, "ChildContent", (RenderFragment)(buttonContent => buttonContent.AddContent(13, button_name)));
                 content.CloseComponent();

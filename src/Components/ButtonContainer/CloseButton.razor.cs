@@ -30,7 +30,7 @@ namespace PelriRa.Client.Components.ButtonContainer
             builder.AddComponentParameter(5, "Variant", Variant.Filled);
             builder.AddComponentParameter(6, "Color", Color.Info);
             builder.AddComponentParameter(7, "Size", Size.Medium);
-            builder.AddComponentParameter(8, "DisableElevation", true);
+            builder.AddComponentParameter(8, "DropShadow", false);
             builder.AddComponentParameter(9, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
             builder.AddAttribute(10, "ChildContent", (RenderFragment)(content => content.AddMarkupContent(11, "\n            CLOSE\n    ")));
             builder.CloseComponent();

@@ -35,7 +35,7 @@ namespace PelriRa.Client.Components.ButtonContainer
             builder.AddComponentParameter(8, "Variant", Variant.Filled);
             builder.AddComponentParameter(9, "Color", Color.Info);
             builder.AddComponentParameter(10, "Size", Size.Medium);
-            builder.AddComponentParameter(11, "DisableElevation", true);
+            builder.AddComponentParameter(11, "DropShadow", false);
             builder.AddAttribute(12, "ChildContent", (RenderFragment)(content => content.AddMarkupContent(13, "\n        EXPORT\n    ")));
             builder.CloseComponent();
             builder.CloseElement();

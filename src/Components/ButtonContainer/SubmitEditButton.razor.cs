@@ -28,7 +28,7 @@ namespace PelriRa.Client.Components.ButtonContainer
             builder.AddComponentParameter(6, "Disabled", isLoading);
             builder.AddComponentParameter(7, "Color", Color.Info);
             builder.AddComponentParameter(8, "Size", Size.Medium);
-            builder.AddComponentParameter(9, "DisableElevation", true);
+            builder.AddComponentParameter(9, "DropShadow", false);
             builder.AddAttribute(10, "ChildContent", (RenderFragment)(content =>
             {
                 // The caption and the spinner are mutually exclusive; the early return keeps the
