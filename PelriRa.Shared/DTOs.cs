@@ -181,7 +181,12 @@ namespace PelriRa.Shared.DTOs.NotificationDTO
 }
 namespace PelriRa.Shared.DTOs.NotificationSubscriptionDTO
 {
-    public class NotificationSubscriptionDTO { }
+    public class NotificationSubscriptionDTO
+    {
+        public string Url { get; set; }
+        public string P256dh { get; set; }
+        public string Auth { get; set; }
+    }
 }
 namespace PelriRa.Shared.DTOs.PaymentCycleDTO
 {
