@@ -24,6 +24,8 @@ namespace PelriRa.Client.Layout
             builder.CloseComponent();
             builder.OpenComponent<MudSnackbarProvider>(4);
             builder.CloseComponent();
+            builder.OpenComponent<MudPopoverProvider>(5);
+            builder.CloseComponent();
 
             builder.OpenComponent<MudLayout>(6);
             builder.AddAttribute(7, "ChildContent", (RenderFragment)(layoutBuilder =>

@@ -54,6 +54,8 @@ namespace PelriRa.Client.Layout
             builder.CloseComponent();
             builder.OpenComponent<MudSnackbarProvider>(2);
             builder.CloseComponent();
+            builder.OpenComponent<MudPopoverProvider>(2);
+            builder.CloseComponent();
 
             builder.AddMarkupContent(3, "<style " + CssScope + ">\n    .app-bar {\n       background: #F5F5FB; /* fallback for old browsers */\n    }\n</style>");
 
