@@ -7,7 +7,7 @@ namespace PelriRa.Shared.Enums
     public enum DateStatus { Today, Weekly, Monthly, Yearly }
     public enum CardStatus { Increase, Decrease, NoChange }
     public enum CustomChartType { Bar, Line }
-    public enum AttendanceState { TimeIn, TimeOut, TIME_IN, TIME_OUT }
+    public enum AttendanceState { TimeIn, TimeOut }
     public enum AnnouncementRole { All }
     public enum ExpenseCategories { Other }
     public enum TaxType { Vat }

@@ -29,7 +29,7 @@ namespace PelriRa.Client.Components.ButtonContainer
             builder.AddComponentParameter(6, "Disabled", isLoading);
             builder.AddComponentParameter(7, "Color", Color.Info);
             builder.AddComponentParameter(8, "Size", Size.Medium);
-            builder.AddComponentParameter(9, "DisableElevation", true);
+            builder.AddComponentParameter(9, "DropShadow", false);
             // The button is also a form submit, so a click fires this callback and submits any
             // enclosing form.
             builder.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));

@@ -80,7 +80,7 @@ namespace PelriRa.Client.Components.Dialog
                 // spinner shows.
                 actions.AddComponentParameter(30, "Disabled", isLoading);
                 actions.AddComponentParameter(31, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleSubmit));
-                actions.AddComponentParameter(32, "DisableElevation", true);
+                actions.AddComponentParameter(32, "DropShadow", false);
                 actions.AddAttribute(33, "ChildContent", (RenderFragment)(button =>
                 {
                     // The button shows the EDIT label normally and swaps to a small spinner only

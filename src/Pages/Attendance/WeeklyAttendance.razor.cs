@@ -1,6 +1,7 @@
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.Progress;
+using PelriRa.Client.Components.TableContainer;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientAttendanceService;
 using PelriRa.Shared.DTOs.AttendanceDTO;
@@ -103,17 +104,15 @@ public class WeeklyAttendance : ComponentBase
 
         // Attendance Table
         builder.OpenComponent<TableWithPagination<GetAttendanceDTO>>(12);
-        builder.AddComponentParameter(13, "OnRowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-        builder.AddComponentParameter(14, "OnSearchTextValue", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-        builder.AddComponentParameter(15, "OnPaginatedBtn", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+        builder.AddComponentParameter(13, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+        builder.AddComponentParameter(14, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+        builder.AddComponentParameter(15, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
         builder.AddComponentParameter(16, "TotalItems", TotalItems);
-        builder.AddComponentParameter(17, "TableLoading", tableLoading);
-        // The column count passed here is 6 while the header defines seven columns.
-        builder.AddComponentParameter(18, "ColumnCount", 6);
+        builder.AddComponentParameter(17, "tableLoading", tableLoading);
+        builder.AddComponentParameter(18, "THCount", 7);
         builder.AddComponentParameter(19, "Title", "WEEKLY ATTENDANCE");
         builder.AddComponentParameter(20, "Items", Attendances);
-        builder.AddComponentParameter(21, "TableClass", "table");
-        builder.AddComponentParameter(22, "HeaderContent", (RenderFragment)(header =>
+        builder.AddComponentParameter(22, "TableHeader", (RenderFragment)(header =>
         {
             header.AddMarkupContent(23, "<th class=\"text-center\">Name</th>");
             header.AddMarkupContent(24, "<th class=\"text-center\">Date</th>");
@@ -227,8 +226,8 @@ public class WeeklyAttendance : ComponentBase
         // Proof Image Dialog
         builder.OpenComponent<MudDialog>(74);
         builder.AddComponentParameter(75, "Options", dialogOptionsProof);
-        builder.AddComponentParameter(76, "IsVisible", visibleProof);
-        builder.AddComponentParameter(77, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { visibleProof = value; }));
+        builder.AddComponentParameter(76, "Visible", visibleProof);
+        builder.AddComponentParameter(77, "VisibleChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { visibleProof = value; }));
         builder.AddComponentParameter(78, "DialogContent", (RenderFragment)(content =>
         {
             content.OpenComponent<AttendanceImageDialog>(79);

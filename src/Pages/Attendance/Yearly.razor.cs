@@ -12,6 +12,7 @@ using Microsoft.JSInterop;
 using PelriRa.Client.Components.Progress;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
+using PelriRa.Client.Components.TableContainer;
 
 namespace PelriRa.Client.Pages.Attendance;
 
@@ -118,15 +119,14 @@ public class YearlyAttendance : ComponentBase
         // Each one refetches and replaces Attendances and TotalItems.
         builder.OpenComponent<TableWithPagination<GetAttendanceDTO>>(12);
         builder.AddAttribute(13, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-        builder.AddAttribute(14, "SearchTextValue", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-        builder.AddAttribute(15, "PaginatedBtn", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+        builder.AddAttribute(14, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+        builder.AddAttribute(15, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
         builder.AddAttribute(16, "TotalItems", TotalItems);
-        builder.AddAttribute(17, "Loading", tableLoading);
-        builder.AddAttribute(18, "ColumnCount", 6);
+        builder.AddAttribute(17, "tableLoading", tableLoading);
+        builder.AddAttribute(18, "THCount", 6);
         builder.AddAttribute(19, "Title", "YEARLY ATTENDANCE");
         builder.AddAttribute(20, "Items", Attendances);
-        builder.AddAttribute(21, "Class", "table");
-        builder.AddAttribute(22, "HeaderContent", (RenderFragment)(header =>
+        builder.AddAttribute(22, "TableHeader", (RenderFragment)(header =>
         {
             header.AddMarkupContent(23,
                 "<th class=\"text-center\">Name</th>" +
@@ -229,10 +229,10 @@ public class YearlyAttendance : ComponentBase
 
         builder.OpenComponent<MudDialog>(67);
         builder.AddAttribute(68, "Options", dialogOptionsProof);
-        builder.AddAttribute(69, "IsVisible", visibleProof);
+        builder.AddAttribute(69, "Visible", visibleProof);
         // Writes the dialog's own close (close button or backdrop) back into visibleProof, so the
         // next ShowImage toggle starts from the real state.
-        builder.AddAttribute(70, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => visibleProof = value));
+        builder.AddAttribute(70, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => visibleProof = value));
         // The dialog body reads attendanceID and attendanceState as they are at render time, which
         // is why ShowImage sets them before the re-render.
         builder.AddAttribute(71, "DialogContent", (RenderFragment)(dialog =>
@@ -310,7 +310,7 @@ public class YearlyAttendance : ComponentBase
             // the last search text.
             Paginated.SearchValue = textValue;
 
-            var attendance = await ClientAttendanceService.SearchAllAttendance(Paginated);
+            var attendance = await ClientAttendanceService.SearchYearlyAttendance(Paginated);
             TotalItems = attendance.Count;
             Attendances = attendance.ResponseData;
 
