@@ -3,7 +3,7 @@ namespace PelriRa.Shared.Response
 {
     public class GetPaginatedDTO
     {
-        public int Take { get; set; }
+        public int Take { get; set; } = 10;
         public int Skip { get; set; }
         public bool? Status { get; set; }
         public string SearchValue { get; set; }

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Http.Connections;
@@ -35,6 +36,11 @@ public abstract class AppTestContext : BunitContext
             .Build());
         // App supplies the authentication state to the pages; a page rendered alone gets it here.
         Services.AddCascadingAuthenticationState();
+        // bUnit's placeholder authorization service comes before the program's AddAuthorizationCore,
+        // which adds the real one only when none is there; AuthorizeView needs the real one.
+        Services.AddTransient<IAuthorizationService, DefaultAuthorizationService>();
+        // The in-process server can be slow to answer on a busy machine.
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
     }
 
     protected Store Store => Server.Services.GetRequiredService<Store>();

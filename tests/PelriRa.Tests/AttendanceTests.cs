@@ -1,5 +1,4 @@
 using AngleSharp.Dom;
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
@@ -15,17 +14,6 @@ public class AttendanceTests : AppTestContext
     private static readonly Guid Emil = Guid.Parse("7d3f1c2a-1111-4a7e-9c55-000000000003");
     private static readonly Guid Ward = Guid.Parse("7d3f1c2a-1111-4a7e-9c55-000000000002");
     private static readonly byte[] Photo = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
-
-    /// <summary>
-    /// bUnit's placeholder authorization service comes before the program's AddAuthorizationCore,
-    /// which only adds the real one when none is there; AuthorizeView needs the real one. The
-    /// in-process server can be slow to answer on a busy machine.
-    /// </summary>
-    public AttendanceTests()
-    {
-        Services.AddTransient<IAuthorizationService, DefaultAuthorizationService>();
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-    }
 
     /// <summary>
     /// The page or menu inside the providers MudBlazor's dialogs and popovers need.
