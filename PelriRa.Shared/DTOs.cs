@@ -57,18 +57,29 @@ namespace PelriRa.Shared.DTOs.AuthDTO
         public string UserCity { get; set; }
         public string UserRegion { get; set; }
         public string UserPhone { get; set; }
-        public BranchRequestDTO BranchRequest { get; set; }
+        public string Email { get; set; }
+        public string Password { get; set; }
+        public string ConfirmPassword { get; set; }
+        public FranchiseeDTO.AddMoreBranchDTO BranchRequest { get; set; }
     }
-    public class BranchRequestDTO
+    public class ChangePassDTO
     {
-        public string BranchName { get; set; }
-        public string BranchAddress { get; set; }
-        public string BranchLocation { get; set; }
-        public DateTime? StartOfContract { get; set; }
+        public string CurrentPassword { get; set; }
+        public string NewPassword { get; set; }
+        public string ConfirmPassword { get; set; }
     }
-    public class ChangePassDTO { }
-    public class ForgotPasswordDTO { }
-    public class VerifyCodeDTO { }
+    public class ForgotPasswordDTO
+    {
+        public string Email { get; set; }
+        public string Code { get; set; }
+        public string NewPassword { get; set; }
+        public string ConfirmPassword { get; set; }
+    }
+    public class VerifyCodeDTO
+    {
+        public string Email { get; set; }
+        public string Code { get; set; }
+    }
     public class EmailVerificationDTO { }
     public class EditProfileDTO
     {
