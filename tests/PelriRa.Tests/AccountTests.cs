@@ -39,8 +39,9 @@ public class AccountTests : AppTestContext
     }
 
     [Fact]
-    public void Registering_a_taken_email_shows_the_server_message_and_stays()
+    public async Task Registering_a_taken_email_shows_the_server_message_and_stays()
     {
+        await SignInAsPowerUser();
         var form = FillRegisterForm("POWER@pelrira.test");
         form.FindAll("button").Single(button => button.TextContent == "REGISTER").Click();
 

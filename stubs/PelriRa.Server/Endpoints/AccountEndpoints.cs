@@ -16,10 +16,12 @@ public static class AccountEndpoints
 
     public static void MapAccountEndpoints(this WebApplication app)
     {
-        // The form always carries the first branch, so a sign-up makes a franchisee.
-        app.MapPost("api/auth/register", (RegisterDTO request, Store store) =>
+        // Users are added by a power user from the user list; the form always carries the first
+        // branch, so a sign-up makes a franchisee.
+        app.MapPost("api/auth/register", (RegisterDTO request, Store store, HttpContext context) =>
         {
             var branch = request.BranchRequest;
+            if (store.CurrentUser(context)?.Details.User.Role != nameof(UserRoles.POWERUSER)) return Results.Text("Only a power user can add users", statusCode: StatusCodes.Status403Forbidden);
             if (string.IsNullOrWhiteSpace(request.Email) || string.IsNullOrWhiteSpace(request.Password)) return Failed("Email and password are required");
             if (request.Password != request.ConfirmPassword) return Failed("Passwords do not match");
             if (branch == null || string.IsNullOrWhiteSpace(branch.BranchName)) return Failed("The first branch needs a name");
