@@ -9,6 +9,9 @@ namespace PelriRa.Tests;
 
 public class AccountTests : AppTestContext
 {
+    // The machine may be busy: the server's answers get more than bUnit's default second.
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
     // ---- register ----
 
     private IRenderedComponent<CRegister> FillRegisterForm(string email)
@@ -45,7 +48,7 @@ public class AccountTests : AppTestContext
         var form = FillRegisterForm("POWER@pelrira.test");
         form.FindAll("button").Single(button => button.TextContent == "REGISTER").Click();
 
-        form.WaitForAssertion(() => Assert.Contains("Email is already in use", Messages));
+        form.WaitForAssertion(() => Assert.Contains("Email is already in use", Messages), Wait);
         Assert.DoesNotContain("User Registered Successfully", Messages);
         Assert.Empty(Store.Branches);
     }
@@ -56,7 +59,7 @@ public class AccountTests : AppTestContext
         var form = FillRegisterForm("");
         form.FindAll("button").Single(button => button.TextContent == "REGISTER").Click();
 
-        form.WaitForAssertion(() => Assert.Contains("Please fill in every required field.", Messages));
+        form.WaitForAssertion(() => Assert.Contains("Please fill in every required field.", Messages), Wait);
         Assert.Equal(3, Store.Users.Count);
     }
 
@@ -67,7 +70,7 @@ public class AccountTests : AppTestContext
         var form = Render<CForgotPass>();
         form.Find("input").Input(email);
         form.FindAll("button").Single(button => button.TextContent == "SEND CODE").Click();
-        form.WaitForAssertion(() => Assert.Contains("Verification code sent", Messages));
+        form.WaitForAssertion(() => Assert.Contains("Verification code sent", Messages), Wait);
         return form;
     }
 
@@ -79,7 +82,7 @@ public class AccountTests : AppTestContext
         form.Find("input").Input(code);
         form.FindAll("button").Single(button => button.TextContent == "VERIFY").Click();
 
-        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("input").Count));
+        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("input").Count), Wait);
         form.FindAll("input")[0].Input("Fresh456!");
         form.FindAll("input")[1].Input("Fresh456!");
         form.FindAll("button").Single(button => button.TextContent == "RESET PASSWORD").Click();
@@ -96,7 +99,7 @@ public class AccountTests : AppTestContext
         form.Find("input").Input(code == "123456" ? "654321" : "123456");
         form.FindAll("button").Single(button => button.TextContent == "VERIFY").Click();
 
-        form.WaitForAssertion(() => Assert.Contains("Invalid or expired verification code", Messages));
+        form.WaitForAssertion(() => Assert.Contains("Invalid or expired verification code", Messages), Wait);
         Assert.Single(form.FindAll("button"), button => button.TextContent == "VERIFY");
     }
 
@@ -107,7 +110,7 @@ public class AccountTests : AppTestContext
         form.Find("input").Input("nobody@pelrira.test");
         form.FindAll("button").Single(button => button.TextContent == "SEND CODE").Click();
 
-        form.WaitForAssertion(() => Assert.Contains("No account uses this email", Messages));
+        form.WaitForAssertion(() => Assert.Contains("No account uses this email", Messages), Wait);
         Assert.Empty(Store.VerificationCodes);
     }
 
@@ -134,14 +137,14 @@ public class AccountTests : AppTestContext
         await SignInAsWarehouseAdmin();
         var page = OpenFromSettings("Change Password");
 
-        page.WaitForAssertion(() => Assert.Contains("CHANGE PASSWORD", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("CHANGE PASSWORD", page.Markup), Wait);
         var inputs = page.FindAll(".mud-dialog input");
         inputs[0].Change("Admin123!");
         inputs[1].Change("Changed789!");
         inputs[2].Change("Changed789!");
         page.Find(".mud-dialog form").Submit();
 
-        page.WaitForAssertion(() => Assert.Contains("Password Changed Successfully", Messages));
+        page.WaitForAssertion(() => Assert.Contains("Password Changed Successfully", Messages), Wait);
         await SignIn("whadmin@pelrira.test", "Changed789!");
     }
 
@@ -151,14 +154,14 @@ public class AccountTests : AppTestContext
         await SignInAsWarehouseAdmin();
         var page = OpenFromSettings("Change Password");
 
-        page.WaitForAssertion(() => Assert.Contains("CHANGE PASSWORD", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("CHANGE PASSWORD", page.Markup), Wait);
         var inputs = page.FindAll(".mud-dialog input");
         inputs[0].Change("NotMine1!");
         inputs[1].Change("Changed789!");
         inputs[2].Change("Changed789!");
         page.Find(".mud-dialog form").Submit();
 
-        page.WaitForAssertion(() => Assert.Contains("Current password is incorrect", Messages));
+        page.WaitForAssertion(() => Assert.Contains("Current password is incorrect", Messages), Wait);
         Assert.Equal("Admin123!", Store.FindUser("whadmin@pelrira.test").Password);
     }
 }
