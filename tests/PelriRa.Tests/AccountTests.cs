@@ -1,6 +1,9 @@
 using AngleSharp.Dom;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using PelriRa.Client.Components.Auth;
 using PelriRa.Client.Layout;
@@ -11,6 +14,14 @@ public class AccountTests : AppTestContext
 {
     // The machine may be busy: the server's answers get more than bUnit's default second.
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    public AccountTests()
+    {
+        // bUnit's stand-in authorization services would refuse the menus' AuthorizeView; these are
+        // the ones the program's AddAuthorizationCore means.
+        Services.AddSingleton<IAuthorizationService, DefaultAuthorizationService>();
+        Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
+    }
 
     // ---- register ----
 
@@ -163,5 +174,56 @@ public class AccountTests : AppTestContext
 
         page.WaitForAssertion(() => Assert.Contains("Current password is incorrect", Messages), Wait);
         Assert.Equal("Admin123!", Store.FindUser("whadmin@pelrira.test").Password);
+    }
+
+    [Fact]
+    public async Task The_signed_in_user_edits_the_profile_and_uploads_an_avatar_that_the_menu_then_shows()
+    {
+        await SignInAsEmployee();
+        var page = OpenFromSettings("Edit Profile");
+
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(".mud-dialog input"), input => input.GetAttribute("value") == "Emil"), Wait);
+        page.FindAll(".mud-dialog input").First(input => input.GetAttribute("value") == "Emil").Input("Emilio");
+        var image = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(image, "me.png", null, "image/png"));
+        page.FindAll(".mud-dialog button").Single(button => button.TextContent.Trim() == "UPDATE").Click();
+
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")), Wait);
+        var details = Store.FindUser("employee@pelrira.test").Details;
+        Assert.Equal("Emilio", details.UserFirstName);
+        Assert.Equal(image, await Server.CreateClient().GetByteArrayAsync(details.Avatar));
+        var menu = Render<NavMenuRight>();
+        menu.WaitForAssertion(() => Assert.Equal(details.Avatar, menu.Find(".mud-avatar img").GetAttribute("src")), Wait);
+    }
+
+    // ---- the role menus ----
+
+    [Fact]
+    public async Task Each_role_menu_links_only_pages_the_role_may_open_and_every_page_is_linked_for_an_allowed_role()
+    {
+        // Routes without a parameter; the single-* forms are opened from their lists' buttons, the
+        // sign-in pages from each other.
+        var pages = typeof(NavMenu).Assembly.GetTypes()
+            .SelectMany(type => type.GetCustomAttributes(typeof(RouteAttribute), false).Cast<RouteAttribute>()
+                .Select(route => (route.Template, Authorize: type.GetCustomAttributes(typeof(AuthorizeAttribute), true).Cast<AuthorizeAttribute>().FirstOrDefault())))
+            .Where(page => !page.Template.Contains('{'))
+            .ToDictionary(page => page.Template.ToLowerInvariant(), page => page.Authorize);
+        var linked = new HashSet<string>();
+        var wrong = new List<string>();
+        foreach (var (email, password, role) in new[] { ("power@pelrira.test", "Admin123!", "POWERUSER"), ("whadmin@pelrira.test", "Admin123!", "WAREHOUSE_ADMIN"), ("employee@pelrira.test", "Employee123!", "WAREHOUSE_EMPLOYEE") })
+        {
+            await SignIn(email, password);
+            var menu = Render<NavMenu>();
+            menu.WaitForAssertion(() => Assert.Contains(role, menu.Markup), Wait);
+            foreach (var href in menu.FindAll("a[href]").Select(link => link.GetAttribute("href").ToLowerInvariant()))
+            {
+                if (!pages.TryGetValue(href, out var authorize)) wrong.Add($"{role} -> {href}: no such page");
+                else if (authorize?.Roles != null && !authorize.Roles.Split(',').Select(name => name.Trim()).Contains(role)) wrong.Add($"{role} -> {href}: not allowed");
+                else linked.Add(href);
+            }
+        }
+        var unlinked = pages.Keys.Where(page => !page.StartsWith("/single-") && page is not "/login" and not "/register" and not "/forgot-password").Except(linked);
+        var problems = wrong.Concat(unlinked.Select(page => $"{page}: in no allowed role's menu")).ToList();
+        Assert.True(problems.Count == 0, string.Join(Environment.NewLine, problems));
     }
 }
