@@ -15,14 +15,6 @@ public class AccountTests : AppTestContext
     // The machine may be busy: the server's answers get more than bUnit's default second.
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    public AccountTests()
-    {
-        // bUnit's stand-in authorization services would refuse the menus' AuthorizeView; these are
-        // the ones the program's AddAuthorizationCore means.
-        Services.AddSingleton<IAuthorizationService, DefaultAuthorizationService>();
-        Services.AddSingleton<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
-    }
-
     // ---- register ----
 
     private IRenderedComponent<CRegister> FillRegisterForm(string email)

@@ -39,6 +39,7 @@ public abstract class AppTestContext : BunitContext
         // bUnit's placeholder authorization service comes before the program's AddAuthorizationCore,
         // which adds the real one only when none is there; AuthorizeView needs the real one.
         Services.AddTransient<IAuthorizationService, DefaultAuthorizationService>();
+        Services.AddTransient<IAuthorizationPolicyProvider, DefaultAuthorizationPolicyProvider>();
         // The in-process server can be slow to answer on a busy machine.
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
     }
