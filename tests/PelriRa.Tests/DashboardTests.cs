@@ -1,8 +1,6 @@
 using System.Text.Json;
 using Bunit.Rendering;
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using PelriRa.Client.Components.Dashboard.CardContainer;
@@ -19,16 +17,6 @@ namespace PelriRa.Tests;
 
 public class DashboardTests : AppTestContext
 {
-    public DashboardTests()
-    {
-        // bUnit holds the authorization services back until a test asks for them; the pages'
-        // AuthorizeView uses the ones the program registers.
-        Services.RemoveAll<IAuthorizationService>();
-        Services.RemoveAll<IAuthorizationPolicyProvider>();
-        Services.AddAuthorizationCore();
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30);
-    }
-
     private static Sale Sold(DateTime date, string name, int size, int qty, decimal subtotal, decimal discount = 0, bool cash = true) =>
         new() { BranchId = 1, Date = date, MenuItemName = name, MenuItemSize = size, Variant = "Regular", Qty = qty, Subtotal = subtotal, Discount = discount, IsCash = cash };
 
