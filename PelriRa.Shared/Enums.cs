@@ -8,9 +8,9 @@ namespace PelriRa.Shared.Enums
     public enum CardStatus { Increase, Decrease, NoChange }
     public enum CustomChartType { Bar, Line }
     public enum AttendanceState { TimeIn, TimeOut, TIME_IN, TIME_OUT }
-    public enum AnnouncementRole { All }
-    public enum ExpenseCategories { Other }
-    public enum TaxType { Vat }
+    public enum AnnouncementRole { All, POWERUSER, WAREHOUSE_ADMIN, WAREHOUSE_EMPLOYEE, FRANCHISEE, CUSTOMER }
+    public enum ExpenseCategories { Supplies, Utilities, Rent, Transportation, Repairs, Salaries, Other }
+    public enum TaxType { Vat, NonVat, ZeroRated, VatExempt }
     public enum DeliveryMethod { Pickup, Delivery }
     public enum OrderReceiveStatus { Pending, Received, Rejected }
     public enum MenuVariant { Regular }

@@ -78,7 +78,11 @@ namespace PelriRa.Shared.Models.MasterExpense
         public ExpenseCategories ExpenseCategories { get; set; }
         public TaxType TaxType { get; set; }
     }
-    public class ExpenseCategory { }
+    public class ExpenseCategory
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
 }
 namespace PelriRa.Shared.Models.PettyCash
 {
@@ -95,6 +99,7 @@ namespace PelriRa.Shared.Models.Sales
     public class SODiscount
     {
         public int Id { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Code { get; set; }
         public string Description { get; set; }
         public string DiscType { get; set; }

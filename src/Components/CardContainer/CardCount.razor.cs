@@ -77,7 +77,7 @@ namespace PelriRa.Client.Components.CardContainer
 
                 content.OpenComponent<MudText>(20);
                 content.AddComponentParameter(21, "Typo", Typo.subtitle2);
-                content.AddComponentParameter(22, "Style", "color:" + Colors.BlueGrey.Darken1 + "; font-size: 13px !important;");
+                content.AddComponentParameter(22, "Style", "color:" + Colors.BlueGray.Darken1 + "; font-size: 13px !important;");
                 content.AddAttribute(23, "ChildContent", (RenderFragment)(titleContent => titleContent.AddContent(24, Title)));
                 content.CloseComponent();
 

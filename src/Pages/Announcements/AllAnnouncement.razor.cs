@@ -119,7 +119,7 @@ namespace PelriRa.Client.Pages.Announcements
                         tooltip.AddAttribute(58, "Variant", Variant.Filled);
                         tooltip.AddAttribute(59, "Color", Color.Error);
                         tooltip.AddAttribute(60, "Size", Size.Small);
-                        tooltip.AddAttribute(61, "DisableElevation", true);
+                        tooltip.AddAttribute(61, "DropShadow", false);
                         // The foreach variable is captured per iteration, so each button deletes
                         // its own card's Id.
                         tooltip.AddAttribute(62, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAnnouncement(announce.Id)));

@@ -85,17 +85,17 @@ namespace PelriRa.Client.Pages.MasterExpense
             builder.AddMarkupContent(10, "\n\n        ");
 
             builder.OpenComponent<TableWithPagination<GetMasterExpenseDTO>>(11);
-            builder.AddComponentParameter(12, "OnRowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-            builder.AddComponentParameter(13, "OnSearchTextValue", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-            builder.AddComponentParameter(14, "OnPaginatedBtn", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+            builder.AddComponentParameter(12, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+            builder.AddComponentParameter(13, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+            builder.AddComponentParameter(14, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
             // Six columns match the header: five labelled ones plus the unlabelled action column.
-            builder.AddComponentParameter(15, "ColSpan", 6);
+            builder.AddComponentParameter(15, "THCount", 6);
             builder.AddComponentParameter(16, "TotalItems", TotalItems);
-            builder.AddComponentParameter(17, "Loading", tableLoading);
+            builder.AddComponentParameter(17, "tableLoading", tableLoading);
             builder.AddComponentParameter(18, "Title", "EXPENSE");
             builder.AddComponentParameter(19, "Items", MasterExpensess);
-            builder.AddComponentParameter(20, "TableClass", "table");
-            builder.AddComponentParameter(21, "HeaderContent", (RenderFragment)(header =>
+            builder.AddComponentParameter(20, "ID", "table");
+            builder.AddComponentParameter(21, "TableHeader", (RenderFragment)(header =>
             {
                 header.AddMarkupContent(22, "<th class=\"text-center\">No.</th>\n                ");
                 header.AddMarkupContent(23, "<th class=\"text-center\">Expense Date</th>\n                ");

@@ -322,7 +322,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 foreach (TaxType tax in Enum.GetValues(typeof(TaxType)))
                 {
                     radios.OpenComponent<MudRadio<TaxType>>(6);
-                    radios.AddAttribute(7, "Option", tax);
+                    radios.AddAttribute(7, "Value", tax);
                     // Each radio's label is the enum member's ToString text.
                     radios.AddAttribute(8, "ChildContent", (RenderFragment)(radio => radio.AddContent(9, tax)));
                     radios.CloseComponent();

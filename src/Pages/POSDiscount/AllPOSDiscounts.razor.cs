@@ -6,6 +6,7 @@ using MudBlazor;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Progress;
+using PelriRa.Client.Components.TableContainer;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -75,17 +76,17 @@ namespace PelriRa.Client.Pages.POSDiscount
             builder.AddComponentParameter(13, "button_name", "Add Discount");
             builder.CloseComponent();
 
-            builder.OpenComponent<CreateTableWithPagination<SODiscount>>(15);
-            builder.AddComponentParameter(16, "OnRowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-            builder.AddComponentParameter(17, "OnSearchTextChanged", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-            builder.AddComponentParameter(18, "OnPageChanged", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+            builder.OpenComponent<TableWithPagination<SODiscount>>(15);
+            builder.AddComponentParameter(16, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+            builder.AddComponentParameter(17, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+            builder.AddComponentParameter(18, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
             builder.AddComponentParameter(19, "TotalItems", TotalItems);
-            builder.AddComponentParameter(20, "Loading", tableLoading);
-            builder.AddComponentParameter(21, "ColumnCount", 8);
+            builder.AddComponentParameter(20, "tableLoading", tableLoading);
+            builder.AddComponentParameter(21, "THCount", 8);
             builder.AddComponentParameter(22, "Title", "DISCOUNT");
             builder.AddComponentParameter(23, "Items", SODiscounts);
-            builder.AddComponentParameter(24, "TableClass", "table");
-            builder.AddComponentParameter(25, "HeaderContent", (RenderFragment)(header =>
+            builder.AddComponentParameter(24, "ID", "table");
+            builder.AddComponentParameter(25, "TableHeader", (RenderFragment)(header =>
             {
                 header.AddMarkupContent(26, "<th class=\"text-center\">No.</th>");
                 header.AddMarkupContent(27, "<th class=\"text-center\">Code</th>");
@@ -173,7 +174,7 @@ namespace PelriRa.Client.Pages.POSDiscount
                 content.AddComponentParameter(7, "Color", color);
                 content.AddComponentParameter(8, "Style", style);
                 content.AddComponentParameter(9, "Class", cssClass);
-                content.AddComponentParameter(10, "DisableElevation", true);
+                content.AddComponentParameter(10, "DropShadow", false);
                 content.AddComponentParameter(11, "OnClick", onClick);
                 content.AddComponentParameter(12, "ChildContent", (RenderFragment)(text => text.AddContent(13, label)));
                 content.CloseComponent();
@@ -218,9 +219,9 @@ namespace PelriRa.Client.Pages.POSDiscount
             var dialog = DialogService.Show<ApprovalDialog>("Enable Discount", parameters);
             var dialogResult = await dialog.Result;
 
-            // The dialog returns a bool for "canceled". Only an explicit false counts as
-            // confirmation, so closing the dialog without that value does nothing.
-            if (dialogResult.Data is bool canceled && !canceled)
+            // The dialog returns true when confirmed. Closing the dialog without that value does
+            // nothing.
+            if (dialogResult.Data is bool confirmed && confirmed)
             {
                 var response = await ClientSODiscountService.EnableDiscount(id);
                 // The list reloads only when the service returns a positive value. It reuses the
@@ -247,7 +248,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             var dialog = DialogService.Show<ApprovalDialog>("Disable Discount", parameters);
             var dialogResult = await dialog.Result;
 
-            if (dialogResult.Data is bool canceled && !canceled)
+            if (dialogResult.Data is bool confirmed && confirmed)
             {
                 var response = await ClientSODiscountService.DisableDiscount(id);
                 // Same rule as enabling: reload only on a positive result, keeping the current

@@ -111,7 +111,7 @@ namespace PelriRa.Client.Pages.PettyCash
             // The click only opens the confirmation prompt. Saving happens in HandleSubmit after
             // that prompt returns.
             actions.AddAttribute(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleSubmit));
-            actions.AddAttribute(42, "DisableElevation", true);
+            actions.AddAttribute(42, "DropShadow", false);
             actions.AddAttribute(43, "ChildContent", (RenderFragment)(buttonContent =>
             {
                if (!isLoading)
