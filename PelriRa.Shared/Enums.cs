@@ -7,7 +7,7 @@ namespace PelriRa.Shared.Enums
     public enum DateStatus { Today, Weekly, Monthly, Yearly }
     public enum CardStatus { Increase, Decrease, NoChange }
     public enum CustomChartType { Bar, Line }
-    public enum AttendanceState { TimeIn, TimeOut, TIME_IN, TIME_OUT }
+    public enum AttendanceState { TimeIn, TimeOut, TIME_IN, TIME_OUT, LunchIn, LunchOut }
     public enum AnnouncementRole { All, POWERUSER, WAREHOUSE_ADMIN, WAREHOUSE_EMPLOYEE, FRANCHISEE, CUSTOMER }
     public enum ExpenseCategories { Supplies, Utilities, Rent, Transportation, Repairs, Salaries, Other }
     public enum TaxType { Vat, NonVat, ZeroRated, VatExempt }
