@@ -242,9 +242,8 @@ namespace PelriRa.Client.Layout
 
             if (isInitialized == false)
             {
-                // The hub path is resolved against the app's base address, so the client and
-                // server must share the same origin or base path.
-                HubConnection = new HubConnectionBuilder().WithUrl(NavigationManager.ToAbsoluteUri("/serviceHub")).Build();
+                // The injected connection is the program's one to /serviceHub, resolved against the
+                // app's base address, so the client and server must share the same origin or base path.
 
                 // The handler is registered before StartAsync so that no "UpdatePettyCash" message
                 // arriving after the connection opens is missed. It fetches the total again
@@ -253,8 +252,8 @@ namespace PelriRa.Client.Layout
                 {
                     pettyTotal = await ClientPettyCashService.PettyCashTotal();
                     // The call comes from the hub, not from a UI event, so the layout does not
-                    // re-render by itself.
-                    StateHasChanged();
+                    // re-render by itself, and the render is asked for on the renderer's dispatcher.
+                    await InvokeAsync(StateHasChanged);
                 });
 
                 // If this throws, isInitialized stays false and the exception leaves
