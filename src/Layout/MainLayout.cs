@@ -257,8 +257,10 @@ namespace PelriRa.Client.Layout
                 });
 
                 // If this throws, isInitialized stays false and the exception leaves
-                // OnInitializedAsync.
-                await HubConnection.StartAsync();
+                // OnInitializedAsync. A layout made again after a navigation finds the shared
+                // connection already started.
+                if (HubConnection.State == HubConnectionState.Disconnected)
+                    await HubConnection.StartAsync();
                 isInitialized = true;
             }
         }
