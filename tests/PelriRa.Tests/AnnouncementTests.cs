@@ -1,6 +1,3 @@
-using Microsoft.AspNetCore.Authorization;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Pages.Announcements;
@@ -15,11 +12,6 @@ public class AnnouncementTests : AppTestContext
 {
     public AnnouncementTests()
     {
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(20);
-        // bUnit's stand-in authorization gives way to the program's own, which AuthorizeView uses.
-        Services.RemoveAll<IAuthorizationService>();
-        Services.RemoveAll<IAuthorizationPolicyProvider>();
-        Services.AddAuthorizationCore();
         Render<MudPopoverProvider>();
     }
 

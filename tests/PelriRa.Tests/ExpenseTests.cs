@@ -1,8 +1,5 @@
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using Microsoft.AspNetCore.Authorization;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
@@ -23,11 +20,6 @@ public class ExpenseTests : AppTestContext
 
     public ExpenseTests()
     {
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(20);
-        // bUnit's stand-in authorization gives way to the program's own, which AuthorizeView uses.
-        Services.RemoveAll<IAuthorizationService>();
-        Services.RemoveAll<IAuthorizationPolicyProvider>();
-        Services.AddAuthorizationCore();
         Render<MudPopoverProvider>();
     }
 

@@ -1,7 +1,4 @@
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Pages.POSDiscount;
@@ -15,11 +12,6 @@ public class PosDiscountTests : AppTestContext
 {
     public PosDiscountTests()
     {
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(20);
-        // bUnit's stand-in authorization gives way to the program's own, which AuthorizeView uses.
-        Services.RemoveAll<IAuthorizationService>();
-        Services.RemoveAll<IAuthorizationPolicyProvider>();
-        Services.AddAuthorizationCore();
         Render<MudPopoverProvider>();
     }
 
