@@ -13,7 +13,7 @@ namespace PelriRa.Shared.Enums
     public enum TaxType { Vat }
     public enum DeliveryMethod { Pickup, Delivery }
     public enum OrderReceiveStatus { Pending, Received, Rejected }
-    public enum MenuVariant { Regular }
-    public enum FruitType { Mango }
+    public enum MenuVariant { Regular, Premium, Float }
+    public enum FruitType { Mango, Avocado, Buko, Durian, Guyabano }
 }
 

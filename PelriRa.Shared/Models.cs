@@ -15,9 +15,12 @@ namespace PelriRa.Shared.Models.MasterProduct
     public class MasterProduct
     {
         public int Id { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
         public string Description { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string SKU { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string UOM { get; set; }
         public decimal PkgQnty { get; set; }
         public decimal PkgCost { get; set; }
@@ -26,6 +29,8 @@ namespace PelriRa.Shared.Models.MasterProduct
     }
     public class MasterInventory
     {
+        public int Id { get; set; }
+        public int MasterProductId { get; set; }
         public int Qty { get; set; }
         public int MinimumQty { get; set; }
         public decimal SRP { get; set; }

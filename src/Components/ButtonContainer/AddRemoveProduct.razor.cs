@@ -38,7 +38,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 content.AddComponentParameter(10, "Variant", Variant.Filled);
                 content.AddComponentParameter(11, "Color", Color.Success);
                 content.AddComponentParameter(12, "Size", Size.Medium);
-                content.AddComponentParameter(13, "DisableElevation", true);
+                content.AddComponentParameter(13, "DropShadow", false);
                 // Edit and Remove are separate callbacks; binding only one leaves the other button
                 // clicking to no effect.
                 content.AddComponentParameter(14, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Edit.InvokeAsync()));
@@ -63,7 +63,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 content.AddComponentParameter(23, "Variant", Variant.Filled);
                 content.AddComponentParameter(24, "Color", Color.Error);
                 content.AddComponentParameter(25, "Size", Size.Medium);
-                content.AddComponentParameter(26, "DisableElevation", true);
+                content.AddComponentParameter(26, "DropShadow", false);
                 content.AddComponentParameter(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Remove.InvokeAsync()));
                 content.CloseComponent();
             };

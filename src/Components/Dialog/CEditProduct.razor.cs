@@ -113,7 +113,7 @@ namespace PelriRa.Client.Components.Dialog
                 // for a spinner.
                 builder.AddComponentParameter(41, "Disabled", isLoading);
                 builder.AddComponentParameter(42, "Size", Size.Large);
-                builder.AddComponentParameter(43, "DisableElevation", true);
+                builder.AddComponentParameter(43, "DropShadow", false);
                 builder.AddAttribute(44, "ChildContent", (RenderFragment)(button =>
                 {
                     if (!isLoading)
@@ -155,7 +155,7 @@ namespace PelriRa.Client.Components.Dialog
                 content.AddComponentParameter(8, "Variant", Variant.Filled);
                 content.AddComponentParameter(9, "Color", Color.Error);
                 content.AddComponentParameter(10, "Size", Size.Medium);
-                content.AddComponentParameter(11, "DisableElevation", true);
+                content.AddComponentParameter(11, "DropShadow", false);
                 content.AddComponentParameter(12, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
                 content.CloseComponent();
             }));

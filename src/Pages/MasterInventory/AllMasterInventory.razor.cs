@@ -1,7 +1,6 @@
 #pragma warning disable CS8603,CS8618,CS8600,CS8629,CS8620
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientMasterProductService;
-using PelriRa.Shared.Models.MasterProduct;
 using PelriRa.Shared.Response;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -9,6 +8,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 namespace PelriRa.Client.Pages.MasterInventory;
+using PelriRa.Shared.Models.MasterProduct;
 
 [Authorize(Roles = "POWERUSER, WAREHOUSE_ADMIN")]
 [Route("/all-inventories")]

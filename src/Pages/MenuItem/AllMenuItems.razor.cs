@@ -1,6 +1,7 @@
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.Progress;
+using PelriRa.Client.Components.TableContainer;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientMenuItemService;
 using PelriRa.Shared.Models;
@@ -58,16 +59,15 @@ public class AllMenuItems : ComponentBase
         builder.AddMarkupContent(14, "\n\n            ");
 
         builder.OpenComponent<TableWithPagination<MenuModels.MenuItem>>(15);
-        builder.AddAttribute(16, "OnRowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-        builder.AddAttribute(17, "OnSearchTextValue", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-        builder.AddAttribute(18, "OnPaginatedBtn", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
-        builder.AddAttribute(19, "ColumnCount", 6);
+        builder.AddAttribute(16, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+        builder.AddAttribute(17, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+        builder.AddAttribute(18, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+        builder.AddAttribute(19, "THCount", 6);
         builder.AddAttribute(20, "TotalItems", TotalItems);
-        builder.AddAttribute(21, "Loading", tableLoading);
-        builder.AddAttribute(22, "TableName", "MENU ITEM");
+        builder.AddAttribute(21, "tableLoading", tableLoading);
+        builder.AddAttribute(22, "Title", "MENU ITEM");
         builder.AddAttribute(23, "Items", MenuItem);
-        builder.AddAttribute(24, "Class", "table");
-        builder.AddAttribute(25, "HeaderContent", (RenderFragment)RenderHeader);
+        builder.AddAttribute(25, "TableHeader", (RenderFragment)RenderHeader);
         // Header and row content use their own sequence numbers (26 to 29 and 31 upwards). This
         // keeps every number in the component distinct and in source order, which the render tree
         // diffing depends on.
@@ -146,7 +146,7 @@ public class AllMenuItems : ComponentBase
                 button.AddAttribute(68, "Color", Color.Primary);
                 button.AddAttribute(69, "Style", "background: #5AC0FF !important; width: 80px!important;");
                 button.AddAttribute(70, "Class", "custom-button mt-2 mr-2");
-                button.AddAttribute(71, "DisableElevation", true);
+                button.AddAttribute(71, "DropShadow", false);
                 button.AddAttribute(72, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => EnableItem(menu.Id))));
                 button.AddAttribute(73, "ChildContent", (RenderFragment)(label => label.AddContent(74, "ENABLE")));
                 button.CloseComponent();
@@ -166,7 +166,7 @@ public class AllMenuItems : ComponentBase
             button.AddAttribute(82, "Color", Color.Error);
             button.AddAttribute(83, "Style", "background: #FF5F5F !important; width: 80px!important;");
             button.AddAttribute(84, "Class", "custom-button mt-2");
-            button.AddAttribute(85, "DisableElevation", true);
+            button.AddAttribute(85, "DropShadow", false);
             button.AddAttribute(86, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => DisableItem(menu.Id))));
             button.AddAttribute(87, "ChildContent", (RenderFragment)(label => label.AddContent(88, "DISABLE")));
             button.CloseComponent();

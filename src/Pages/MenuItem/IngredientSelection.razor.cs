@@ -4,16 +4,19 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
+using Microsoft.AspNetCore.Components.Rendering;
+using System.Linq.Expressions;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Utilities;
-using PelriRa.Shared.Models.MasterProduct;
 using MudBlazor;
 using PelriRa.Shared.DTOs;
 using PelriRa.Shared.DTOs.MenuItemDTO;
 
 namespace PelriRa.Client.Pages.MenuItem
 {
+    using PelriRa.Shared.Models.MasterProduct;
+
     /// <summary>
     /// Builds the ingredient list for a menu item. The product name is picked by autocomplete and
     /// the count typed in, and rows are edited in a dialog or removed.
@@ -245,7 +248,7 @@ namespace PelriRa.Client.Pages.MenuItem
                     {
                         if (MasterProductList != null)
                         {
-                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(__builder3, 10, 11, "Products", 12, 100, 13, new Func<string, System.Threading.Tasks.Task<IEnumerable<string>>>(SearchProduct), 14, Margin.Dense, 15, false, 16, "mt-2", 17, Variant.Outlined, 18, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 19, selectedProductName, 20, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
+                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(__builder3, 10, 11, "Products", 12, 100, 13, new Func<string, System.Threading.CancellationToken, System.Threading.Tasks.Task<IEnumerable<string>>>((value, token) => SearchProduct(value)), 14, Margin.Dense, 15, false, 16, "mt-2", 17, Variant.Outlined, 18, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 19, selectedProductName, 20, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
                         }
                     }
                     ));
@@ -264,7 +267,7 @@ namespace PelriRa.Client.Pages.MenuItem
                         __builder3.AddComponentParameter(41, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
                         __builder3.AddComponentParameter(42, "Class", (object)"add-btn mt-1 ml-2");
                         __builder3.AddComponentParameter(43, "Style", (object)"font-size: 13px!important;");
-                        __builder3.AddComponentParameter(44, "DisableElevation", (object)true);
+                        __builder3.AddComponentParameter(44, "DropShadow", (object)false);
                         __builder3.AddComponentParameter(45, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
                         __builder3.AddAttribute(46, "ChildContent", (RenderFragment)((__builder4) =>
                         {
@@ -365,7 +368,7 @@ namespace PelriRa.Client.Pages.MenuItem
                     {
                         if (MasterProductList != null)
                         {
-                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_3<string>(__builder3, 97, 98, "Products", 99, 100, 100, new Func<string, System.Threading.Tasks.Task<IEnumerable<string>>>(SearchProduct), 101, Margin.Dense, 102, false, 103, "mt-2", 104, Variant.Outlined, 105, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 106, selectedProductName, 107, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
+                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(__builder3, 97, 98, "Products", 99, 100, 100, new Func<string, System.Threading.CancellationToken, System.Threading.Tasks.Task<IEnumerable<string>>>((value, token) => SearchProduct(value)), 101, Margin.Dense, 102, false, 103, "mt-2", 104, Variant.Outlined, 105, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 106, selectedProductName, 107, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
                         }
 
                     }
@@ -379,13 +382,13 @@ namespace PelriRa.Client.Pages.MenuItem
                     {
                         __builder3.OpenElement(113, "div");
                         __builder3.AddAttribute(114, "class", "d-flex align-items-center");
-                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_4<int>(__builder3, 115, 116, "w-100 mt-2", 117, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 118, Adornment.End, 119, "Count", 120, InputType.Number, 121, Variant.Outlined, 122, Margin.Dense, 123, true, 124, IngredientsDTO.Count, 125, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => IngredientsDTO.Count = __value, IngredientsDTO.Count)));
+                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_1<int>(__builder3, 115, 116, "w-100 mt-2", 117, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 118, Adornment.End, 119, "Count", 120, InputType.Number, 121, Variant.Outlined, 122, Margin.Dense, 123, true, 124, IngredientsDTO.Count, 125, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => IngredientsDTO.Count = __value, IngredientsDTO.Count)));
                         __builder3.AddMarkupContent(126, "\n\n                    ");
                         __builder3.OpenComponent<MudBlazor.MudButton>(127);
                         __builder3.AddComponentParameter(128, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
                         __builder3.AddComponentParameter(129, "Class", (object)"add-btn mt-1 ml-2");
                         __builder3.AddComponentParameter(130, "Style", (object)"font-size: 13px!important;");
-                        __builder3.AddComponentParameter(131, "DisableElevation", (object)true);
+                        __builder3.AddComponentParameter(131, "DropShadow", (object)false);
                         __builder3.AddComponentParameter(132, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
                         __builder3.AddAttribute(133, "ChildContent", (RenderFragment)((__builder4) =>
                         {
@@ -403,7 +406,7 @@ namespace PelriRa.Client.Pages.MenuItem
                 __builder.CloseElement();
                 if (IngredientsDTOList.Count > 0)
                 {
-                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_5<IngredientsDTO>(__builder, 135, 136, IngredientsDTOList, 137, "tbl-parent", 138, true, 139, Breakpoint.Sm, 140, Color.Info, 141, 0, 142, ((__builder2) =>
+                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_2<IngredientsDTO>(__builder, 135, 136, IngredientsDTOList, 137, "tbl-parent", 138, true, 139, Breakpoint.Sm, 140, Color.Info, 141, 0, 142, ((__builder2) =>
                     {
                         __builder2.OpenComponent<MudBlazor.MudTh>(143);
                         __builder2.AddComponentParameter(144, "Class", (object)"pl-sm-7");
@@ -472,8 +475,8 @@ namespace PelriRa.Client.Pages.MenuItem
             __builder.OpenComponent<MudBlazor.MudDialog>(175);
             __builder.AddComponentParameter(176, "Class", "no-dialog");
             __builder.AddComponentParameter(177, "Options", (object)RuntimeHelpers.TypeCheck<DialogOptions>(dialogOptionsEditProduct));
-            __builder.AddComponentParameter(178, "IsVisible", (object)RuntimeHelpers.TypeCheck<bool>(visibleEditProduct));
-            __builder.AddComponentParameter(179, "IsVisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => visibleEditProduct = __value, visibleEditProduct))));
+            __builder.AddComponentParameter(178, "Visible", (object)RuntimeHelpers.TypeCheck<bool>(visibleEditProduct));
+            __builder.AddComponentParameter(179, "VisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => visibleEditProduct = __value, visibleEditProduct))));
             __builder.AddAttribute(180, "DialogContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<PelriRa.Client.Components.Dialog.CEditProduct>(181);
@@ -483,6 +486,62 @@ namespace PelriRa.Client.Pages.MenuItem
             }
             ));
             __builder.CloseComponent();
+        }
+    }
+}
+
+namespace __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection
+{
+    /// <summary>
+    /// Opens the generic MudBlazor components of IngredientSelection with their item type; each
+    /// method sets the parameters in the order its call site passes them.
+    /// </summary>
+    internal static class TypeInference
+    {
+        public static void CreateMudAutocomplete_0<T>(RenderTreeBuilder builder, int seq, int seqLabel, string label, int seqMaxItems, int? maxItems, int seqSearchFunc, Func<string, System.Threading.CancellationToken, Task<IEnumerable<T>>> searchFunc, int seqMargin, Margin margin, int seqDense, bool dense, int seqClass, string cssClass, int seqVariant, Variant variant, int seqOpenChanged, EventCallback<bool> openChanged, int seqValue, T value, int seqValueChanged, EventCallback<T> valueChanged)
+        {
+            builder.OpenComponent<MudAutocomplete<T>>(seq);
+            builder.AddComponentParameter(seqLabel, "Label", label);
+            builder.AddComponentParameter(seqMaxItems, "MaxItems", maxItems);
+            builder.AddComponentParameter(seqSearchFunc, "SearchFunc", searchFunc);
+            builder.AddComponentParameter(seqMargin, "Margin", margin);
+            builder.AddComponentParameter(seqDense, "Dense", dense);
+            builder.AddComponentParameter(seqClass, "Class", cssClass);
+            builder.AddComponentParameter(seqVariant, "Variant", variant);
+            builder.AddComponentParameter(seqOpenChanged, "OpenChanged", openChanged);
+            builder.AddComponentParameter(seqValue, "Value", value);
+            builder.AddComponentParameter(seqValueChanged, "ValueChanged", valueChanged);
+            builder.CloseComponent();
+        }
+
+        public static void CreateMudTextField_1<T>(RenderTreeBuilder builder, int seq, int seqClass, string cssClass, int seqFor, Expression<Func<T>> forValue, int seqAdornment, Adornment adornment, int seqLabel, string label, int seqInputType, InputType inputType, int seqVariant, Variant variant, int seqMargin, Margin margin, int seqImmediate, bool immediate, int seqValue, T value, int seqValueChanged, EventCallback<T> valueChanged)
+        {
+            builder.OpenComponent<MudTextField<T>>(seq);
+            builder.AddComponentParameter(seqClass, "Class", cssClass);
+            builder.AddComponentParameter(seqFor, "For", forValue);
+            builder.AddComponentParameter(seqAdornment, "Adornment", adornment);
+            builder.AddComponentParameter(seqLabel, "Label", label);
+            builder.AddComponentParameter(seqInputType, "InputType", inputType);
+            builder.AddComponentParameter(seqVariant, "Variant", variant);
+            builder.AddComponentParameter(seqMargin, "Margin", margin);
+            builder.AddComponentParameter(seqImmediate, "Immediate", immediate);
+            builder.AddComponentParameter(seqValue, "Value", value);
+            builder.AddComponentParameter(seqValueChanged, "ValueChanged", valueChanged);
+            builder.CloseComponent();
+        }
+
+        public static void CreateMudTable_2<T>(RenderTreeBuilder builder, int seq, int seqItems, IEnumerable<T> items, int seqClass, string cssClass, int seqHover, bool hover, int seqBreakpoint, Breakpoint breakpoint, int seqLoadingProgressColor, Color loadingProgressColor, int seqElevation, int elevation, int seqHeaderContent, RenderFragment headerContent, int seqRowTemplate, RenderFragment<T> rowTemplate)
+        {
+            builder.OpenComponent<MudTable<T>>(seq);
+            builder.AddComponentParameter(seqItems, "Items", items);
+            builder.AddComponentParameter(seqClass, "Class", cssClass);
+            builder.AddComponentParameter(seqHover, "Hover", hover);
+            builder.AddComponentParameter(seqBreakpoint, "Breakpoint", breakpoint);
+            builder.AddComponentParameter(seqLoadingProgressColor, "LoadingProgressColor", loadingProgressColor);
+            builder.AddComponentParameter(seqElevation, "Elevation", elevation);
+            builder.AddComponentParameter(seqHeaderContent, "HeaderContent", headerContent);
+            builder.AddComponentParameter(seqRowTemplate, "RowTemplate", rowTemplate);
+            builder.CloseComponent();
         }
     }
 }

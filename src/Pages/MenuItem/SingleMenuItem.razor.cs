@@ -6,8 +6,8 @@ using PelriRa.Client.Services.ClientMenuItemService;
 using PelriRa.Client.Services.ClientBlobStorageService;
 using PelriRa.Client.Utilities;
 using PelriRa.Shared.DTOs;
+using MenuItemDTO = PelriRa.Shared.DTOs.MenuItemDTO;
 using PelriRa.Shared.Enums;
-using PelriRa.Shared.Models.MasterProduct;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -17,6 +17,8 @@ using PelriRa.Client.Services.ClientMasterProductService;
 
 namespace PelriRa.Client.Pages.MenuItem
 {
+    using PelriRa.Shared.Models.MasterProduct;
+
     /// <summary>
     /// The page opens only for users in the POWERUSER role. The int route constraint means a
     /// non-numeric id does not match this page.
