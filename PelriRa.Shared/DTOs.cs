@@ -159,7 +159,6 @@ namespace PelriRa.Shared.DTOs
 {
     public class MenuItemsDTO
     {
-        [System.ComponentModel.DataAnnotations.Required]
         public string ItemName { get; set; }
         public int Size { get; set; }
         public MenuVariant Variant { get; set; }

@@ -15,12 +15,9 @@ namespace PelriRa.Shared.Models.MasterProduct
     public class MasterProduct
     {
         public int Id { get; set; }
-        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
         public string Description { get; set; }
-        [System.ComponentModel.DataAnnotations.Required]
         public string SKU { get; set; }
-        [System.ComponentModel.DataAnnotations.Required]
         public string UOM { get; set; }
         public decimal PkgQnty { get; set; }
         public decimal PkgCost { get; set; }
