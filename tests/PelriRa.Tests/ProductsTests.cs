@@ -1,10 +1,7 @@
 using AngleSharp.Dom;
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
 using MudBlazor;
 using PelriRa.Client.Components.Dashboard;
 using PelriRa.Client.Pages.MasterInventory;
@@ -22,17 +19,9 @@ namespace PelriRa.Tests;
 /// </summary>
 public class ProductsTests : AppTestContext
 {
-    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(10);
-
     private IRenderedComponent<MudPopoverProvider> popovers;
 
     private IRenderedComponent<MudDialogProvider> dialogs;
-
-    /// <summary>
-    /// bUnit's stand-in authorization service throws, and the pages' AuthorizeViews ask it, so the
-    /// program's own one (from AddAuthorizationCore) is put back.
-    /// </summary>
-    public ProductsTests() => Services.Replace(ServiceDescriptor.Singleton<IAuthorizationService, DefaultAuthorizationService>());
 
     private async Task<IRenderedComponent<TPage>> Open<TPage>(Action<ComponentParameterCollectionBuilder<TPage>> parameters = null) where TPage : IComponent
     {
@@ -79,14 +68,14 @@ public class ProductsTests : AppTestContext
         page.FindAll("tbody tr").Single(row => row.TextContent.Contains(text));
 
     private static void Click<T>(IRenderedComponent<T> component, string text) where T : IComponent =>
-        component.WaitForElements("button", Patience).First(button => button.TextContent.Trim() == text).Click();
+        component.WaitForElements("button").First(button => button.TextContent.Trim() == text).Click();
 
     /// <summary>
     /// For what shows outside the page's own renders (the snackbar, the store, the address).
     /// </summary>
-    private static void Until(Func<bool> condition)
+    private void Until(Func<bool> condition)
     {
-        var until = DateTime.Now + Patience;
+        var until = DateTime.Now + DefaultWaitTimeout;
         while (!condition() && DateTime.Now < until) Thread.Sleep(20);
         Assert.True(condition());
     }
@@ -94,7 +83,7 @@ public class ProductsTests : AppTestContext
     private void PickProduct(IRenderedComponent<SingleMenuItem> page, string product)
     {
         Field(page, "Products").Input(product);
-        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), item => item.TextContent.Trim() == product), Patience);
+        popovers.WaitForAssertion(() => Assert.Contains(popovers.FindAll(".mud-list-item"), item => item.TextContent.Trim() == product));
         popovers.FindAll(".mud-list-item").First(item => item.TextContent.Trim() == product).Click();
     }
 
@@ -128,7 +117,7 @@ public class ProductsTests : AppTestContext
         Assert.Equal(("Mango Puree", "MNG-001", "kg", 5m, 450m, true), (product.Name, product.SKU, product.UOM, product.PkgQnty, product.PkgCost, product.IsActive));
 
         var edit = Render<SingleMasterProduct>(builder => builder.Add(page => page.Id, product.Id));
-        edit.WaitForAssertion(() => Assert.Equal("Mango Puree", Field(edit, "Product Name").GetAttribute("value")), Patience);
+        edit.WaitForAssertion(() => Assert.Equal("Mango Puree", Field(edit, "Product Name").GetAttribute("value")));
         Field(edit, "Packaging Cost").Change("480");
         edit.Find("form").Submit();
 
@@ -143,13 +132,13 @@ public class ProductsTests : AppTestContext
         Product("Plastic Cups (16oz)", sku: "CUP-016");
 
         var page = await Open<AllMasterProducts>();
-        page.WaitForAssertion(() => Assert.Equal(10, page.FindAll("tbody tr").Count), Patience);
+        page.WaitForAssertion(() => Assert.Equal(10, page.FindAll("tbody tr").Count));
         Assert.Contains("of 13 entries", page.Markup);
 
         page.FindAll("input")[0].Change("cup");
-        page.WaitForAssertion(() => Assert.Contains("Plastic Cups", Assert.Single(page.FindAll("tbody tr")).TextContent), Patience);
+        page.WaitForAssertion(() => Assert.Contains("Plastic Cups", Assert.Single(page.FindAll("tbody tr")).TextContent));
         page.FindAll("input")[0].Change("syr-1");
-        page.WaitForAssertion(() => Assert.Equal(3, page.FindAll("tbody tr").Count), Patience);
+        page.WaitForAssertion(() => Assert.Equal(3, page.FindAll("tbody tr").Count));
     }
 
     [Fact]
@@ -157,21 +146,21 @@ public class ProductsTests : AppTestContext
     {
         var cups = Product("Plastic Cups (16oz)");
         var page = await Open<AllMasterProducts>();
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
 
         Click(page, "DISABLE");
         Click(dialogs, "Cancel");
-        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")), Patience);
+        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")));
         Assert.True(cups.IsActive);
 
         Click(page, "DISABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Plastic Cups").TextContent), Patience);
+        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Plastic Cups").TextContent));
         Assert.False(cups.IsActive);
 
         Click(page, "ENABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Plastic Cups").TextContent), Patience);
+        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Plastic Cups").TextContent));
         Assert.True(cups.IsActive);
     }
 
@@ -182,7 +171,7 @@ public class ProductsTests : AppTestContext
     {
         var cups = Product("Plastic Cups (16oz)", qty: 300, minimumQty: 100);
         var page = await Open<AllMasterInventory>();
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
         var name = Row(page, "Plastic Cups").QuerySelectorAll("td")[1];
         Assert.DoesNotContain("FF5B5B", name.GetAttribute("style") ?? "");
 
@@ -192,7 +181,7 @@ public class ProductsTests : AppTestContext
         quantity.KeyDown(new KeyboardEventArgs { Key = "Enter" });
 
         Until(() => cups.MasterInventory.Qty == 40);
-        page.WaitForAssertion(() => Assert.Contains("FF5B5B", Row(page, "Plastic Cups").QuerySelectorAll("td")[1].GetAttribute("style")), Patience);
+        page.WaitForAssertion(() => Assert.Contains("FF5B5B", Row(page, "Plastic Cups").QuerySelectorAll("td")[1].GetAttribute("style")));
 
         var prices = Row(page, "Plastic Cups").QuerySelectorAll("input");
         prices[3].Input("3.75");
@@ -205,7 +194,7 @@ public class ProductsTests : AppTestContext
     {
         var cups = Product("Plastic Cups (16oz)", qty: 40, minimumQty: 100);
         var page = await Open<SingleMasterInventory>(page => page.Add(inventory => inventory.Id, cups.Id));
-        page.WaitForAssertion(() => Assert.Equal("40", Field(page, "Quantity").GetAttribute("value")), Patience);
+        page.WaitForAssertion(() => Assert.Equal("40", Field(page, "Quantity").GetAttribute("value")));
 
         Field(page, "Quantity").Input("250");
         Field(page, "WHP").Input("3.25");
@@ -223,13 +212,13 @@ public class ProductsTests : AppTestContext
         Product("Dome Lids (16oz)", qty: 500, minimumQty: 10);
 
         var popup = await Open<LowOnStocks>();
-        popup.WaitForAssertion(() => Assert.Contains("Plastic Cups (16oz)", popup.Markup), Patience);
+        popup.WaitForAssertion(() => Assert.Contains("Plastic Cups (16oz)", popup.Markup));
         Assert.Contains("9 / 10", popup.Markup);
         Assert.DoesNotContain("Mango Puree", popup.Markup);
         Assert.DoesNotContain("Dome Lids", popup.Markup);
 
         var page = Render<AllMasterInventory>();
-        page.WaitForAssertion(() => Assert.Contains("RUNNING LOW ON STOCK", page.Markup), Patience);
+        page.WaitForAssertion(() => Assert.Contains("RUNNING LOW ON STOCK", page.Markup));
         page.Find("div.position-relative").Click();
         Assert.DoesNotContain("RUNNING LOW ON STOCK", page.Markup);
     }
@@ -242,7 +231,7 @@ public class ProductsTests : AppTestContext
         var mango = Product("Mango Puree");
         var cups = Product("Plastic Cups (16oz)");
         var form = await Open<SingleMenuItem>();
-        form.WaitForElement("form", Patience);
+        form.WaitForElement("form");
 
         form.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[] { 137, 80, 78, 71 }, "shake.png", contentType: "image/png"));
         Field(form, "Item Name").Change("Mango Shake");
@@ -252,7 +241,7 @@ public class ProductsTests : AppTestContext
         Field(form, "Description").Change("Fresh mango blended with ice");
         AddIngredient(form, "Mango Puree", 2);
         AddIngredient(form, "Plastic Cups (16oz)", 1);
-        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("tbody tr").Count), Patience);
+        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("tbody tr").Count));
         form.Find("form").Submit();
 
         Until(() => Navigation.Uri == "http://localhost/all-menus");
@@ -269,16 +258,16 @@ public class ProductsTests : AppTestContext
         var cups = Product("Plastic Cups (16oz)");
         var item = MenuItem("Mango Shake", (mango.Id, 2), (cups.Id, 1));
         var form = await Open<SingleMenuItem>(page => page.Add(menu => menu.Id, item.Id));
-        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("tbody tr").Count), Patience);
+        form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("tbody tr").Count));
 
         Field(form, "Price").Change("109");
         Row(form, "Mango Puree").QuerySelectorAll("button")[0].Click();
-        dialogs.WaitForAssertion(() => Assert.Contains("ENTER COUNT", dialogs.Markup), Patience);
+        dialogs.WaitForAssertion(() => Assert.Contains("ENTER COUNT", dialogs.Markup));
         dialogs.Find(".mud-dialog input").Input("4");
         Click(dialogs, "EDIT");
-        dialogs.WaitForAssertion(() => Assert.DoesNotContain("ENTER COUNT", dialogs.Markup), Patience);
+        dialogs.WaitForAssertion(() => Assert.DoesNotContain("ENTER COUNT", dialogs.Markup));
         Row(form, "Plastic Cups").QuerySelectorAll("button")[1].Click();
-        form.WaitForAssertion(() => Assert.Single(form.FindAll("tbody tr")), Patience);
+        form.WaitForAssertion(() => Assert.Single(form.FindAll("tbody tr")));
         form.Find("form").Submit();
 
         Until(() => Navigation.Uri == "http://localhost/all-menus");
@@ -293,18 +282,18 @@ public class ProductsTests : AppTestContext
         var shake = MenuItem("Mango Shake");
         MenuItem("Avocado Shake");
         var page = await Open<AllMenuItems>();
-        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("tbody tr").Count), Patience);
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("tbody tr").Count));
         page.FindAll("input")[0].Change("mango");
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
 
         Click(page, "DISABLE");
         Click(dialogs, "Cancel");
-        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")), Patience);
+        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")));
         Assert.True(shake.IsActive);
 
         Click(page, "DISABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Mango Shake").TextContent), Patience);
+        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Mango Shake").TextContent));
         Assert.False(shake.IsActive);
         Assert.Contains("Item Successfully Disabled", Messages);
     }
@@ -314,7 +303,7 @@ public class ProductsTests : AppTestContext
     {
         Product("Mango Puree");
         var form = await Open<SingleMenuItem>();
-        form.WaitForElement("form", Patience);
+        form.WaitForElement("form");
 
         Click(form, "ADD");
         Assert.Contains("Please select a Product.", Messages);
@@ -338,15 +327,15 @@ public class ProductsTests : AppTestContext
         Product("Plastic Cups (16oz)");
         Product("Dome Lids (16oz)");
         var form = await Open<SingleMenuItem>();
-        form.WaitForElement("form", Patience);
+        form.WaitForElement("form");
         AddIngredient(form, "Mango Puree", 2);
         AddIngredient(form, "Plastic Cups (16oz)", 1);
         AddIngredient(form, "Dome Lids (16oz)", 2);
-        form.WaitForAssertion(() => Assert.Equal(3, form.FindAll("tbody tr").Count), Patience);
+        form.WaitForAssertion(() => Assert.Equal(3, form.FindAll("tbody tr").Count));
 
         Row(form, "Plastic Cups").QuerySelectorAll("button")[1].Click();
 
-        form.WaitForAssertion(() => Assert.Contains("Mango Puree", Assert.Single(form.FindAll("tbody tr")).TextContent), Patience);
+        form.WaitForAssertion(() => Assert.Contains("Mango Puree", Assert.Single(form.FindAll("tbody tr")).TextContent));
         Assert.Contains("Dome Lids (16oz) has been removed.", Messages);
     }
 
@@ -356,10 +345,10 @@ public class ProductsTests : AppTestContext
         var mango = Product("Mango Puree");
         var item = MenuItem("Mango Shake", (mango.Id, 2));
         var form = await Open<SingleMenuItem>(page => page.Add(menu => menu.Id, item.Id));
-        form.WaitForAssertion(() => Assert.Single(form.FindAll("tbody tr")), Patience);
+        form.WaitForAssertion(() => Assert.Single(form.FindAll("tbody tr")));
 
         Row(form, "Mango Puree").QuerySelectorAll("button")[0].Click();
-        dialogs.WaitForAssertion(() => Assert.Contains("ENTER COUNT", dialogs.Markup), Patience);
+        dialogs.WaitForAssertion(() => Assert.Contains("ENTER COUNT", dialogs.Markup));
         dialogs.Find(".mud-dialog input").Input("0");
         Click(dialogs, "EDIT");
 
@@ -372,13 +361,13 @@ public class ProductsTests : AppTestContext
     {
         Product("Mango Puree");
         var form = await Open<SingleMenuItem>();
-        form.WaitForElement("form", Patience);
+        form.WaitForElement("form");
         Field(form, "Item Name").Change("Mango Shake");
         Field(form, "Price").Change("99");
         AddIngredient(form, "Mango Puree", 2);
         form.Find("form").Submit();
 
-        form.WaitForAssertion(() => Assert.Contains("Image is required.", Messages), Patience);
+        form.WaitForAssertion(() => Assert.Contains("Image is required.", Messages));
         Assert.Empty(Store.MenuItems);
         Assert.Equal("http://localhost/", Navigation.Uri);
     }
