@@ -226,7 +226,7 @@ public class ProductsTests : AppTestContext
     // ---------------------------------------------------------------- menu items
 
     [Fact]
-    public async Task A_menu_item_is_made_from_two_products_with_its_image()
+    public async Task A_menu_item_is_made_from_two_products_with_its_image_and_a_count_edited_before_saving()
     {
         var mango = Product("Mango Puree");
         var cups = Product("Plastic Cups (16oz)");
@@ -242,13 +242,17 @@ public class ProductsTests : AppTestContext
         AddIngredient(form, "Mango Puree", 2);
         AddIngredient(form, "Plastic Cups (16oz)", 1);
         form.WaitForAssertion(() => Assert.Equal(2, form.FindAll("tbody tr").Count));
+        Row(form, "Mango Puree").QuerySelectorAll("button")[0].Click();
+        dialogs.WaitForAssertion(() => Assert.Contains("MANGO PUREE", dialogs.Markup.ToUpperInvariant()));
+        dialogs.Find(".mud-dialog input").Input("3");
+        Click(dialogs, "EDIT");
         form.Find("form").Submit();
 
         Until(() => Navigation.Uri == "http://localhost/all-menus");
         var item = Assert.Single(Store.MenuItems);
         Assert.Equal(("Mango Shake", 16, MenuVariant.Premium, 99m, true), (item.ItemName, item.Size, item.Variant, item.Price, item.IsActive));
         Assert.StartsWith("/uploads/", item.ImageUrl);
-        Assert.Equal(new[] { (mango.Id, 2), (cups.Id, 1) }, item.Ingredients.Select(ingredient => (ingredient.MasterProductId, ingredient.Count)));
+        Assert.Equal(new[] { (mango.Id, 3), (cups.Id, 1) }, item.Ingredients.Select(ingredient => (ingredient.MasterProductId, ingredient.Count)));
     }
 
     [Fact]

@@ -144,9 +144,8 @@ namespace PelriRa.Client.Pages.MenuItem
             // Toggles rather than sets, so the dialog state flips even when the row lookup below
             // finds nothing.
             visibleEditProduct = !visibleEditProduct;
-            // Searches MenuItemsDTO.IngredientsDTO even when Id is 0, so on a new item the row is
-            // looked up in the menu item's list, not in IngredientsDTOList shown in the table.
-            var ingredients = MenuItemsDTO.IngredientsDTO.Find(c => c.MasterProductId == id);
+            // Looks the row up in the list the table shows, as RemoveProduct does.
+            var ingredients = IngredientsDTOList.Find(c => c.MasterProductId == id);
             // Same pattern as in RemoveProduct: an id missing from MasterProductList throws here.
             // The lookup runs even when the ingredient row is not found.
             var masterProduct = MasterProductList.FirstOrDefault(product => product.Id == id).Name;
