@@ -6,10 +6,13 @@ using MudBlazor;
 using PelriRa.Client.Components.Dashboard.CardContainer;
 using PelriRa.Client.Components.Dashboard.CardContainer.Poweruser;
 using PelriRa.Client.Components.Navbar;
+using PelriRa.Client.Pages;
 using PelriRa.Client.Pages.Report;
 using PelriRa.Client.Response;
 using PelriRa.Server;
+using PelriRa.Shared.DTOs.NotificationSubscriptionDTO;
 using PelriRa.Shared.Enums;
+using PelriRa.Shared.Models.MasterProduct;
 using PelriRa.Shared.Models.PaymentCycle;
 using PelriRa.Shared.Response;
 
@@ -38,6 +41,12 @@ public class DashboardTests : AppTestContext
         Store.Orders.AddRange(orders ?? []);
         Store.Expenses.Clear();
         Store.Expenses.AddRange(expenses ?? []);
+    }
+
+    private void RunLowOn(string product)
+    {
+        Store.Products.Clear();
+        Store.Products.Add(new MasterProduct { Id = 1, Name = product, MasterInventory = new MasterInventory { Qty = 2, MinimumQty = 10 } });
     }
 
     private IRenderedComponent<ContainerFragment> RenderWithProviders(RenderFragment content) => Render(builder =>
@@ -73,6 +82,46 @@ public class DashboardTests : AppTestContext
         Assert.Contains("Today Expense", todayExpense.TextContent);
         Assert.Contains("25.00 %", todayExpense.QuerySelector(".inc-div").TextContent);
         Assert.Empty(expenses.FindAll("button"));
+    }
+
+    [Fact]
+    public async Task Home_shows_the_power_user_the_cards_a_dismissable_low_stock_alert_and_stores_the_push_subscription()
+    {
+        var now = DateTime.Now;
+        UseData(sales: [Sold(now, "Mango Float", 12, 2, 170, discount: 20)], orders: [Ordered(1, now, ApprovalStatus.Approved)], expenses: [Spent(now, 500)]);
+        RunLowOn("Mango puree");
+        JSInterop.Setup<NotificationSubscriptionDTO>("blazorPushNotifications.requestSubscription")
+            .SetResult(new NotificationSubscriptionDTO { Url = "https://push.example/endpoint", P256dh = "key", Auth = "secret" });
+        await SignInAsPowerUser();
+
+        var cut = RenderWithProviders(builder => { builder.OpenComponent<Home>(0); builder.CloseComponent(); });
+
+        cut.WaitForAssertion(() => Assert.Contains("RUNNING LOW ON STOCK", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Equal(["P 150.00", "P 300.00", "P 500.00"],
+            cut.FindAll(".container-parent").Where((card, index) => index % 4 == 0).Select(card => card.QuerySelector(".mud-typography-subtitle1").TextContent.Trim())));
+        Assert.Contains("DASHBOARD", cut.Markup);
+        Assert.DoesNotContain("Hello,", cut.Markup);
+        var subscription = Assert.Single(Store.NotificationSubscriptions);
+        Assert.Equal(("https://push.example/endpoint", "key", "secret"), (subscription.Url, subscription.P256dh, subscription.Auth));
+        Assert.Equal(Store.FindUser("power@pelrira.test").Id, subscription.UserId);
+
+        cut.Find("div.position-relative").Click();
+        Assert.DoesNotContain("RUNNING LOW ON STOCK", cut.Markup);
+    }
+
+    [Fact]
+    public async Task Home_greets_the_warehouse_admin_with_the_low_stock_alert_but_no_cards_and_sends_no_subscription_without_one()
+    {
+        RunLowOn("Mango puree");
+        await SignInAsWarehouseAdmin();
+
+        var cut = RenderWithProviders(builder => { builder.OpenComponent<Home>(0); builder.CloseComponent(); });
+
+        cut.WaitForAssertion(() => Assert.Contains("Hello, whadmin@pelrira.test", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("RUNNING LOW ON STOCK", cut.Markup));
+        Assert.DoesNotContain("DASHBOARD", cut.Markup);
+        Assert.Empty(cut.FindAll(".container-parent"));
+        Assert.Empty(Store.NotificationSubscriptions);
     }
 
     [Fact]
