@@ -59,7 +59,7 @@ public class DashboardTests : AppTestContext
     });
 
     [Fact]
-    public void The_power_user_sees_each_period_s_sales_invoice_and_expense_figures()
+    public async Task Home_shows_the_power_user_the_cards_a_dismissable_low_stock_alert_and_stores_the_push_subscription()
     {
         var now = DateTime.Now;
         UseData(
@@ -67,28 +67,6 @@ public class DashboardTests : AppTestContext
             orders: [Ordered(1, now, ApprovalStatus.Approved), Ordered(2, now.AddDays(-1), ApprovalStatus.Approved), Ordered(3, now.AddDays(-1), ApprovalStatus.Approved),
                      Ordered(4, now, ApprovalStatus.Pending)],
             expenses: [Spent(now, 500), Spent(now.AddDays(-1), 400), Spent(now, 999, ApprovalStatus.Pending)]);
-
-        var sales = RenderWithProviders(builder => { builder.OpenComponent<SalesContainer>(0); builder.CloseComponent(); });
-        var invoices = Render<InvoiceContainer>();
-        var expenses = Render<ExpenseContainer>();
-
-        sales.WaitForAssertion(() => Assert.Contains("P 150.00", sales.FindAll(".mud-typography-subtitle1")[0].TextContent));
-        invoices.WaitForAssertion(() => Assert.Contains("P 300.00", invoices.FindAll(".mud-typography-subtitle1")[0].TextContent));
-        var todayInvoice = invoices.FindAll(".container-parent")[0];
-        Assert.Contains("Today Invoice", todayInvoice.TextContent);
-        Assert.Contains("50.00 %", todayInvoice.QuerySelector(".dec-div").TextContent);
-        expenses.WaitForAssertion(() => Assert.Contains("P 500.00", expenses.FindAll(".mud-typography-subtitle1")[0].TextContent));
-        var todayExpense = expenses.FindAll(".container-parent")[0];
-        Assert.Contains("Today Expense", todayExpense.TextContent);
-        Assert.Contains("25.00 %", todayExpense.QuerySelector(".inc-div").TextContent);
-        Assert.Empty(expenses.FindAll("button"));
-    }
-
-    [Fact]
-    public async Task Home_shows_the_power_user_the_cards_a_dismissable_low_stock_alert_and_stores_the_push_subscription()
-    {
-        var now = DateTime.Now;
-        UseData(sales: [Sold(now, "Mango Float", 12, 2, 170, discount: 20)], orders: [Ordered(1, now, ApprovalStatus.Approved)], expenses: [Spent(now, 500)]);
         RunLowOn("Mango puree");
         JSInterop.Setup<NotificationSubscriptionDTO>("blazorPushNotifications.requestSubscription")
             .SetResult(new NotificationSubscriptionDTO { Url = "https://push.example/endpoint", P256dh = "key", Auth = "secret" });
@@ -99,6 +77,12 @@ public class DashboardTests : AppTestContext
         cut.WaitForAssertion(() => Assert.Contains("RUNNING LOW ON STOCK", cut.Markup));
         cut.WaitForAssertion(() => Assert.Equal(["P 150.00", "P 300.00", "P 500.00"],
             cut.FindAll(".container-parent").Where((card, index) => index % 4 == 0).Select(card => card.QuerySelector(".mud-typography-subtitle1").TextContent.Trim())));
+        var cards = cut.FindAll(".container-parent");
+        Assert.Contains("Today Invoice", cards[4].TextContent);
+        Assert.Equal("50.00 %", cards[4].QuerySelector(".dec-div").TextContent.Trim());
+        Assert.Contains("Today Expense", cards[8].TextContent);
+        Assert.Equal("25.00 %", cards[8].QuerySelector(".inc-div").TextContent.Trim());
+        Assert.Equal(4, cut.FindAll("button").Count);
         Assert.Contains("DASHBOARD", cut.Markup);
         Assert.DoesNotContain("Hello,", cut.Markup);
         var subscription = Assert.Single(Store.NotificationSubscriptions);
