@@ -205,6 +205,11 @@ namespace PelriRa.Shared.DTOs.PaymentCycleDTO
     }
     public class GetDeliveryDTO
     {
+        public int OrderId { get; set; }
+        public string BranchName { get; set; }
+        public DateTime CreatedAt { get; set; }
+        public DeliveryMethod DeliveryMethod { get; set; }
+        public DeliveryStatus DeliveryStatus { get; set; }
         public DateTime? ETA { get; set; }
         public string DeliveryNotes { get; set; }
         public List<CarouselDTO> Carousels { get; set; } = new();

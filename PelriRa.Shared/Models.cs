@@ -45,17 +45,18 @@ namespace PelriRa.Shared.Models.PaymentCycle
         public DeliveryMethod DeliveryMethod { get; set; }
         public ApprovalStatus OrderApprovalStatus { get; set; }
         public ApprovalStatus InvoiceApprovalStatus { get; set; }
-        public string RejectReason { get; set; }
+        public string OrderRejectReason { get; set; }
         public MasterPayment MasterPayment { get; set; }
     }
     public class MasterPayment
     {
         public int Id { get; set; }
+        public int MasterPOId { get; set; }
         public ApprovalStatus PaymentApproval { get; set; }
         public string PaymentImage { get; set; }
         public decimal ShippingFee { get; set; }
         public string Description { get; set; }
-        public string RejectReason { get; set; }
+        public string PaymentRejectReason { get; set; }
     }
     public class POitem
     {

@@ -32,7 +32,7 @@ namespace PelriRa.Client.Components.ButtonContainer
                 // The mr-2 margin spaces this button from a following action button in the same
                 // row.
                 content.AddComponentParameter(8, "Class", "mr-2 custom-button");
-                content.AddComponentParameter(9, "DisableElevation", true);
+                content.AddComponentParameter(9, "DropShadow", false);
                 content.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
                 content.CloseComponent();
             }));

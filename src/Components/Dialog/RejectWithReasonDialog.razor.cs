@@ -52,11 +52,11 @@ namespace PelriRa.Client.Components.Dialog
                     content.AddComponentParameter(8, "Lines", 5);
                     content.AddComponentParameter(9, "Variant", Variant.Outlined);
                     content.AddComponentParameter(10, "Margin", Margin.Dense);
-                    content.AddComponentParameter(11, "Value", MasterPO.RejectReason);
-                    // The typed text goes into RejectReason on every change, so it stays on the
+                    content.AddComponentParameter(11, "Value", MasterPO.OrderRejectReason);
+                    // The typed text goes into OrderRejectReason on every change, so it stays on the
                     // object even when the user presses Cancel.
                     content.AddComponentParameter(12, "ValueChanged",
-                        EventCallback.Factory.Create<string>(this, value => { MasterPO.RejectReason = value; }));
+                        EventCallback.Factory.Create<string>(this, value => { MasterPO.OrderRejectReason = value; }));
                     content.CloseComponent();
                 }
 
@@ -67,9 +67,9 @@ namespace PelriRa.Client.Components.Dialog
                     content.AddComponentParameter(15, "Lines", 5);
                     content.AddComponentParameter(16, "Variant", Variant.Outlined);
                     content.AddComponentParameter(17, "Margin", Margin.Dense);
-                    content.AddComponentParameter(18, "Value", MasterPayment.RejectReason);
+                    content.AddComponentParameter(18, "Value", MasterPayment.PaymentRejectReason);
                     content.AddComponentParameter(19, "ValueChanged",
-                        EventCallback.Factory.Create<string>(this, value => { MasterPayment.RejectReason = value; }));
+                        EventCallback.Factory.Create<string>(this, value => { MasterPayment.PaymentRejectReason = value; }));
                     content.CloseComponent();
                 }
             }));

@@ -159,7 +159,7 @@ public class SetDeliveryDialog : ComponentBase
             actionsBuilder.AddAttribute(55, "Variant", Variant.Filled);
             actionsBuilder.AddAttribute(56, "Disabled", isLoading);
             actionsBuilder.AddAttribute(57, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleSubmit));
-            actionsBuilder.AddAttribute(58, "DisableElevation", true);
+            actionsBuilder.AddAttribute(58, "DropShadow", false);
             actionsBuilder.AddAttribute(59, "ChildContent", (RenderFragment)(buttonBuilder =>
             {
                 if (!isLoading)

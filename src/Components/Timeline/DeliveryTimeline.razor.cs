@@ -1,4 +1,4 @@
-using PelriRa.Shared.DTOs;
+using PaymentCycleDTO = PelriRa.Shared.DTOs.PaymentCycleDTO;
 using PelriRa.Shared.Enums;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -343,7 +343,7 @@ namespace PelriRa.Client.Components.Timeline
         private static void AddChip(RenderTreeBuilder builder, int sequence, Color color, string text)
         {
             builder.OpenRegion(sequence);
-            builder.OpenComponent<MudChip>(0);
+            builder.OpenComponent<MudChip<string>>(0);
             builder.AddAttribute(1, "Variant", Variant.Text);
             builder.AddAttribute(2, "Size", Size.Small);
             builder.AddAttribute(3, "Color", color);

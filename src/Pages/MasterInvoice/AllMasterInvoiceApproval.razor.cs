@@ -12,6 +12,7 @@ using Microsoft.JSInterop;
 using MudBlazor;
 
 namespace PelriRa.Client.Pages.MasterInvoice;
+using MasterPO = PelriRa.Shared.Models.PaymentCycle.MasterPO;
 
 [Route("/all-invoice-approval")]
 [Authorize(Roles = "POWERUSER")]

@@ -110,17 +110,17 @@ namespace PelriRa.Client.Pages.MasterPayment
 
             // TotalItems and tableLoading are passed on every render. The table reflects new
             // counts only after StateHasChanged or an event-driven render.
-            builder.OpenComponent<Components.Table.TableWithPagination<GetPaymentDTO>>(9);
+            builder.OpenComponent<Components.TableContainer.TableWithPagination<GetPaymentDTO>>(9);
             builder.AddComponentParameter(10, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-            builder.AddComponentParameter(11, "SearchTextValue", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-            builder.AddComponentParameter(12, "PaginatedBtn", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
-            builder.AddComponentParameter(13, "ColSpan", 8);
+            builder.AddComponentParameter(11, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+            builder.AddComponentParameter(12, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+            builder.AddComponentParameter(13, "THCount", 8);
             builder.AddComponentParameter(14, "TotalItems", TotalItems);
-            builder.AddComponentParameter(15, "Loading", tableLoading);
+            builder.AddComponentParameter(15, "tableLoading", tableLoading);
             builder.AddComponentParameter(16, "Title", "PAYMENT");
             builder.AddComponentParameter(17, "Items", MasterPOs);
-            builder.AddComponentParameter(18, "Class", "table");
-            builder.AddComponentParameter(19, "HeaderContent", (RenderFragment)RenderHeader);
+            builder.AddComponentParameter(18, "ID", "table");
+            builder.AddComponentParameter(19, "TableHeader", (RenderFragment)RenderHeader);
             builder.AddComponentParameter(20, "RowTemplate", (RenderFragment<GetPaymentDTO>)RenderRow);
             builder.CloseComponent();
 
@@ -129,8 +129,8 @@ namespace PelriRa.Client.Pages.MasterPayment
             builder.OpenComponent<MudDialog>(21);
             builder.AddComponentParameter(22, "Options", dialogOptions);
             builder.AddComponentParameter(23, "Style", "overflow-y: auto!important;");
-            builder.AddComponentParameter(24, "IsVisible", visible);
-            builder.AddComponentParameter(25, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => visible = value));
+            builder.AddComponentParameter(24, "Visible", visible);
+            builder.AddComponentParameter(25, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => visible = value));
             builder.AddAttribute(26, "DialogContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Components.Dialog.OrderDialog>(0);
@@ -143,8 +143,8 @@ namespace PelriRa.Client.Pages.MasterPayment
             builder.OpenComponent<MudDialog>(27);
             builder.AddComponentParameter(28, "Class", "no-dialog");
             builder.AddComponentParameter(29, "Options", dialogOptionsProof);
-            builder.AddComponentParameter(30, "IsVisible", visibleProof);
-            builder.AddComponentParameter(31, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => visibleProof = value));
+            builder.AddComponentParameter(30, "Visible", visibleProof);
+            builder.AddComponentParameter(31, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => visibleProof = value));
             builder.AddAttribute(32, "DialogContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Components.Dialog.ProofOfPaymentDialog>(0);
@@ -260,7 +260,7 @@ namespace PelriRa.Client.Pages.MasterPayment
         private static void RenderStatusChip(RenderTreeBuilder builder, Color color, string label)
         {
             builder.OpenRegion(100);
-            builder.OpenComponent<MudChip>(0);
+            builder.OpenComponent<MudChip<string>>(0);
             builder.AddComponentParameter(1, "Variant", Variant.Text);
             builder.AddComponentParameter(2, "Size", Size.Small);
             builder.AddComponentParameter(3, "Color", color);
@@ -370,9 +370,9 @@ namespace PelriRa.Client.Pages.MasterPayment
         private async Task RejectPayment(int Id)
         {
             var parameters = new DialogParameters();
-            // The lookup is by payment Id using the order id from the row. If nothing matches,
+            // The lookup is by the payment's order id, the id the row carries. If nothing matches,
             // Payment is null and rejection shows an error only after the user confirms.
-            global::PelriRa.Shared.Models.PaymentCycle.MasterPayment? Payment = ClientMasterPaymentService.MasterPayments.Find(x => x.Id == Id);
+            global::PelriRa.Shared.Models.PaymentCycle.MasterPayment? Payment = ClientMasterPaymentService.MasterPayments.Find(x => x.MasterPOId == Id);
             parameters.Add("ContentText", "Are you sure you want reject this payment?");
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", Color.Error);

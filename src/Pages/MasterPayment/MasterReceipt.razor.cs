@@ -15,6 +15,7 @@ using MudBlazor;
 
 namespace PelriRa.Client.Pages.MasterPayment
 {
+    using MasterPO = PelriRa.Shared.Models.PaymentCycle.MasterPO;
     /// <summary>
     /// The int constraint means only numeric ids reach this page. The same value is used as the
     /// order id, the invoice number shown and the payment id sent on approve or reject.

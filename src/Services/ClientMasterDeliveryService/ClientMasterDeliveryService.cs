@@ -50,7 +50,7 @@ namespace PelriRa.Client.Services.ClientMasterDeliveryService
 
         /// <summary>
         /// The "all" request sets ApprovalStatus to null and leaves DeliveryStatus unset. The other
-        /// three filter on DeliveryStatus Pending, InTransit and Delivered, which map to the
+        /// three filter on DeliveryStatus Pending, InTransit and Arrived, which map to the
         /// prep-shipment, in-transit and arrived counts.
         /// </summary>
         public async Task<PaginatedCountsResponse> GetApprovalStatusCounts(GetPaginatedDTO request)
@@ -58,7 +58,7 @@ namespace PelriRa.Client.Services.ClientMasterDeliveryService
             var allRequest = new GetPaginatedDTO { Take = request.Take, Skip = request.Skip, Status = request.Status, ApprovalStatus = null };
             var prepShipmentRequest = new GetPaginatedDTO { Take = request.Take, Skip = request.Skip, Status = request.Status, DeliveryStatus = Shared.Enums.DeliveryStatus.Pending  };
             var inTransitRequest = new GetPaginatedDTO { Take = request.Take, Skip = request.Skip, Status = request.Status, DeliveryStatus = Shared.Enums.DeliveryStatus.InTransit };
-            var arrivedRequest = new GetPaginatedDTO { Take = request.Take, Skip = request.Skip, Status = request.Status, DeliveryStatus = Shared.Enums.DeliveryStatus.Delivered };
+            var arrivedRequest = new GetPaginatedDTO { Take = request.Take, Skip = request.Skip, Status = request.Status, DeliveryStatus = Shared.Enums.DeliveryStatus.Arrived };
 
             // Fetch counts for all statuses
             var allCount = (await GetAllDeliveryPaginated(allRequest)).Count;

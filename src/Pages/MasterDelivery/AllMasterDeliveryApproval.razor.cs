@@ -1,0 +1,199 @@
+using PelriRa.Client.Components.Dialog;
+using PelriRa.Client.Response;
+using PelriRa.Client.Services.ClientMasterDeliveryService;
+using PelriRa.Shared.DTOs.PaymentCycleDTO;
+using PelriRa.Shared.Enums;
+using PelriRa.Shared.Response;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using MudBlazor;
+
+namespace PelriRa.Client.Pages.MasterDelivery
+{
+    [Authorize(Roles = "POWERUSER")]
+    [Route("/all-delivery-approval")]
+    public partial class AllMasterDeliveryApproval
+    {
+        private int poId;
+        private bool visible;
+
+        private int TotalItems { get; set; }
+
+        protected override async Task OnInitializedAsync()
+        {
+            int screenWidth = await JavaScript.InvokeAsync<int>("screenResolution.getWidth"); //this will return the width of the screen
+
+            // Narrow screens (600px or less) get a full-screen dialog, wider ones a wide dialog
+            // centred at the top.
+            if (screenWidth <= 600)
+            {
+                dialogOptions = new DialogOptions() { FullScreen = true, CloseButton = true };
+            }
+            else
+            {
+                dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, Position = DialogPosition.TopCenter, CloseButton = true };
+            }
+            loadingProgress = true;
+            tableLoading = true;
+
+            // The list opens on the orders whose payment is approved and that wait for shipment.
+            Paginated.DeliveryStatus = SelectedStatus;
+            StatusCounts = await ClientMasterDeliveryService.GetApprovalStatusCounts(Paginated);
+
+            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            // Count is the total matching rows for the pager, not the size of this page.
+            TotalItems = deliveryPaginated.Count;
+            MasterDeliveries = deliveryPaginated.ResponseData;
+
+            // Runs after the first page is assigned so the script sees the populated table.
+            await JavaScript.InvokeVoidAsync("TablePaginate");
+
+            loadingProgress = false;
+            tableLoading = false;
+        }
+
+        private void ShowOrder(int id)
+        {
+            // Toggles rather than opens, so clicking View while the dialog is visible hides it.
+            visible = !visible;
+            poId = id;
+        }
+
+        private async Task SetDelivery(int Id)
+        {
+            var parameters = new DialogParameters();
+            parameters.Add("Id", Id);
+            parameters.Add("ButtonText", "SUBMIT");
+            parameters.Add("Color", global::MudBlazor.Color.Success);
+            var options = new DialogOptions() { MaxWidth = MaxWidth.Small, FullWidth = true, Position = DialogPosition.TopCenter, CloseButton = true };
+            var dialog = DialogService.Show<SetDeliveryDialog>("Set Delivery", parameters, options);
+
+            // The dialog closes itself with Cancel after a delivery is set as well as when the
+            // user leaves it, so the list and counts are reloaded either way.
+            await dialog.Result;
+
+            tableLoading = true;
+            StatusCounts = await ClientMasterDeliveryService.GetApprovalStatusCounts(Paginated);
+            // Pushes the orders still waiting for shipment to whoever shares the counter, such as
+            // the navbar badge; skipped when nobody has subscribed.
+            ValueCallBackContainer.DeliveryCallBack?.Invoke(StatusCounts.PrepShipmentCount.ToString());
+
+            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            TotalItems = deliveryPaginated.Count;
+            MasterDeliveries = deliveryPaginated.ResponseData;
+            tableLoading = false;
+            StateHasChanged();
+        }
+
+        /// <summary>
+        /// A null status lists every paid order whatever its delivery state. Skip and Take are
+        /// kept.
+        /// </summary>
+        private async Task ChangeSelectedStatus(DeliveryStatus? status)
+        {
+            tableLoading = true;
+            SelectedStatus = status;
+            Paginated.DeliveryStatus = status;
+
+            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            TotalItems = deliveryPaginated.Count;
+            MasterDeliveries = deliveryPaginated.ResponseData;
+            tableLoading = false;
+            StateHasChanged();
+        }
+
+        //SEARCH and PAGINATE STARTS HERE
+        private async void HandleRowsPerPageChangedInRazor(TableStates state)
+        {
+            tableLoading = true;
+            RowsPerPage = state.PageSize;
+            // Skip is a zero-based page index times page size, e.g. page 2 with 10 rows gives Skip
+            // 20, Take 10.
+            Paginated.Skip = state.Page * state.PageSize;
+            Paginated.Take = state.PageSize;
+
+            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            TotalItems = deliveryPaginated.Count;
+            MasterDeliveries = deliveryPaginated.ResponseData;
+            tableLoading = false;
+            StateHasChanged();
+        }
+
+        private async void HandleSearchTextValue(string textValue)
+        {
+            if (!string.IsNullOrWhiteSpace(textValue))
+            {
+                tableLoading = true;
+                // The search looks through every paid order, whatever status is selected.
+                Paginated.SearchValue = textValue;
+                var deliveryPaginated = await ClientMasterDeliveryService.SearchDelivery(Paginated);
+                TotalItems = deliveryPaginated.Count;
+                MasterDeliveries = deliveryPaginated.ResponseData;
+
+                tableLoading = false;
+                StateHasChanged();
+            }
+            else
+            {
+                tableLoading = true;
+                // Clearing the search resets to the first page with the current rows per page.
+                Paginated.Skip = 0;
+                Paginated.Take = RowsPerPage;
+                var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+                TotalItems = deliveryPaginated.Count;
+                MasterDeliveries = deliveryPaginated.ResponseData;
+                tableLoading = false;
+                StateHasChanged();
+            }
+        }
+
+        private async void HandlePaginatedBtn(TableStates state)
+        {
+            tableLoading = true;
+            Paginated.Skip = state.Page * state.PageSize;
+            Paginated.Take = state.PageSize;
+
+            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            TotalItems = deliveryPaginated.Count;
+            MasterDeliveries = deliveryPaginated.ResponseData;
+
+            tableLoading = false;
+            StateHasChanged();
+        }
+        //SEARCH and PAGINATE ENDS HERE
+
+        [CascadingParameter]
+        private ValueCallBackContainer<string> ValueCallBackContainer { get; set; } = new();
+
+        [Inject]
+        IJSRuntime JavaScript { get; set; } = default!;
+
+        [Inject]
+        private IDialogService DialogService { get; set; } = default!;
+
+        [Inject]
+        private IClientMasterDeliveryService ClientMasterDeliveryService { get; set; } = default!;
+
+        private int RowsPerPage { get; set; } = 10;
+
+        private GetPaginatedDTO Paginated = new GetPaginatedDTO();
+        private List<GetDeliveryDTO> MasterDeliveries = new List<GetDeliveryDTO>();
+        private PaginatedCountsResponse StatusCounts = new PaginatedCountsResponse();
+        private DeliveryStatus? SelectedStatus = DeliveryStatus.Pending;
+
+        private bool loadingProgress = true;
+        private bool tableLoading = true;
+
+        //dialog options
+        DialogOptions dialogOptions = new();
+
+        //breadcrumbs
+        List<BreadcrumbItem> _items = new List<BreadcrumbItem>
+    {
+
+        new BreadcrumbItem("Delivery", "#", disabled: true),
+        new BreadcrumbItem("For Approval", href: "/all-delivery-approval")
+    };
+    }
+}
