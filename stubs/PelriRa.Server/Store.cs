@@ -79,6 +79,10 @@ public class Order : MasterPO
     public List<string> DeliveryImages { get; set; } = new();
     public DateTime PaymentLastUpdate { get; set; }
     public DateTime DeliveryLastUpdate { get; set; }
+    public string DeliveryAddress { get; set; } = "";
+    public string InvoiceRejectReason { get; set; } = "";
+    public OrderReceiveStatus OrderReceiveStatus { get; set; }
+    public string Comments { get; set; } = "";
 }
 
 public class OrderLine
