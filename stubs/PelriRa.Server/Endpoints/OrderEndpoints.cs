@@ -81,7 +81,7 @@ public static class OrderEndpoints
                 order.OrderApprovalStatus = ApprovalStatus.Approved;
                 // The invoice opens, and the payment waits for the branch's proof.
                 order.InvoiceApprovalStatus = ApprovalStatus.Pending;
-                order.MasterPayment ??= new MasterPayment { Id = order.Id, MasterPOId = order.Id, PaymentApproval = ApprovalStatus.NotPaid, PaymentImage = "", Description = "" };
+                order.MasterPayment ??= new MasterPayment { Id = Store.NextId(store.Orders.Where(other => other.MasterPayment != null), other => other.MasterPayment.Id), MasterPOId = order.Id, PaymentApproval = ApprovalStatus.NotPaid, PaymentImage = "", Description = "" };
                 return order.Id;
             }
         });
