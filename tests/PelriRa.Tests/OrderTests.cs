@@ -96,6 +96,7 @@ public class OrderTests : AppTestContext
         page.FindComponent<ViewButton>().Find("button").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("PURCHASE ORDER # 3", dialogs.Markup));
         dialogs.WaitForAssertion(() => Assert.Contains("ORDER IS WAITING FOR APPROVAL.", dialogs.Markup));
+        Assert.Contains("Order Placed", dialogs.Markup);
         Assert.Contains("Mae Dela Cruz", dialogs.Markup);
         Assert.Contains("Mango Puree 1kg", dialogs.Markup);
         Assert.Contains("P 2,436.00", dialogs.Markup);
