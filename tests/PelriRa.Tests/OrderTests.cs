@@ -236,7 +236,7 @@ public class OrderTests : AppTestContext
         page.WaitForAssertion(() => Assert.Contains("Invoice # 7", page.Markup));
         Assert.Contains("PelriRa Makati", page.Markup);
         Assert.Contains("Carla", page.Markup);
-        Assert.Equal("/uploads/proof-order-7.png", page.Find("img[src*=proof]").GetAttribute("src"));
+        page.WaitForAssertion(() => Assert.Equal("/uploads/proof-order-7.png", page.Find("img[src*=proof]").GetAttribute("src")));
         Assert.Equal(150m, page.FindComponent<MudTextField<decimal>>().Instance.Value);
 
         page.FindComponent<ApproveButton>().Find("button").Click();
