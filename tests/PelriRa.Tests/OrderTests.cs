@@ -25,8 +25,6 @@ public class OrderTests : AppTestContext
 
     public OrderTests()
     {
-        // The machine the tests share is slow; a page's first answers can take seconds.
-        DefaultWaitTimeout = TimeSpan.FromSeconds(20);
         Render<MudPopoverProvider>();
         dialogs = Render<MudDialogProvider>();
     }
