@@ -1,8 +1,10 @@
 using AngleSharp.Dom;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
+using PelriRa.Client.Pages.MasterDelivery;
 using PelriRa.Client.Pages.MasterInvoice;
 using PelriRa.Client.Pages.MasterPayment;
 using PelriRa.Client.Pages.MasterPO;
@@ -16,6 +18,8 @@ namespace PelriRa.Tests;
 /// </summary>
 public class OrderTests : AppTestContext
 {
+    private static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+
     private readonly IRenderedComponent<MudDialogProvider> dialogs;
 
     /// <summary>
@@ -253,5 +257,67 @@ public class OrderTests : AppTestContext
 
         Assert.Equal(buttons, page.FindComponents<ApproveButton>().Any());
         Assert.Equal(buttons, page.FindComponents<RejectButton>().Any());
+    }
+
+    /// <summary>
+    /// Opens the delivery dialog of the given row and fills it in; the confirm dialog follows.
+    /// </summary>
+    private async Task SetDelivery(IRenderedComponent<AllMasterDeliveryApproval> page, int row, DateTime eta, string notes)
+    {
+        page.FindComponents<UpdateButton>()[row].Find("button").Click();
+        dialogs.WaitForAssertion(() => Assert.Contains("DELIVERY DETAILS", dialogs.Markup));
+        var picker = dialogs.FindComponent<MudDatePicker>();
+        await dialogs.InvokeAsync(() => picker.Instance.DateChanged.InvokeAsync(eta));
+        dialogs.Find("textarea").Change(notes);
+        dialogs.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "parcel.png", contentType: "image/png"));
+        Button(dialogs, "SUBMIT").Click();
+        Confirm();
+    }
+
+    [Fact]
+    public async Task The_power_user_ships_a_paid_order_with_its_ETA_notes_and_photo_and_its_stock_goes_out()
+    {
+        var page = RenderPage<AllMasterDeliveryApproval>();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "9", "10" }, FirstCells(page)));
+        Assert.Equal(new[] { "ALL : 4", "PREP SHIPMENT : 2", "IN TRANSIT : 1", "ARRIVED : 1" }, page.FindComponents<MudChip<string>>().Take(4).Select(chip => chip.Find(".mud-chip-content").TextContent.Trim()));
+
+        await SetDelivery(page, 0, new DateTime(2026, 12, 24), "Call the branch before noon");
+
+        page.WaitForAssertion(() => Assert.Equal(new[] { "10" }, FirstCells(page)));
+        Assert.Contains("Delivery Updated Successfully.", Messages);
+        Assert.Equal(new[] { "Delivery 1" }, badges);
+        var order = Store.FindOrder(9);
+        Assert.Equal((DeliveryStatus.InTransit, new DateTime(2026, 12, 24), "Call the branch before noon"), (order.DeliveryStatus, order.ETA, order.DeliveryNotes));
+        Assert.StartsWith("/uploads/", Assert.Single(order.DeliveryImages));
+        Assert.Equal((280, 77), (Store.FindProduct(2).MasterInventory.Qty, Store.FindProduct(4).MasterInventory.Qty));
+    }
+
+    [Fact]
+    public async Task An_order_with_a_product_short_of_stock_is_not_shipped_and_the_product_is_named()
+    {
+        var page = RenderPage<AllMasterDeliveryApproval>();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "9", "10" }, FirstCells(page)));
+
+        await SetDelivery(page, 1, new DateTime(2026, 12, 24), "Fiesta stock");
+
+        dialogs.WaitForAssertion(() => Assert.Contains("Buko Juice Concentrate 1L is out of stock.", Messages));
+        Assert.Contains("DELIVERY DETAILS", dialogs.Markup);
+        Assert.Equal(DeliveryStatus.Pending, Store.FindOrder(10).DeliveryStatus);
+        Assert.Equal((3, 200), (Store.FindProduct(5).MasterInventory.Qty, Store.FindProduct(3).MasterInventory.Qty));
+    }
+
+    [Theory]
+    [InlineData("IN TRANSIT : 1", "11", true)]
+    [InlineData("ARRIVED : 1", "12", false)]
+    public void The_delivery_list_offers_to_set_the_delivery_until_the_order_has_arrived(string count, string order, bool button)
+    {
+        var page = RenderPage<AllMasterDeliveryApproval>();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "9", "10" }, FirstCells(page)));
+
+        page.FindComponents<MudChip<string>>().Single(chip => chip.Markup.Contains(count)).Find("div.mud-chip").Click();
+
+        page.WaitForAssertion(() => Assert.Equal(new[] { order }, FirstCells(page)));
+        Assert.Single(page.FindComponents<ViewButton>());
+        Assert.Equal(button, page.FindComponents<UpdateButton>().Any());
     }
 }
