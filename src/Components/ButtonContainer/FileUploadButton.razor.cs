@@ -41,7 +41,7 @@ public class FileUploadButton : ComponentBase
         builder.AddComponentParameter(4, "Class", "flex-1");
         builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
         builder.AddComponentParameter(6, "InputStyle", "opacity:0");
-        builder.AddAttribute(7, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IReadOnlyList<IBrowserFile>>>)(btnContext => paper =>
+        builder.AddAttribute(7, "ActivatorContent", (RenderFragment)(paper =>
         {
             paper.OpenComponent<MudPaper>(8);
             paper.AddComponentParameter(9, "Outlined", true);
@@ -70,7 +70,7 @@ public class FileUploadButton : ComponentBase
                 // converted, because imgName is set only then.
                 if (imgName != "")
                 {
-                    content.OpenComponent<MudChip>(25);
+                    content.OpenComponent<MudChip<string>>(25);
                     content.AddComponentParameter(26, "Color", Color.Dark);
                     content.AddComponentParameter(27, "Class", "mt-3 py-7");
                     content.AddAttribute(28, "ChildContent", (RenderFragment)(chip =>

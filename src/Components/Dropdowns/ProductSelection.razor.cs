@@ -73,7 +73,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 builder.AddAttribute(10, "Variant", Variant.Outlined);
                 // The chosen name is only turned into an id when the popup opens or closes, not on
                 // every keystroke. The id shown to AddProduct is whatever this last resolved.
-                builder.AddAttribute(11, "IsOpenChanged", EventCallback.Factory.Create<bool>(this, GetProductId));
+                builder.AddAttribute(11, "OpenChanged", EventCallback.Factory.Create<bool>(this, GetProductId));
                 builder.AddAttribute(12, "Value", selectedProductName);
                 builder.AddAttribute(13, "ValueChanged", EventCallback.Factory.Create<string>(this, value => selectedProductName = value));
                 builder.CloseComponent();
@@ -100,7 +100,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 builder.OpenComponent<MudButton>(26);
                 builder.AddAttribute(27, "Variant", Variant.Filled);
                 builder.AddAttribute(28, "Class", "add-btn ml-2");
-                builder.AddAttribute(29, "DisableElevation", true);
+                builder.AddAttribute(29, "DropShadow", false);
                 builder.AddAttribute(30, "OnClick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, AddProduct));
                 builder.AddAttribute(31, "ChildContent", (RenderFragment)(content => content.AddContent(32, "ADD")));
                 builder.CloseComponent();
@@ -110,7 +110,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 builder.OpenComponent<MudButton>(33);
                 builder.AddAttribute(34, "Variant", Variant.Filled);
                 builder.AddAttribute(35, "Class", "update-btn ml-2");
-                builder.AddAttribute(36, "DisableElevation", true);
+                builder.AddAttribute(36, "DropShadow", false);
                 // The EDIT button shares AddProduct. Its edit branch only leaves edit mode,
                 // because the quantity change has already been written into the row.
                 builder.AddAttribute(37, "OnClick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, AddProduct));

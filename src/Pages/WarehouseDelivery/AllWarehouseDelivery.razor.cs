@@ -88,18 +88,17 @@ public class AllWarehouseDelivery : ComponentBase
         builder.AddComponentParameter(12, "button_name", "Add Delivery");
         builder.CloseComponent();
 
-        builder.OpenComponent<CreateTableWithPagination<WarehouseDelivery>>(13);
-        builder.AddComponentParameter(14, "OnRowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-        builder.AddComponentParameter(15, "OnSearchTextValue", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-        builder.AddComponentParameter(16, "OnPaginatedBtn", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+        builder.OpenComponent<TableWithPagination<WarehouseDelivery>>(13);
+        builder.AddComponentParameter(14, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+        builder.AddComponentParameter(15, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+        builder.AddComponentParameter(16, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
         // Six columns are declared although the header and row templates each define four cells.
-        builder.AddComponentParameter(17, "ColumnCount", 6);
+        builder.AddComponentParameter(17, "THCount", 6);
         builder.AddComponentParameter(18, "TotalItems", TotalItems);
-        builder.AddComponentParameter(19, "Loading", tableLoading);
+        builder.AddComponentParameter(19, "tableLoading", tableLoading);
         builder.AddComponentParameter(20, "Title", "WAREHOUSE");
         builder.AddComponentParameter(21, "Items", this.WarehouseDelivery);
-        builder.AddComponentParameter(22, "TableClass", "table");
-        builder.AddComponentParameter(23, "HeaderContent", (RenderFragment)(header =>
+        builder.AddComponentParameter(23, "TableHeader", (RenderFragment)(header =>
         {
             header.AddMarkupContent(24, "<th class=\"text-center\">No.</th>");
             header.AddMarkupContent(25, "<th class=\"text-center\">Person In Charge</th>");
@@ -138,10 +137,10 @@ public class AllWarehouseDelivery : ComponentBase
 
         builder.OpenComponent<MudDialog>(44);
         builder.AddComponentParameter(45, "Options", dialogOptions);
-        builder.AddComponentParameter(46, "IsVisible", visible);
+        builder.AddComponentParameter(46, "Visible", visible);
         // Keeps visible in step when the dialog closes itself, for example through its close
         // button, so the next toggle opens it again.
-        builder.AddComponentParameter(47, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => visible = value));
+        builder.AddComponentParameter(47, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => visible = value));
         builder.AddAttribute(48, "DialogContent", (RenderFragment)(dialog =>
         {
             dialog.OpenComponent<ViewWarehouseDelivery>(49);

@@ -3,7 +3,6 @@ using PelriRa.Client.Services.ClientMasterProductService;
 using PelriRa.Client.Services.ClientWarehouseService;
 using PelriRa.Client.Utilities;
 using PelriRa.Shared.DTOs.WarehouseDTO;
-using PelriRa.Shared.Models.MasterProduct;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -11,6 +10,8 @@ using MudBlazor;
 
 namespace PelriRa.Client.Pages.WarehouseDelivery
 {
+    using PelriRa.Shared.Models.MasterProduct;
+
     [Authorize(Roles = "POWERUSER, WAREHOUSE_ADMIN")]
     [Route("/single-ware-delivery")]
     [Route("/single-ware-delivery/{id:int}")]

@@ -1,5 +1,6 @@
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Progress;
+using PelriRa.Client.Components.TableContainer;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientWarehouseService;
 using PelriRa.Shared.DTOs.WarehouseDTO;
@@ -163,30 +164,29 @@ namespace PelriRa . Client . Pages . WarehouseRFM
                 row.CloseElement();
             };
 
-            builder.OpenComponent<CreateTableWithPagination<GetRFMDTO>>(15);
-            builder.AddComponentParameter(16, "OnRowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-            builder.AddComponentParameter(17, "OnSearchTextChanged", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-            builder.AddComponentParameter(18, "OnPaginate", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
-            builder.AddComponentParameter(19, "ColSpan", 6);
+            builder.OpenComponent<TableWithPagination<GetRFMDTO>>(15);
+            builder.AddComponentParameter(16, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+            builder.AddComponentParameter(17, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+            builder.AddComponentParameter(18, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+            builder.AddComponentParameter(19, "THCount", 6);
             builder.AddComponentParameter(20, "TotalItems", TotalItems);
-            builder.AddComponentParameter(21, "Loading", tableLoading);
+            builder.AddComponentParameter(21, "tableLoading", tableLoading);
             builder.AddComponentParameter(22, "Title", "WAREHOUSE");
             builder.AddComponentParameter(23, "Items", RFMs);
-            builder.AddComponentParameter(24, "Class", "table");
-            builder.AddComponentParameter(25, "HeaderContent", headerContent);
+            builder.AddComponentParameter(25, "TableHeader", headerContent);
             // Sequence 31 is placed after 25 because the header and row fragments use the 26–30
             // and 32+ ranges between them.
-            builder.AddComponentParameter(31, "RowContent", rowContent);
+            builder.AddComponentParameter(31, "RowTemplate", rowContent);
             builder.CloseComponent();
 
             builder.CloseElement();
 
             builder.OpenComponent<MudDialog>(70);
             builder.AddComponentParameter(71, "Options", dialogOptions);
-            // IsVisibleChanged writes the dialog's own close action back into visible. Without it,
+            // VisibleChanged writes the dialog's own close action back into visible. Without it,
             // the next ShowRFM toggle would start from a stale value.
-            builder.AddComponentParameter(72, "IsVisible", visible);
-            builder.AddComponentParameter(73, "IsVisibleChanged", EventCallback.Factory.Create<bool>(this, value => visible = value));
+            builder.AddComponentParameter(72, "Visible", visible);
+            builder.AddComponentParameter(73, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => visible = value));
             builder.AddComponentParameter(74, "DialogContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<ViewRFM>(75);
@@ -226,7 +226,7 @@ namespace PelriRa . Client . Pages . WarehouseRFM
 
         private void ShowRFM(int id)
         {
-            // This toggles visible rather than setting it to true. It relies on IsVisibleChanged
+            // This toggles visible rather than setting it to true. It relies on VisibleChanged
             // to have reset it to false when the dialog closed.
             visible = !visible;
             RFMID = id;
@@ -274,7 +274,7 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             {
                 tableLoading = true;
 
-                var response = await ClientWarehouseService.SearchRFM(textValue);
+                var response = await ClientWarehouseService.SearchRFM(textValue, null);
 
                 // TotalItems takes the search response's count, so the pager reflects the filtered
                 // result and not the full list.

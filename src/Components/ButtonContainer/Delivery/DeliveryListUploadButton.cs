@@ -51,8 +51,8 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 __builder.AddComponentParameter(5, "Class", "flex-1");
                 __builder.AddComponentParameter(6, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
                 __builder.AddComponentParameter(7, "InputStyle", "opacity:0");
-                __builder.AddComponentParameter(8, "ButtonTemplate",
-                    (RenderFragment<FileUploadButtonTemplateContext<IReadOnlyList<IBrowserFile>>>)(context => BuildButtonTemplate));
+                __builder.AddComponentParameter(8, "ActivatorContent",
+                    (RenderFragment)BuildButtonTemplate);
                 // Keying each input by its index lets the renderer keep existing inputs in place
                 // when a new one is appended.
                 __builder.SetKey(i);
@@ -88,7 +88,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 // so far, not just the latest batch.
                 foreach (var d in displayFileNames)
                 {
-                    content.OpenComponent<MudChip>(17);
+                    content.OpenComponent<MudChip<string>>(17);
                     content.AddComponentParameter(18, "Color", Color.Dark);
                     content.AddComponentParameter(19, "Text", d);
                     content.CloseComponent();

@@ -76,8 +76,8 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             __builder.AddComponentParameter(4, "Class", "flex-1");
             __builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
             __builder.AddComponentParameter(6, "InputStyle", "opacity:0");
-            __builder.AddComponentParameter(7, "ButtonTemplate",
-                (RenderFragment<FileUploadButtonTemplateContext<IReadOnlyList<IBrowserFile>>>)(context => BuildButtonTemplate));
+            __builder.AddComponentParameter(7, "ActivatorContent",
+                (RenderFragment)BuildButtonTemplate);
             __builder.CloseComponent();
         }
 
@@ -108,7 +108,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 // The name chip is shown only after an image has passed checking and conversion.
                 if (imgName != "")
                 {
-                    content.OpenComponent<MudChip>(17);
+                    content.OpenComponent<MudChip<string>>(17);
                     content.AddComponentParameter(18, "Color", Color.Dark);
                     content.AddComponentParameter(19, "Class", "mt-3 py-7");
                     content.AddComponentParameter(20, "ChildContent", (RenderFragment)(chip =>

@@ -45,9 +45,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             // z-10) while invisible, so a click anywhere on the box opens the file picker.
             builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
             builder.AddComponentParameter(6, "InputStyle", "opacity:0");
-            // The template context is ignored; the area renders the same whatever the upload
-            // state.
-            builder.AddAttribute(7, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IBrowserFile>>)(btnContext => RenderUploadArea));
+            builder.AddAttribute(7, "ActivatorContent", (RenderFragment)RenderUploadArea);
             builder.CloseComponent();
         }
 
@@ -94,7 +92,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 builder.AddComponentParameter(33, "Class", "mt-3 text-center");
                 builder.CloseComponent();
                 builder.AddMarkupContent(34, "\n                    ");
-                builder.OpenComponent<MudChip>(35);
+                builder.OpenComponent<MudChip<string>>(35);
                 builder.AddComponentParameter(36, "Color", Color.Dark);
                 builder.AddComponentParameter(37, "Text", displayFileNames);
                 builder.CloseComponent();
