@@ -230,9 +230,9 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             // including null or "farm", falls through to "W". Example: Location "Farm", BatchName
             // "B12", created 2024-03-07 09:05 gives "F -B12-030724-95".
             var prefix = rfm.Location == "Farm" ? "F" : "W";
-            // The "H" and "M" specifiers are not zero-padded, so hours and minutes both vary in
+            // The "H" and "m" specifiers are not zero-padded, so hours and minutes both vary in
             // width. 09:05 renders as "95" and 19:45 as "1945", so the time part can be ambiguous.
-            return $"{prefix} -{rfm.BatchName}-{rfm.DateCreated.ToString("MMddyy-HM")}";
+            return $"{prefix} -{rfm.BatchName}-{rfm.DateCreated.ToString("MMddyy-Hm")}";
         }
 
         private static void RenderSectionTitle(RenderTreeBuilder builder, int sequence, string marginBottom, string iconMarginBottom, string iconSrc, string title)

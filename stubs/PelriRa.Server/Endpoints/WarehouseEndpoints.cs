@@ -59,13 +59,13 @@ public static class WarehouseEndpoints
             return rfm == null ? Results.NotFound() : Results.Ok(rfm);
         });
 
-        app.MapGet("api/warehouse/all-rfms-paginated", (int? take, int? skip, bool? status, Store store) =>
+        app.MapGet("api/warehouse/all-rfms-paginated", (int? take, int? skip, string status, Store store) =>
             Results.Ok(Page(FilterRfms(store.Rfms, status), take, skip)));
 
         app.MapGet("api/warehouse/search-rfm", (string search, string status, Store store) =>
         {
             var text = search ?? "";
-            var matches = FilterRfms(store.Rfms, bool.TryParse(status, out var done) ? done : null)
+            var matches = FilterRfms(store.Rfms, status)
                 .Where(rfm => rfm.Id.ToString() == text.Trim()
                     || Contains(rfm.BatchName, text) || Contains(rfm.PersonInCharge, text)
                     || Contains(rfm.Location, text) || Contains(rfm.Description, text))
@@ -140,11 +140,11 @@ public static class WarehouseEndpoints
         (urls ?? new()).Select(url => new RFMImageDTO { ImageURL = url }).ToList();
 
     /// <summary>
-    /// Status true keeps the batches that have their peeled photos, false those still waiting;
-    /// newest first.
+    /// Status "true" keeps the batches that have their peeled photos, "false" those still waiting,
+    /// anything else all of them; newest first.
     /// </summary>
-    private static IEnumerable<GetRFMDTO> FilterRfms(IEnumerable<GetRFMDTO> rfms, bool? status) =>
-        rfms.Where(rfm => status == null || (rfm.ImagePeeleds.Count > 0) == status).OrderByDescending(rfm => rfm.DateCreated);
+    private static IEnumerable<GetRFMDTO> FilterRfms(IEnumerable<GetRFMDTO> rfms, string status) =>
+        rfms.Where(rfm => !bool.TryParse(status, out var peeled) || (rfm.ImagePeeleds.Count > 0) == peeled).OrderByDescending(rfm => rfm.DateCreated);
 
     private static PaginatedTableResponse<GetRFMDTO> Page(IEnumerable<GetRFMDTO> rfms, int? take, int? skip)
     {
