@@ -126,6 +126,13 @@ public class WarehouseTests : AppTestContext
         complete.Find("form").Submit();
 
         complete.WaitForAssertion(() => Assert.Contains("Peeled image is required.", Messages), Patience);
-        Assert.Empty(Store.Rfms.Single(rfm => rfm.Id == 2).ImagePeeleds);
+        var batch = Store.Rfms.Single(rfm => rfm.Id == 2);
+        Assert.Empty(batch.ImagePeeleds);
+
+        // Once the peeled photo is given, the rotten photo picked before the refusal goes up once.
+        complete.FindComponents<InputFile>()[0].UploadFiles(Photo("peeled.png"));
+        complete.Find("form").Submit();
+        complete.WaitForAssertion(() => Assert.Contains("RFM Updated Successfully", Messages), Patience);
+        Assert.Equal((1, 1), (batch.ImagePeeleds.Count, batch.ImageRottens.Count));
     }
 }

@@ -473,6 +473,8 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         private void TransferImageToMultiContentForm()
         {
+            // A fresh form each time, so a submit refused after an earlier transfer sends no file twice.
+            content = new MultipartFormDataContent();
             foreach (var file in files)
             {
                 // OpenReadStream throws if the file is larger than maxFileSize. An oversized file
@@ -490,6 +492,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         private void TransferRottenImageToMultiContentForm()
         {
+            content1 = new MultipartFormDataContent();
             foreach (var file in rotten_files)
             {
                 var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
