@@ -4,7 +4,12 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
+using PelriRa.Client.Components.Dropdowns;
+using PelriRa.Client.Pages.WarehouseDelivery;
 using PelriRa.Client.Pages.WarehouseRFM;
+using PelriRa.Server;
+using PelriRa.Shared.DTOs.WarehouseDTO;
+using PelriRa.Shared.Models.MasterProduct;
 
 namespace PelriRa.Tests;
 
@@ -42,8 +47,15 @@ public class WarehouseTests : AppTestContext
         popovers.WaitForAssertion(() => popovers.FindAll(".mud-list-item").Single(item => item.TextContent.Trim() == option).Click(), Patience);
     }
 
-    private static void Type<TValue, T>(IRenderedComponent<T> page, string label, string text) where T : class, IComponent =>
-        page.FindComponents<MudTextField<TValue>>().Single(field => field.Instance.Label == label).Find("input,textarea").Change(text);
+    /// <summary>
+    /// Types into the field named by its label; a field marked Immediate takes the text as it is typed.
+    /// </summary>
+    private static void Type<TValue, T>(IRenderedComponent<T> page, string label, string text) where T : class, IComponent
+    {
+        var field = page.FindComponents<MudTextField<TValue>>().Single(field => field.Instance.Label == label);
+        if (field.Instance.Immediate) field.Find("input").Input(text);
+        else field.Find("input,textarea").Change(text);
+    }
 
     [Fact]
     public async Task An_admin_creates_a_batch_with_raw_photos_and_completes_it_with_peeled_and_rotten_photos()
@@ -134,5 +146,104 @@ public class WarehouseTests : AppTestContext
         complete.Find("form").Submit();
         complete.WaitForAssertion(() => Assert.Contains("RFM Updated Successfully", Messages), Patience);
         Assert.Equal((1, 1), (batch.ImagePeeleds.Count, batch.ImageRottens.Count));
+    }
+
+    private MasterProduct AddProduct(string name, int qty)
+    {
+        var product = new MasterProduct { Id = Store.NextId(Store.Products, item => item.Id), Name = name, IsActive = true, MasterInventory = new() { Qty = qty } };
+        Store.Products.Add(product);
+        return product;
+    }
+
+    private void AddLine(IRenderedComponent<SingleWarehouseDelivery> page, string product, string qty)
+    {
+        if (product != null)
+        {
+            page.FindComponent<MudAutocomplete<string>>().Find("input").Input(product);
+            popovers.WaitForAssertion(() => popovers.FindAll(".mud-list-item").Single(item => item.TextContent.Trim() == product).Click(), Patience);
+        }
+        Type<int, SingleWarehouseDelivery>(page, "Qty", qty);
+        page.FindComponent<ProductSelection>().FindAll("button").Single(button => button.TextContent.Trim() is "ADD" or "EDIT").Click();
+    }
+
+    [Fact]
+    public async Task An_admin_records_a_delivery_of_two_products_whose_stock_then_rises()
+    {
+        var pulp = AddProduct("Mango Pulp Pack", 5);
+        var cups = AddProduct("Cup Lid 16oz", 100);
+        await SignInWithProviders();
+        var page = Render<SingleWarehouseDelivery>();
+        page.WaitForElement("form", Patience);
+        var uploads = page.FindComponents<InputFile>();
+        uploads[0].UploadFiles(Photo("receipt.png"));
+        uploads[1].UploadFiles(Photo("proof.png"));
+        Type<string, SingleWarehouseDelivery>(page, "Person In Charge", "Joel Santos");
+        Type<string, SingleWarehouseDelivery>(page, "Description﹙optional﹚", "Supplier truck, morning");
+        AddLine(page, "Mango Pulp Pack", "12");
+        AddLine(page, "Cup Lid 16oz", "250");
+        page.Find("form").Submit();
+
+        Navigation.WaitFor(() => Navigation.Uri == "http://localhost/all-ware-delivery");
+        var delivery = Store.WarehouseDeliveries.Single();
+        Assert.Equal(("Joel Santos", "Supplier truck, morning", 2), (delivery.PersonInCharge, delivery.Description, delivery.Items.Count));
+        Assert.StartsWith("/uploads/", delivery.ImageUrl);
+        Assert.StartsWith("/uploads/", delivery.ProofUrl);
+        Assert.Equal((17, 350), (pulp.MasterInventory.Qty, cups.MasterInventory.Qty));
+    }
+
+    [Fact]
+    public async Task The_delivery_list_searches_and_views_a_delivery_with_its_items_notes_and_photos()
+    {
+        var pulp = AddProduct("Mango Pulp Pack", 5);
+        Store.WarehouseDeliveries.Add(new StockDelivery { Id = 1, PersonInCharge = "Joel Santos", Description = "Supplier truck", DateCreated = DateTime.Now.AddDays(-1), ImageUrl = "/uploads/receipt.png", ProofUrl = "/uploads/proof.png", Items = { new WarehouseDeliveryItemDTO { MasterProductId = pulp.Id, Qty = 12 } } });
+        Store.WarehouseDeliveries.Add(new StockDelivery { Id = 2, PersonInCharge = "Ana Cruz", Description = "", DateCreated = DateTime.Now, ImageUrl = "", ProofUrl = "", Items = { new WarehouseDeliveryItemDTO { MasterProductId = pulp.Id, Qty = 3 } } });
+        await SignInWithProviders();
+        var dialogs = Render<MudDialogProvider>();
+        var list = Render<AllWarehouseDelivery>();
+        list.WaitForElement("tbody tr", Patience);
+        Assert.Equal(2, list.FindAll("tbody tr").Count);
+
+        list.Find("input.mud-input-root").Change("joel");
+        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")), Patience);
+        list.FindComponent<ViewButton>().Find("button").Click();
+
+        dialogs.WaitForAssertion(() => Assert.Contains("Mango Pulp Pack", dialogs.Markup), Patience);
+        Assert.Contains("DELIVERY # 1", dialogs.Markup);
+        Assert.Contains("Supplier truck", dialogs.Markup);
+        Assert.Contains(">12<", dialogs.Markup);
+        var photos = dialogs.FindAll("img").Select(image => image.GetAttribute("src")).ToList();
+        Assert.Contains("/uploads/receipt.png", photos);
+        Assert.Contains("/uploads/proof.png", photos);
+    }
+
+    [Fact]
+    public async Task A_line_without_product_or_quantity_and_a_delivery_without_its_proof_photo_are_refused()
+    {
+        AddProduct("Mango Pulp Pack", 5);
+        await SignInWithProviders();
+        var page = Render<SingleWarehouseDelivery>();
+        page.WaitForElement("form", Patience);
+
+        AddLine(page, null, "4");
+        Assert.Contains("Please select a Product.", Messages);
+        AddLine(page, "Mango Pulp Pack", "0");
+        Assert.Contains("Please enter a valid qty.", Messages);
+        Assert.Empty(page.FindComponent<ProductSelection>().FindAll("tbody tr.mud-table-row"));
+
+        // A line is edited in place and removed again.
+        Type<int, SingleWarehouseDelivery>(page, "Qty", "4");
+        page.FindComponent<ProductSelection>().FindAll("button").Single(button => button.TextContent.Trim() == "ADD").Click();
+        page.FindComponent<AddRemoveProduct>().FindAll("button")[0].Click();
+        AddLine(page, null, "9");
+        Assert.Contains(">9<", page.FindComponent<MudTable<WarehouseDeliveryItemDTO>>().Markup);
+        page.FindComponent<AddRemoveProduct>().FindAll("button")[1].Click();
+        Assert.Contains("Mango Pulp Pack has been removed.", Messages);
+        AddLine(page, "Mango Pulp Pack", "6");
+
+        page.FindComponents<InputFile>()[0].UploadFiles(Photo("receipt.png"));
+        Type<string, SingleWarehouseDelivery>(page, "Person In Charge", "Joel Santos");
+        page.Find("form").Submit();
+        page.WaitForAssertion(() => Assert.Contains("Proof image is required.", Messages), Patience);
+        Assert.Empty(Store.WarehouseDeliveries);
     }
 }

@@ -67,7 +67,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 // An empty search returns every product name, so this caps the dropdown at 100
                 // entries.
                 builder.AddAttribute(6, "MaxItems", (int?)100);
-                builder.AddAttribute(7, "SearchFunc", new Func<string, Task<IEnumerable<string>>>(SearchProduct));
+                builder.AddAttribute(7, "SearchFunc", new Func<string, System.Threading.CancellationToken, Task<IEnumerable<string>>>((value, token) => SearchProduct(value)));
                 builder.AddAttribute(8, "Margin", Margin.Dense);
                 builder.AddAttribute(9, "Dense", false);
                 builder.AddAttribute(10, "Variant", Variant.Outlined);
