@@ -1,6 +1,4 @@
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
@@ -22,18 +20,7 @@ public class WarehouseTests : AppTestContext
         Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"),
         name, contentType: "image/png");
 
-    /// <summary>
-    /// The machine the tests run on is shared and slow; the pages wait for the stand-in.
-    /// </summary>
-    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
-
     private IRenderedComponent<MudPopoverProvider> popovers;
-
-    /// <summary>
-    /// AddButton's AuthorizeView needs the program's authorization service in place of bUnit's
-    /// placeholder.
-    /// </summary>
-    public WarehouseTests() => Services.AddScoped<IAuthorizationService, DefaultAuthorizationService>();
 
     private async Task SignInWithProviders()
     {
@@ -44,7 +31,7 @@ public class WarehouseTests : AppTestContext
     private void Choose<T>(IRenderedComponent<T> page, string label, string option) where T : class, IComponent
     {
         page.FindComponents<MudSelect<string>>().Single(select => select.Instance.Label == label).Find("div.mud-input-control").Click();
-        popovers.WaitForAssertion(() => popovers.FindAll(".mud-list-item").Single(item => item.TextContent.Trim() == option).Click(), Patience);
+        popovers.WaitForAssertion(() => popovers.FindAll(".mud-list-item").Single(item => item.TextContent.Trim() == option).Click());
     }
 
     /// <summary>
@@ -62,7 +49,7 @@ public class WarehouseTests : AppTestContext
     {
         await SignInWithProviders();
         var create = Render<SingleRFM>();
-        create.WaitForElement("form", Patience);
+        create.WaitForElement("form");
         create.FindComponent<InputFile>().UploadFiles(Photo("raw1.png"), Photo("raw2.png"));
         Choose(create, "Location", "Farm");
         Choose(create, "Batch Name", "MANGO");
@@ -75,14 +62,14 @@ public class WarehouseTests : AppTestContext
         Assert.Equal(("Farm", "MANGO", 42.5m, 2, 0), (batch.Location, batch.BatchName, batch.WeightRaw, batch.ImageRaws.Count, batch.ImagePeeleds.Count));
 
         var complete = Render<SingleRFM>(parameters => parameters.Add(page => page.Id, batch.Id));
-        complete.WaitForElement("form", Patience);
+        complete.WaitForElement("form");
         var inputs = complete.FindComponents<InputFile>();
         inputs[0].UploadFiles(Photo("peeled.png"));
         inputs[1].UploadFiles(Photo("rotten.png"));
         Type<decimal, SingleRFM>(complete, "Weight (NABALATAN)", "30");
         complete.Find("form").Submit();
 
-        complete.WaitForAssertion(() => Assert.Contains("RFM Updated Successfully", Messages), Patience);
+        complete.WaitForAssertion(() => Assert.Contains("RFM Updated Successfully", Messages));
         Assert.Equal((42.5m, 30m, 2, 1, 1), (batch.WeightRaw, batch.WeightPeeled, batch.ImageRaws.Count, batch.ImagePeeleds.Count, batch.ImageRottens.Count));
     }
 
@@ -92,7 +79,7 @@ public class WarehouseTests : AppTestContext
         await SignInWithProviders();
         var dialogs = Render<MudDialogProvider>();
         var list = Render<AllRFMs>();
-        list.WaitForElement("tbody tr", Patience);
+        list.WaitForElement("tbody tr");
 
         // Seeded: batch 1 (Farm, mango) is peeled, batch 2 (Warehouse, avocado) is not.
         var rows = list.FindAll("tbody tr");
@@ -105,10 +92,10 @@ public class WarehouseTests : AppTestContext
         Assert.Equal("http://localhost/single-rfm/2", Navigation.Uri);
 
         list.Find("input.mud-input-root").Change("mango");
-        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")), Patience);
+        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
 
         list.FindComponent<ViewButton>().Find("button").Click();
-        dialogs.WaitForAssertion(() => Assert.Contains("NABUBULOK", dialogs.Markup), Patience);
+        dialogs.WaitForAssertion(() => Assert.Contains("NABUBULOK", dialogs.Markup));
         Assert.Contains("MAY BALAT - 120.5 KG", dialogs.Markup);
         Assert.Contains("NABALATAN - 84.3 KG", dialogs.Markup);
         Assert.Contains("Morning harvest, north field", dialogs.Markup);
@@ -121,30 +108,30 @@ public class WarehouseTests : AppTestContext
     {
         await SignInWithProviders();
         var create = Render<SingleRFM>();
-        create.WaitForElement("form", Patience);
+        create.WaitForElement("form");
         Choose(create, "Location", "Warehouse");
         Choose(create, "Batch Name", "BUKO");
         Type<string, SingleRFM>(create, "Person In Charge", "Nina Reyes");
         Type<decimal, SingleRFM>(create, "Weight (MAY BALAT)", "10");
         create.Find("form").Submit();
 
-        create.WaitForAssertion(() => Assert.Contains("Raw image is required.", Messages), Patience);
+        create.WaitForAssertion(() => Assert.Contains("Raw image is required.", Messages));
         Assert.Equal(2, Store.Rfms.Count);
 
         var complete = Render<SingleRFM>(parameters => parameters.Add(page => page.Id, 2));
-        complete.WaitForElement("form", Patience);
+        complete.WaitForElement("form");
         complete.FindComponents<InputFile>()[1].UploadFiles(Photo("rotten.png"));
         Type<decimal, SingleRFM>(complete, "Weight (NABALATAN)", "50");
         complete.Find("form").Submit();
 
-        complete.WaitForAssertion(() => Assert.Contains("Peeled image is required.", Messages), Patience);
+        complete.WaitForAssertion(() => Assert.Contains("Peeled image is required.", Messages));
         var batch = Store.Rfms.Single(rfm => rfm.Id == 2);
         Assert.Empty(batch.ImagePeeleds);
 
         // Once the peeled photo is given, the rotten photo picked before the refusal goes up once.
         complete.FindComponents<InputFile>()[0].UploadFiles(Photo("peeled.png"));
         complete.Find("form").Submit();
-        complete.WaitForAssertion(() => Assert.Contains("RFM Updated Successfully", Messages), Patience);
+        complete.WaitForAssertion(() => Assert.Contains("RFM Updated Successfully", Messages));
         Assert.Equal((1, 1), (batch.ImagePeeleds.Count, batch.ImageRottens.Count));
     }
 
@@ -160,7 +147,7 @@ public class WarehouseTests : AppTestContext
         if (product != null)
         {
             page.FindComponent<MudAutocomplete<string>>().Find("input").Input(product);
-            popovers.WaitForAssertion(() => popovers.FindAll(".mud-list-item").Single(item => item.TextContent.Trim() == product).Click(), Patience);
+            popovers.WaitForAssertion(() => popovers.FindAll(".mud-list-item").Single(item => item.TextContent.Trim() == product).Click());
         }
         Type<int, SingleWarehouseDelivery>(page, "Qty", qty);
         page.FindComponent<ProductSelection>().FindAll("button").Single(button => button.TextContent.Trim() is "ADD" or "EDIT").Click();
@@ -173,7 +160,7 @@ public class WarehouseTests : AppTestContext
         var cups = AddProduct("Cup Lid 16oz", 100);
         await SignInWithProviders();
         var page = Render<SingleWarehouseDelivery>();
-        page.WaitForElement("form", Patience);
+        page.WaitForElement("form");
         var uploads = page.FindComponents<InputFile>();
         uploads[0].UploadFiles(Photo("receipt.png"));
         uploads[1].UploadFiles(Photo("proof.png"));
@@ -200,14 +187,14 @@ public class WarehouseTests : AppTestContext
         await SignInWithProviders();
         var dialogs = Render<MudDialogProvider>();
         var list = Render<AllWarehouseDelivery>();
-        list.WaitForElement("tbody tr", Patience);
+        list.WaitForElement("tbody tr");
         Assert.Equal(2, list.FindAll("tbody tr").Count);
 
         list.Find("input.mud-input-root").Change("joel");
-        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")), Patience);
+        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
         list.FindComponent<ViewButton>().Find("button").Click();
 
-        dialogs.WaitForAssertion(() => Assert.Contains("Mango Pulp Pack", dialogs.Markup), Patience);
+        dialogs.WaitForAssertion(() => Assert.Contains("Mango Pulp Pack", dialogs.Markup));
         Assert.Contains("DELIVERY # 1", dialogs.Markup);
         Assert.Contains("Supplier truck", dialogs.Markup);
         Assert.Contains(">12<", dialogs.Markup);
@@ -222,7 +209,7 @@ public class WarehouseTests : AppTestContext
         AddProduct("Mango Pulp Pack", 5);
         await SignInWithProviders();
         var page = Render<SingleWarehouseDelivery>();
-        page.WaitForElement("form", Patience);
+        page.WaitForElement("form");
 
         AddLine(page, null, "4");
         Assert.Contains("Please select a Product.", Messages);
@@ -243,7 +230,7 @@ public class WarehouseTests : AppTestContext
         page.FindComponents<InputFile>()[0].UploadFiles(Photo("receipt.png"));
         Type<string, SingleWarehouseDelivery>(page, "Person In Charge", "Joel Santos");
         page.Find("form").Submit();
-        page.WaitForAssertion(() => Assert.Contains("Proof image is required.", Messages), Patience);
+        page.WaitForAssertion(() => Assert.Contains("Proof image is required.", Messages));
         Assert.Empty(Store.WarehouseDeliveries);
     }
 }
