@@ -161,12 +161,13 @@ public class WarehouseTests : AppTestContext
         await SignInWithProviders();
         var page = Render<SingleWarehouseDelivery>();
         page.WaitForElement("form");
+        AddLine(page, "Mango Pulp Pack", "12");
+        // Photos picked between two lines leave the first line as it was.
         var uploads = page.FindComponents<InputFile>();
         uploads[0].UploadFiles(Photo("receipt.png"));
         uploads[1].UploadFiles(Photo("proof.png"));
         Type<string, SingleWarehouseDelivery>(page, "Person In Charge", "Joel Santos");
         Type<string, SingleWarehouseDelivery>(page, "Description﹙optional﹚", "Supplier truck, morning");
-        AddLine(page, "Mango Pulp Pack", "12");
         AddLine(page, "Cup Lid 16oz", "250");
         page.Find("form").Submit();
 

@@ -24,7 +24,6 @@ namespace PelriRa.Client.Pages.WarehouseDelivery
         [Inject] private NavigationManager? NavigationManager { get; set; }
         
         private WarehouseDeliveryDTO warehouseDelivery = new WarehouseDeliveryDTO();
-        private WarehouseDeliveryItemDTO WarehouseDeliveryItems = new WarehouseDeliveryItemDTO();
         private List<MasterProduct> MasterProductList = new();
         private List<WarehouseDeliveryItemDTO> DeliveryList = new List<WarehouseDeliveryItemDTO>();
         private MasterProduct MasterProduct = new MasterProduct();
