@@ -48,12 +48,13 @@ public class AccountTests : AppTestContext
     public async Task Registering_a_taken_email_shows_the_server_message_and_stays()
     {
         await SignInAsPowerUser();
+        var branches = Store.Branches.Count;
         var form = FillRegisterForm("POWER@pelrira.test");
         form.FindAll("button").Single(button => button.TextContent == "REGISTER").Click();
 
         form.WaitForAssertion(() => Assert.Contains("Email is already in use", Messages), Wait);
         Assert.DoesNotContain("User Registered Successfully", Messages);
-        Assert.Empty(Store.Branches);
+        Assert.Equal(branches, Store.Branches.Count);
     }
 
     [Fact]

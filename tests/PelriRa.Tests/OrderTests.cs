@@ -266,6 +266,10 @@ public class OrderTests : AppTestContext
     {
         page.FindComponents<UpdateButton>()[row].Find("button").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("DELIVERY DETAILS", dialogs.Markup));
+        // The form shows before the order's delivery is loaded, and loading it replaces the ETA and
+        // notes (the loaded notes are never null): fill it in only after that.
+        var dialog = dialogs.FindComponent<SetDeliveryDialog>();
+        dialog.WaitForState(() => dialog.Instance.MasterDelivery.DeliveryNotes != null);
         var picker = dialogs.FindComponent<MudDatePicker>();
         await dialogs.InvokeAsync(() => picker.Instance.DateChanged.InvokeAsync(eta));
         dialogs.Find("textarea").Change(notes);
@@ -279,7 +283,9 @@ public class OrderTests : AppTestContext
     {
         var page = RenderPage<AllMasterDeliveryApproval>();
         page.WaitForAssertion(() => Assert.Equal(new[] { "9", "10" }, FirstCells(page)));
-        Assert.Equal(new[] { "ALL : 4", "PREP SHIPMENT : 2", "IN TRANSIT : 1", "ARRIVED : 1" }, page.FindComponents<MudChip<string>>().Take(4).Select(chip => chip.Find(".mud-chip-content").TextContent.Trim()));
+        // ALL counts every paid order, the completed ones too.
+        var paid = Store.Orders.Count(order => order.MasterPayment?.PaymentApproval == ApprovalStatus.Approved);
+        Assert.Equal(new[] { $"ALL : {paid}", "PREP SHIPMENT : 2", "IN TRANSIT : 1", "ARRIVED : 1" }, page.FindComponents<MudChip<string>>().Take(4).Select(chip => chip.Find(".mud-chip-content").TextContent.Trim()));
 
         await SetDelivery(page, 0, new DateTime(2026, 12, 24), "Call the branch before noon");
 

@@ -70,6 +70,9 @@ public class ProductsTests : AppTestContext
     private static void Click<T>(IRenderedComponent<T> component, string text) where T : IComponent =>
         component.WaitForElements("button").First(button => button.TextContent.Trim() == text).Click();
 
+    private static void ClickInRow<T>(IRenderedComponent<T> page, string row, string text) where T : IComponent =>
+        Row(page, row).QuerySelectorAll("button").Single(button => button.TextContent.Trim() == text).Click();
+
     /// <summary>
     /// For what shows outside the page's own renders (the snackbar, the store, the address).
     /// </summary>
@@ -105,6 +108,7 @@ public class ProductsTests : AppTestContext
     public async Task A_new_product_is_added_and_then_edited()
     {
         var form = await Open<SingleMasterProduct>();
+        var seeded = Store.Products.ToList();
         Field(form, "Product Name").Change("Mango Puree");
         Field(form, "SKU").Change("MNG-001");
         Field(form, "UOM").Change("kg");
@@ -113,7 +117,7 @@ public class ProductsTests : AppTestContext
         form.Find("form").Submit();
 
         Until(() => Navigation.Uri == "http://localhost/all-products");
-        var product = Assert.Single(Store.Products);
+        var product = Assert.Single(Store.Products.Except(seeded));
         Assert.Equal(("Mango Puree", "MNG-001", "kg", 5m, 450m, true), (product.Name, product.SKU, product.UOM, product.PkgQnty, product.PkgCost, product.IsActive));
 
         var edit = Render<SingleMasterProduct>(builder => builder.Add(page => page.Id, product.Id));
@@ -122,7 +126,7 @@ public class ProductsTests : AppTestContext
         edit.Find("form").Submit();
 
         Until(() => Messages.Contains("Product Updated Successfully"));
-        Assert.Equal(480m, Store.Products[0].PkgCost);
+        Assert.Equal(480m, Store.FindProduct(product.Id).PkgCost);
     }
 
     [Fact]
@@ -133,9 +137,9 @@ public class ProductsTests : AppTestContext
 
         var page = await Open<AllMasterProducts>();
         page.WaitForAssertion(() => Assert.Equal(10, page.FindAll("tbody tr").Count));
-        Assert.Contains("of 13 entries", page.Markup);
+        Assert.Contains($"of {Store.Products.Count} entries", page.Markup);
 
-        page.FindAll("input")[0].Change("cup");
+        page.FindAll("input")[0].Change("plastic");
         page.WaitForAssertion(() => Assert.Contains("Plastic Cups", Assert.Single(page.FindAll("tbody tr")).TextContent));
         page.FindAll("input")[0].Change("syr-1");
         page.WaitForAssertion(() => Assert.Equal(3, page.FindAll("tbody tr").Count));
@@ -146,19 +150,19 @@ public class ProductsTests : AppTestContext
     {
         var cups = Product("Plastic Cups (16oz)");
         var page = await Open<AllMasterProducts>();
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
+        page.WaitForAssertion(() => Row(page, "Plastic Cups"));
 
-        Click(page, "DISABLE");
+        ClickInRow(page, "Plastic Cups", "DISABLE");
         Click(dialogs, "Cancel");
         dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")));
         Assert.True(cups.IsActive);
 
-        Click(page, "DISABLE");
+        ClickInRow(page, "Plastic Cups", "DISABLE");
         Click(dialogs, "Yes");
         page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Plastic Cups").TextContent));
         Assert.False(cups.IsActive);
 
-        Click(page, "ENABLE");
+        ClickInRow(page, "Plastic Cups", "ENABLE");
         Click(dialogs, "Yes");
         page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Plastic Cups").TextContent));
         Assert.True(cups.IsActive);
@@ -171,7 +175,7 @@ public class ProductsTests : AppTestContext
     {
         var cups = Product("Plastic Cups (16oz)", qty: 300, minimumQty: 100);
         var page = await Open<AllMasterInventory>();
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
+        page.WaitForAssertion(() => Row(page, "Plastic Cups"));
         var name = Row(page, "Plastic Cups").QuerySelectorAll("td")[1];
         Assert.DoesNotContain("FF5B5B", name.GetAttribute("style") ?? "");
 
