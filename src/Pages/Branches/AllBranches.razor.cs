@@ -49,7 +49,7 @@ namespace PelriRa.Client.Pages.Branches
         List<BreadcrumbItem> _items = new List<BreadcrumbItem>
         {
             new BreadcrumbItem("Branches", href: "#", true),
-            new BreadcrumbItem("Manage", href: "/all-branches", checkAuth: false)
+            new BreadcrumbItem("Manage", href: "/all-branches")
         };
 
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
 using PelriRa.Client.Components.Progress;
+using PelriRa.Client.Components.TableContainer;
 using PelriRa.Client.Response;
 using PelriRa.Client.Services.ClientMasterUserService;
 using PelriRa.Shared.Models.Auth;
@@ -84,19 +85,19 @@ namespace PelriRa.Client.Pages.MasterUser
             builder.AddComponentParameter(12, "button_name", "Add User");
             builder.CloseComponent();
 
-            builder.OpenComponent<CreateTableWithPagination<UserDetails>>(13);
-            builder.AddComponentParameter(14, "PaginationCallback", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
-            builder.AddComponentParameter(15, "SearchCallback", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
-            builder.AddComponentParameter(16, "PagesCallback", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
+            builder.OpenComponent<TableWithPagination<UserDetails>>(13);
+            builder.AddComponentParameter(14, "RowsPerPageChanged", EventCallback.Factory.Create<TableStates>(this, HandleRowsPerPageChangedInRazor));
+            builder.AddComponentParameter(15, "SearchBar", EventCallback.Factory.Create<string>(this, HandleSearchTextValue));
+            builder.AddComponentParameter(16, "Paginated", EventCallback.Factory.Create<TableStates>(this, HandlePaginatedBtn));
             builder.AddComponentParameter(17, "TotalItems", TotalItems);
-            builder.AddComponentParameter(18, "Loading", tableLoading);
-            // The table receives a fixed value of 5 here, separate from RowsPerPage, which starts
-            // at 10 and is updated from pagination events.
-            builder.AddComponentParameter(19, "rowsPerPage", 5);
-            builder.AddComponentParameter(20, "TableTitle", "USER");
+            builder.AddComponentParameter(18, "tableLoading", tableLoading);
+            // The table receives a fixed value of 5 here as the colspan of its "No results found"
+            // row, separate from RowsPerPage, which starts at 10 and is updated from pagination events.
+            builder.AddComponentParameter(19, "THCount", 5);
+            builder.AddComponentParameter(20, "Title", "USER");
             builder.AddComponentParameter(21, "Items", Users);
-            builder.AddComponentParameter(22, "Tablename", "table");
-            builder.AddComponentParameter(23, "HeaderContent", (RenderFragment)RenderHeader);
+            builder.AddComponentParameter(22, "ID", "table");
+            builder.AddComponentParameter(23, "TableHeader", (RenderFragment)RenderHeader);
             builder.AddComponentParameter(24, "RowTemplate", (RenderFragment<UserDetails>)RenderRow);
             builder.CloseComponent();
 
@@ -206,7 +207,7 @@ namespace PelriRa.Client.Pages.MasterUser
             builder.AddComponentParameter(3, "Color", color);
             builder.AddComponentParameter(4, "Style", style);
             builder.AddComponentParameter(5, "Class", cssClass);
-            builder.AddComponentParameter(6, "DisableElevation", true);
+            builder.AddComponentParameter(6, "DropShadow", false);
             builder.AddComponentParameter(7, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
             builder.AddComponentParameter(8, "ChildContent", (RenderFragment)(content => content.AddContent(9, text)));
             builder.CloseComponent();
@@ -349,7 +350,7 @@ namespace PelriRa.Client.Pages.MasterUser
                 textValue = textValue.Trim();
                 tableLoading = true;
 
-                var item = await ClientMasterUserService.SearchUser(textValue);
+                var item = await ClientMasterUserService.SearchUser(textValue, null);
 
                 TotalItems = item.Count;
 

@@ -45,7 +45,7 @@ public partial class AllWHAdmin : ComponentBase
     {
         loadingProgress = true;
         tableLoading = true;
-        Paginated.UserRoles = UserRoles.WHADMIN;
+        Paginated.UserRoles = UserRoles.WAREHOUSE_ADMIN;
 
         var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
         TotalItems = response.Count;
@@ -89,7 +89,7 @@ public partial class AllWHAdmin : ComponentBase
             tableLoading = true;
             // Search goes through a separate call that takes the role directly and ignores Skip
             // and Take, so the result is not paged.
-            var response = await ClientMasterUserService.SearchUser(textValue, UserRoles.WHADMIN);
+            var response = await ClientMasterUserService.SearchUser(textValue, UserRoles.WAREHOUSE_ADMIN);
             TotalItems = response.Count;
             Users = response.ResponseData;
             tableLoading = false;

@@ -39,14 +39,14 @@ public partial class AllWHEmployee : ComponentBase
     };
 
     /// <summary>
-    /// Mirrors the admin page but fixes the role to WHEMPLOYEE, which every later paged request
+    /// Mirrors the admin page but fixes the role to WAREHOUSE_EMPLOYEE, which every later paged request
     /// reuses.
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
         loadingProgress = true;
         tableLoading = true;
-        Paginated.UserRoles = UserRoles.WHEMPLOYEE;
+        Paginated.UserRoles = UserRoles.WAREHOUSE_EMPLOYEE;
 
         var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
         TotalItems = response.Count;
@@ -88,7 +88,7 @@ public partial class AllWHEmployee : ComponentBase
             tableLoading = true;
             // TotalItems takes the search result count, so the pager reflects matches rather than
             // all employees.
-            var response = await ClientMasterUserService.SearchUser(textValue, UserRoles.WHEMPLOYEE);
+            var response = await ClientMasterUserService.SearchUser(textValue, UserRoles.WAREHOUSE_EMPLOYEE);
             TotalItems = response.Count;
             Users = response.ResponseData;
             tableLoading = false;
