@@ -86,14 +86,15 @@ namespace PelriRa.Client.Pages.MasterUser
         }
 
         /// <summary>
-        /// async void, so the component does not re-render on its own after the await; the dialog
-        /// flag flips, yet any exception here escapes the renderer's handling. Each click toggles
-        /// rather than sets visibility.
+        /// async void, so the component does not re-render on its own after the await and
+        /// StateHasChanged shows the dialog; any exception here escapes the renderer's handling.
+        /// Each click toggles rather than sets visibility.
         /// </summary>
         public async void GetBranches(int? id)
         {
             branches = await ClientMasterUserService.GetBranches(id);
             visibleViewOwner = !visibleViewOwner;
+            StateHasChanged();
         }
 
 

@@ -1,0 +1,163 @@
+using AngleSharp.Dom;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using MudBlazor;
+using PelriRa.Client.Components.Auth;
+using PelriRa.Client.Pages.MasterUser;
+
+namespace PelriRa.Tests;
+
+/// <summary>
+/// The power user's user, franchisee and warehouse staff lists, on the seeded franchisees Franco
+/// Dizon (branch Pelri Makati) and Liza Gomez (branch Pelri Cebu).
+/// </summary>
+public class UsersTests : AppTestContext
+{
+    private const string Franco = "7d3f1c2a-1111-4a7e-9c55-000000000011";
+
+    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(10);
+
+    private IRenderedComponent<MudDialogProvider> dialogs;
+
+    /// <summary>
+    /// bUnit's stand-in authorization service throws, and AddButton's AuthorizeView asks it, so the
+    /// program's own one (from AddAuthorizationCore) is put back.
+    /// </summary>
+    public UsersTests() => Services.Replace(ServiceDescriptor.Singleton<IAuthorizationService, DefaultAuthorizationService>());
+
+    private async Task<IRenderedComponent<TPage>> Open<TPage>() where TPage : Microsoft.AspNetCore.Components.IComponent
+    {
+        await SignInAsPowerUser();
+        Render<MudPopoverProvider>();
+        dialogs = Render<MudDialogProvider>();
+        var page = Render<TPage>();
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")), Patience);
+        return page;
+    }
+
+    private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
+        page.FindAll("tbody tr").Single(row => row.TextContent.Contains(text));
+
+    private static void Click<T>(IRenderedComponent<T> component, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
+        component.WaitForElements("button", Patience).First(button => button.TextContent.Trim() == text).Click();
+
+    /// <summary>
+    /// For what shows outside the page's own renders (the snackbar, the store).
+    /// </summary>
+    private static void Until(Func<bool> condition)
+    {
+        var until = DateTime.Now + Patience;
+        while (!condition() && DateTime.Now < until) Thread.Sleep(20);
+        Assert.True(condition());
+    }
+
+    private bool FrancoIsActive => Store.Users.Single(user => user.Id == Guid.Parse(Franco)).Details.User.IsActive;
+
+    [Fact]
+    public async Task The_user_list_finds_a_user_whose_account_is_disabled_and_enabled_again()
+    {
+        var page = await Open<AllMasterUsers>();
+        Assert.Equal(5, page.FindAll("tbody tr").Count);
+
+        page.FindAll("input")[0].Change("franco");
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+        Click(page, "DISABLE");
+        Click(dialogs, "Yes");
+        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Franco").TextContent), Patience);
+        Assert.False(FrancoIsActive);
+        Assert.Contains("Account Successfully Disabled", Messages);
+
+        Click(page, "ENABLE");
+        Click(dialogs, "Yes");
+        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Franco").TextContent), Patience);
+        Assert.True(FrancoIsActive);
+    }
+
+    [Fact]
+    public async Task An_account_changes_only_after_the_confirm()
+    {
+        var page = await Open<AllMasterUsers>();
+
+        Row(page, "Franco").QuerySelector("button").Click();
+        Click(dialogs, "Cancel");
+        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")), Patience);
+
+        Assert.True(FrancoIsActive);
+        Assert.Contains("DISABLE", Row(page, "Franco").TextContent);
+        Assert.DoesNotContain("Account Successfully Disabled", Messages);
+    }
+
+    [Fact]
+    public async Task A_disabled_user_is_refused_at_sign_in_with_the_message_the_login_answers()
+    {
+        var page = await Open<AllMasterUsers>();
+        Row(page, "Franco").QuerySelector("button").Click();
+        Click(dialogs, "Yes");
+        Until(() => !FrancoIsActive);
+
+        Navigation.NavigateTo("/login");
+        var login = Render<CLogin>();
+        login.FindAll("input")[0].Change("franco@pelrira.test");
+        login.FindAll("input")[1].Change("Franchise123!");
+        login.Find("form").Submit();
+
+        login.WaitForAssertion(() => Assert.Contains("Your account is disabled", Messages), Patience);
+        Assert.Equal("http://localhost/login", Navigation.Uri);
+    }
+
+    [Fact]
+    public async Task A_franchisee_gets_a_second_branch_and_shows_both()
+    {
+        var page = await Open<AllFranchisees>();
+        Assert.Equal(2, page.FindAll("tbody tr").Count);
+        page.FindAll("input")[0].Change("dizon");
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+
+        AddBranch(page, "Pelri Taguig");
+        Until(() => Messages.Contains("Branch Created Successfully"));
+
+        await dialogs.InvokeAsync(() => dialogs.Find("[aria-label='Close dialog']").Click());
+        await page.InvokeAsync(() => Row(page, "Franco").QuerySelector("td[data-title=Name]").Click());
+        dialogs.WaitForAssertion(() => Assert.Contains("Pelri Taguig", dialogs.Markup), Patience);
+        Assert.Contains("Pelri Makati", dialogs.Markup);
+        Assert.DoesNotContain("Pelri Cebu", dialogs.Markup);
+    }
+
+    [Fact]
+    public async Task A_branch_name_in_use_is_refused_with_its_message()
+    {
+        var page = await Open<AllFranchisees>();
+
+        AddBranch(page, "pelri cebu", "Franco");
+
+        Until(() => Messages.Contains("Branch Name is already in use."));
+        Assert.Equal(2, Store.Branches.Count);
+    }
+
+    private void AddBranch(IRenderedComponent<AllFranchisees> page, string name, string owner = "Franco")
+    {
+        Row(page, owner).QuerySelector("button").Click();
+        var inputs = dialogs.WaitForElements("input", Patience);
+        inputs[0].Change(name);
+        inputs[1].Change("7 Market St");
+        inputs[2].Change("Taguig");
+        var picker = dialogs.FindComponent<MudDatePicker>();
+        picker.InvokeAsync(() => picker.Instance.DateChanged.InvokeAsync(DateTime.Today));
+        Click(dialogs, "SUBMIT");
+        Click(dialogs, "Yes");
+    }
+
+    [Fact]
+    public async Task The_warehouse_lists_show_the_users_who_sign_in_with_those_roles_and_their_pins()
+    {
+        var admins = await Open<AllWHAdmin>();
+        Assert.Contains("2468", Row(admins, "Ward Santos").TextContent);
+        Assert.Single(admins.FindAll("tbody tr"));
+
+        var employees = Render<AllWHEmployee>();
+        employees.WaitForAssertion(() => Assert.Contains("1357", Row(employees, "Emil Cruz").TextContent), Patience);
+        employees.FindAll("input")[0].Change("ward");
+        employees.WaitForAssertion(() => Assert.Contains("No results found", employees.Markup), Patience);
+    }
+}
