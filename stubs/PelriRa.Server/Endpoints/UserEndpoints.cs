@@ -1,5 +1,5 @@
 // Part of the stand-in for the missing backend: the user lists by role, their search, enabling and
-// disabling accounts, the warehouse employees' names and a franchisee's branches.
+// disabling accounts and a franchisee's branches (the employees' names are the attendance area's).
 using PelriRa.Shared.Enums;
 using PelriRa.Shared.Models.Auth;
 using PelriRa.Shared.Response;
@@ -15,11 +15,6 @@ public static class UserEndpoints
         app.MapGet("api/masteruser/all-users", (Store store) =>
         {
             lock (store.Gate) return store.Users.Select(user => user.Details).ToList();
-        });
-
-        app.MapGet("api/masteruser/all-employee-name", (Store store) =>
-        {
-            lock (store.Gate) return store.Users.Where(user => HasRole(user, nameof(UserRoles.WAREHOUSE_EMPLOYEE))).Select(user => user.FullName).ToList();
         });
 
         app.MapGet("api/masteruser/all-users-paginated", (int? take, int? skip, string userRoles, Store store) =>
