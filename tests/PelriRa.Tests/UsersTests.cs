@@ -1,7 +1,4 @@
 using AngleSharp.Dom;
-using Microsoft.AspNetCore.Authorization;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.DependencyInjection.Extensions;
 using MudBlazor;
 using PelriRa.Client.Components.Auth;
 using PelriRa.Client.Pages.MasterUser;
@@ -16,15 +13,8 @@ public class UsersTests : AppTestContext
 {
     private const string Franco = "7d3f1c2a-1111-4a7e-9c55-000000000011";
 
-    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(10);
+        private IRenderedComponent<MudDialogProvider> dialogs;
 
-    private IRenderedComponent<MudDialogProvider> dialogs;
-
-    /// <summary>
-    /// bUnit's stand-in authorization service throws, and AddButton's AuthorizeView asks it, so the
-    /// program's own one (from AddAuthorizationCore) is put back.
-    /// </summary>
-    public UsersTests() => Services.Replace(ServiceDescriptor.Singleton<IAuthorizationService, DefaultAuthorizationService>());
 
     private async Task<IRenderedComponent<TPage>> Open<TPage>() where TPage : Microsoft.AspNetCore.Components.IComponent
     {
@@ -32,7 +22,7 @@ public class UsersTests : AppTestContext
         Render<MudPopoverProvider>();
         dialogs = Render<MudDialogProvider>();
         var page = Render<TPage>();
-        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")), Patience);
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")));
         return page;
     }
 
@@ -40,14 +30,14 @@ public class UsersTests : AppTestContext
         page.FindAll("tbody tr").Single(row => row.TextContent.Contains(text));
 
     private static void Click<T>(IRenderedComponent<T> component, string text) where T : Microsoft.AspNetCore.Components.IComponent =>
-        component.WaitForElements("button", Patience).First(button => button.TextContent.Trim() == text).Click();
+        component.WaitForElements("button").First(button => button.TextContent.Trim() == text).Click();
 
     /// <summary>
     /// For what shows outside the page's own renders (the snackbar, the store).
     /// </summary>
     private static void Until(Func<bool> condition)
     {
-        var until = DateTime.Now + Patience;
+        var until = DateTime.Now + DefaultWaitTimeout;
         while (!condition() && DateTime.Now < until) Thread.Sleep(20);
         Assert.True(condition());
     }
@@ -61,16 +51,16 @@ public class UsersTests : AppTestContext
         Assert.Equal(5, page.FindAll("tbody tr").Count);
 
         page.FindAll("input")[0].Change("franco");
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
         Click(page, "DISABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Franco").TextContent), Patience);
+        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Franco").TextContent));
         Assert.False(FrancoIsActive);
         Assert.Contains("Account Successfully Disabled", Messages);
 
         Click(page, "ENABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Franco").TextContent), Patience);
+        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Franco").TextContent));
         Assert.True(FrancoIsActive);
     }
 
@@ -81,7 +71,7 @@ public class UsersTests : AppTestContext
 
         Row(page, "Franco").QuerySelector("button").Click();
         Click(dialogs, "Cancel");
-        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")), Patience);
+        dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")));
 
         Assert.True(FrancoIsActive);
         Assert.Contains("DISABLE", Row(page, "Franco").TextContent);
@@ -102,7 +92,7 @@ public class UsersTests : AppTestContext
         login.FindAll("input")[1].Change("Franchise123!");
         login.Find("form").Submit();
 
-        login.WaitForAssertion(() => Assert.Contains("Your account is disabled", Messages), Patience);
+        login.WaitForAssertion(() => Assert.Contains("Your account is disabled", Messages));
         Assert.Equal("http://localhost/login", Navigation.Uri);
     }
 
@@ -112,14 +102,14 @@ public class UsersTests : AppTestContext
         var page = await Open<AllFranchisees>();
         Assert.Equal(2, page.FindAll("tbody tr").Count);
         page.FindAll("input")[0].Change("dizon");
-        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")), Patience);
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
 
         AddBranch(page, "Pelri Taguig");
         Until(() => Messages.Contains("Branch Created Successfully"));
 
         await dialogs.InvokeAsync(() => dialogs.Find("[aria-label='Close dialog']").Click());
         await page.InvokeAsync(() => Row(page, "Franco").QuerySelector("td[data-title=Name]").Click());
-        dialogs.WaitForAssertion(() => Assert.Contains("Pelri Taguig", dialogs.Markup), Patience);
+        dialogs.WaitForAssertion(() => Assert.Contains("Pelri Taguig", dialogs.Markup));
         Assert.Contains("Pelri Makati", dialogs.Markup);
         Assert.DoesNotContain("Pelri Cebu", dialogs.Markup);
     }
@@ -138,7 +128,7 @@ public class UsersTests : AppTestContext
     private void AddBranch(IRenderedComponent<AllFranchisees> page, string name, string owner = "Franco")
     {
         Row(page, owner).QuerySelector("button").Click();
-        var inputs = dialogs.WaitForElements("input", Patience);
+        var inputs = dialogs.WaitForElements("input");
         inputs[0].Change(name);
         inputs[1].Change("7 Market St");
         inputs[2].Change("Taguig");
@@ -156,8 +146,8 @@ public class UsersTests : AppTestContext
         Assert.Single(admins.FindAll("tbody tr"));
 
         var employees = Render<AllWHEmployee>();
-        employees.WaitForAssertion(() => Assert.Contains("1357", Row(employees, "Emil Cruz").TextContent), Patience);
+        employees.WaitForAssertion(() => Assert.Contains("1357", Row(employees, "Emil Cruz").TextContent));
         employees.FindAll("input")[0].Change("ward");
-        employees.WaitForAssertion(() => Assert.Contains("No results found", employees.Markup), Patience);
+        employees.WaitForAssertion(() => Assert.Contains("No results found", employees.Markup));
     }
 }
