@@ -1,13 +1,15 @@
 using AngleSharp.Dom;
 using MudBlazor;
 using PelriRa.Client.Components.Auth;
+using PelriRa.Client.Components.Dialog;
+using PelriRa.Client.Pages.Branches;
 using PelriRa.Client.Pages.MasterUser;
 
 namespace PelriRa.Tests;
 
 /// <summary>
 /// The power user's user, franchisee and warehouse staff lists, on the seeded franchisees Franco
-/// Dizon (branch Pelri Makati) and Liza Gomez (branch Pelri Cebu).
+/// Dizon (branch Pelri Makati) and Liza Gomez (branches Pelri Cebu and Pelri Davao).
 /// </summary>
 public class UsersTests : AppTestContext
 {
@@ -122,7 +124,7 @@ public class UsersTests : AppTestContext
         AddBranch(page, "pelri cebu", "Franco");
 
         Until(() => Messages.Contains("Branch Name is already in use."));
-        Assert.Equal(2, Store.Branches.Count);
+        Assert.Equal(3, Store.Branches.Count);
     }
 
     private void AddBranch(IRenderedComponent<AllFranchisees> page, string name, string owner = "Franco")
@@ -149,5 +151,40 @@ public class UsersTests : AppTestContext
         employees.WaitForAssertion(() => Assert.Contains("1357", Row(employees, "Emil Cruz").TextContent));
         employees.FindAll("input")[0].Change("ward");
         employees.WaitForAssertion(() => Assert.Contains("No results found", employees.Markup));
+    }
+
+    [Fact]
+    public async Task The_branch_page_shows_a_chosen_branchs_cards_and_report_and_a_branchs_owner()
+    {
+        var page = await Open<AllBranches>();
+        Assert.Equal(3, page.FindAll("tbody tr").Count);
+
+        var branches = page.FindComponent<MudSelect<string>>();
+        await branches.InvokeAsync(() => branches.Instance.ValueChanged.InvokeAsync("Pelri Makati"));
+        page.Find("button.mud-fab").Click();
+        var today = Store.Sales.Where(sale => sale.BranchId == 1 && sale.Date >= DateTime.Today).Sum(sale => sale.Subtotal - sale.Discount);
+        page.WaitForAssertion(() => Assert.Contains(string.Format("{0:N2}", today), page.Markup));
+        Click(page, "VIEW");
+        dialogs.WaitForAssertion(() => Assert.Equal("Pelri Makati", dialogs.FindComponent<SalesReportDialog>().Instance.branchName));
+
+        page.Find(".search-input input").Change("davao");
+        page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
+        Row(page, "Pelri Davao").QuerySelector("td[data-title=Name]").Click();
+        dialogs.WaitForAssertion(() => Assert.Contains("Gomez", dialogs.Markup));
+        Assert.Contains("Central Visayas", dialogs.Markup);
+    }
+
+    [Fact]
+    public async Task A_last_order_outside_this_month_is_red_and_a_branch_without_orders_says_so()
+    {
+        Store.Orders.RemoveAll(order => order.BranchId == 3);
+        Store.Orders.First(order => order.BranchId == 1).Created = DateTime.Now;
+        Store.Orders.Where(order => order.BranchId == 2).ToList().ForEach(order => order.Created = DateTime.Now.AddMonths(-2));
+
+        var page = await Open<AllBranches>();
+
+        Assert.Null(Row(page, "Pelri Makati").QuerySelector("td[data-title=LDO] span").GetAttribute("style"));
+        Assert.Contains("#FF4F4F", Row(page, "Pelri Cebu").QuerySelector("td[data-title=LDO] span").GetAttribute("style"));
+        Assert.Contains("No Orders Yet", Row(page, "Pelri Davao").TextContent);
     }
 }
