@@ -9,7 +9,7 @@ namespace PelriRa.Tests;
 
 /// <summary>
 /// The power user's user, franchisee and warehouse staff lists, on the seeded franchisees Franco
-/// Dizon (branch Pelri Makati) and Liza Gomez (branches Pelri Cebu and Pelri Davao).
+/// Dizon (branch Pelri Makati) and Rosa Gomez (branches Pelri Cebu and Pelri Davao).
 /// </summary>
 public class UsersTests : AppTestContext
 {
