@@ -8,12 +8,13 @@ using PelriRa.Client.Pages.MasterUser;
 namespace PelriRa.Tests;
 
 /// <summary>
-/// The power user's user, franchisee and warehouse staff lists, on the seeded franchisees Franco
-/// Dizon (branch Pelri Makati) and Rosa Gomez (branches Pelri Cebu and Pelri Davao).
+/// The power user's user, franchisee, warehouse staff and branch pages, on the seeded franchisees
+/// Carla Mendoza (branch PelriRa Makati), Jonas Villanueva (PelriRa Quezon City) and Mae Dela Cruz
+/// (PelriRa Cebu and PelriRa Davao).
 /// </summary>
 public class UsersTests : AppTestContext
 {
-    private const string Franco = "7d3f1c2a-1111-4a7e-9c55-000000000011";
+    private const string Carla = "7d3f1c2a-2222-4a7e-9c55-000000000011";
 
         private IRenderedComponent<MudDialogProvider> dialogs;
 
@@ -44,26 +45,26 @@ public class UsersTests : AppTestContext
         Assert.True(condition());
     }
 
-    private bool FrancoIsActive => Store.Users.Single(user => user.Id == Guid.Parse(Franco)).Details.User.IsActive;
+    private bool CarlaIsActive => Store.Users.Single(user => user.Id == Guid.Parse(Carla)).Details.User.IsActive;
 
     [Fact]
     public async Task The_user_list_finds_a_user_whose_account_is_disabled_and_enabled_again()
     {
         var page = await Open<AllMasterUsers>();
-        Assert.Equal(5, page.FindAll("tbody tr").Count);
+        Assert.Equal(6, page.FindAll("tbody tr").Count);
 
-        page.FindAll("input")[0].Change("franco");
+        page.FindAll("input")[0].Change("carla");
         page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
         Click(page, "DISABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Franco").TextContent));
-        Assert.False(FrancoIsActive);
+        page.WaitForAssertion(() => Assert.Contains("ENABLE", Row(page, "Carla").TextContent));
+        Assert.False(CarlaIsActive);
         Assert.Contains("Account Successfully Disabled", Messages);
 
         Click(page, "ENABLE");
         Click(dialogs, "Yes");
-        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Franco").TextContent));
-        Assert.True(FrancoIsActive);
+        page.WaitForAssertion(() => Assert.Contains("DISABLE", Row(page, "Carla").TextContent));
+        Assert.True(CarlaIsActive);
     }
 
     [Fact]
@@ -71,12 +72,12 @@ public class UsersTests : AppTestContext
     {
         var page = await Open<AllMasterUsers>();
 
-        Row(page, "Franco").QuerySelector("button").Click();
+        Row(page, "Carla").QuerySelector("button").Click();
         Click(dialogs, "Cancel");
         dialogs.WaitForAssertion(() => Assert.Empty(dialogs.FindAll("button")));
 
-        Assert.True(FrancoIsActive);
-        Assert.Contains("DISABLE", Row(page, "Franco").TextContent);
+        Assert.True(CarlaIsActive);
+        Assert.Contains("DISABLE", Row(page, "Carla").TextContent);
         Assert.DoesNotContain("Account Successfully Disabled", Messages);
     }
 
@@ -84,13 +85,13 @@ public class UsersTests : AppTestContext
     public async Task A_disabled_user_is_refused_at_sign_in_with_the_message_the_login_answers()
     {
         var page = await Open<AllMasterUsers>();
-        Row(page, "Franco").QuerySelector("button").Click();
+        Row(page, "Carla").QuerySelector("button").Click();
         Click(dialogs, "Yes");
-        Until(() => !FrancoIsActive);
+        Until(() => !CarlaIsActive);
 
         Navigation.NavigateTo("/login");
         var login = Render<CLogin>();
-        login.FindAll("input")[0].Change("franco@pelrira.test");
+        login.FindAll("input")[0].Change("carla.mendoza@pelrira.test");
         login.FindAll("input")[1].Change("Franchise123!");
         login.Find("form").Submit();
 
@@ -102,18 +103,18 @@ public class UsersTests : AppTestContext
     public async Task A_franchisee_gets_a_second_branch_and_shows_both()
     {
         var page = await Open<AllFranchisees>();
-        Assert.Equal(2, page.FindAll("tbody tr").Count);
-        page.FindAll("input")[0].Change("dizon");
+        Assert.Equal(3, page.FindAll("tbody tr").Count);
+        page.FindAll("input")[0].Change("mendoza");
         page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
 
-        AddBranch(page, "Pelri Taguig");
+        AddBranch(page, "PelriRa Taguig");
         Until(() => Messages.Contains("Branch Created Successfully"));
 
         await dialogs.InvokeAsync(() => dialogs.Find("[aria-label='Close dialog']").Click());
-        await page.InvokeAsync(() => Row(page, "Franco").QuerySelector("td[data-title=Name]").Click());
-        dialogs.WaitForAssertion(() => Assert.Contains("Pelri Taguig", dialogs.Markup));
-        Assert.Contains("Pelri Makati", dialogs.Markup);
-        Assert.DoesNotContain("Pelri Cebu", dialogs.Markup);
+        await page.InvokeAsync(() => Row(page, "Carla").QuerySelector("td[data-title=Name]").Click());
+        dialogs.WaitForAssertion(() => Assert.Contains("PelriRa Taguig", dialogs.Markup));
+        Assert.Contains("PelriRa Makati", dialogs.Markup);
+        Assert.DoesNotContain("PelriRa Cebu", dialogs.Markup);
     }
 
     [Fact]
@@ -121,13 +122,13 @@ public class UsersTests : AppTestContext
     {
         var page = await Open<AllFranchisees>();
 
-        AddBranch(page, "pelri cebu", "Franco");
+        AddBranch(page, "pelrira cebu", "Carla");
 
         Until(() => Messages.Contains("Branch Name is already in use."));
-        Assert.Equal(3, Store.Branches.Count);
+        Assert.Equal(4, Store.Branches.Count);
     }
 
-    private void AddBranch(IRenderedComponent<AllFranchisees> page, string name, string owner = "Franco")
+    private void AddBranch(IRenderedComponent<AllFranchisees> page, string name, string owner = "Carla")
     {
         Row(page, owner).QuerySelector("button").Click();
         var inputs = dialogs.WaitForElements("input");
@@ -157,34 +158,34 @@ public class UsersTests : AppTestContext
     public async Task The_branch_page_shows_a_chosen_branchs_cards_and_report_and_a_branchs_owner()
     {
         var page = await Open<AllBranches>();
-        Assert.Equal(3, page.FindAll("tbody tr").Count);
+        Assert.Equal(4, page.FindAll("tbody tr").Count);
 
         var branches = page.FindComponent<MudSelect<string>>();
-        await branches.InvokeAsync(() => branches.Instance.ValueChanged.InvokeAsync("Pelri Makati"));
+        await branches.InvokeAsync(() => branches.Instance.ValueChanged.InvokeAsync("PelriRa Makati"));
         page.Find("button.mud-fab").Click();
         var today = Store.Sales.Where(sale => sale.BranchId == 1 && sale.Date >= DateTime.Today).Sum(sale => sale.Subtotal - sale.Discount);
         page.WaitForAssertion(() => Assert.Contains(string.Format("{0:N2}", today), page.Markup));
         Click(page, "VIEW");
-        dialogs.WaitForAssertion(() => Assert.Equal("Pelri Makati", dialogs.FindComponent<SalesReportDialog>().Instance.branchName));
+        dialogs.WaitForAssertion(() => Assert.Equal("PelriRa Makati", dialogs.FindComponent<SalesReportDialog>().Instance.branchName));
 
         page.Find(".search-input input").Change("davao");
         page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
-        Row(page, "Pelri Davao").QuerySelector("td[data-title=Name]").Click();
-        dialogs.WaitForAssertion(() => Assert.Contains("Gomez", dialogs.Markup));
+        Row(page, "PelriRa Davao").QuerySelector("td[data-title=Name]").Click();
+        dialogs.WaitForAssertion(() => Assert.Contains("Dela Cruz", dialogs.Markup));
         Assert.Contains("Central Visayas", dialogs.Markup);
     }
 
     [Fact]
     public async Task A_last_order_outside_this_month_is_red_and_a_branch_without_orders_says_so()
     {
-        Store.Orders.RemoveAll(order => order.BranchId == 3);
-        Store.Orders.First(order => order.BranchId == 1).Created = DateTime.Now;
+        Store.Orders.RemoveAll(order => order.BranchId == 4);
+        Store.Orders.Where(order => order.BranchId == 1).ToList().ForEach(order => order.Created = DateTime.Now);
         Store.Orders.Where(order => order.BranchId == 2).ToList().ForEach(order => order.Created = DateTime.Now.AddMonths(-2));
 
         var page = await Open<AllBranches>();
 
-        Assert.Null(Row(page, "Pelri Makati").QuerySelector("td[data-title=LDO] span").GetAttribute("style"));
-        Assert.Contains("#FF4F4F", Row(page, "Pelri Cebu").QuerySelector("td[data-title=LDO] span").GetAttribute("style"));
-        Assert.Contains("No Orders Yet", Row(page, "Pelri Davao").TextContent);
+        Assert.Null(Row(page, "PelriRa Makati").QuerySelector("td[data-title=LDO] span").GetAttribute("style"));
+        Assert.Contains("#FF4F4F", Row(page, "PelriRa Quezon City").QuerySelector("td[data-title=LDO] span").GetAttribute("style"));
+        Assert.Contains("No Orders Yet", Row(page, "PelriRa Davao").TextContent);
     }
 }
