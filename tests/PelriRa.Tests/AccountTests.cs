@@ -60,11 +60,12 @@ public class AccountTests : AppTestContext
     [Fact]
     public void Registering_with_a_required_field_empty_sends_nothing()
     {
+        var users = Store.Users.Count;
         var form = FillRegisterForm("");
         form.FindAll("button").Single(button => button.TextContent == "REGISTER").Click();
 
         form.WaitForAssertion(() => Assert.Contains("Please fill in every required field.", Messages), Wait);
-        Assert.Equal(3, Store.Users.Count);
+        Assert.Equal(users, Store.Users.Count);
     }
 
     // ---- forgot password ----
