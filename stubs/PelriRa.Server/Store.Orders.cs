@@ -132,12 +132,6 @@ public partial class Store
     /// </summary>
     public static PaginatedTableResponse<T> Page<T>(IEnumerable<Order> orders, int? skip, int? take, Func<Order, T> view)
     {
-        var matches = orders.OrderByDescending(order => order.Created).ThenByDescending(order => order.Id).ToList();
-        var size = take is > 0 ? take.Value : 10;
-        return new PaginatedTableResponse<T>
-        {
-            Count = matches.Count,
-            ResponseData = matches.Skip(Math.Max(skip ?? 0, 0)).Take(size).Select(view).ToList(),
-        };
+        return Page(orders.OrderByDescending(order => order.Created).ThenByDescending(order => order.Id).Select(view), skip, take);
     }
 }

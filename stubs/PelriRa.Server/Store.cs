@@ -9,6 +9,7 @@ using PelriRa.Shared.Models.MasterExpense;
 using PelriRa.Shared.Models.MasterProduct;
 using PelriRa.Shared.Models.PaymentCycle;
 using PelriRa.Shared.Models.PettyCash;
+using PelriRa.Shared.Response;
 
 namespace PelriRa.Server;
 
@@ -36,6 +37,16 @@ public partial class Store
         foreach (var order in store.Orders.Where(order => order.DaysAgo != null)) order.Created = DateTime.Now.AddDays(-order.DaysAgo.Value);
         foreach (var sale in store.Sales.Where(sale => sale.DaysAgo != null)) sale.Date = DateTime.Now.AddDays(-sale.DaysAgo.Value);
         return store;
+    }
+
+    /// <summary>
+    /// One page of the rows, which come in their list order; Count is the number of all of them, and
+    /// a missing or 0 Take is the client's first page of 10.
+    /// </summary>
+    public static PaginatedTableResponse<T> Page<T>(IEnumerable<T> rows, int? skip, int? take)
+    {
+        var all = rows.ToList();
+        return new() { Count = all.Count, ResponseData = all.Skip(Math.Max(skip ?? 0, 0)).Take(take > 0 ? take.Value : 10).ToList() };
     }
 
     public static int NextId<T>(IEnumerable<T> items, Func<T, int> id) => items.Select(id).DefaultIfEmpty(0).Max() + 1;

@@ -166,15 +166,7 @@ public static class AttendanceEndpoints
 
     private static PaginatedTableResponse<GetAttendanceDTO> Page(Store store, Func<AttendanceRecord, bool> match, int? take, int? skip)
     {
-        lock (store.Gate)
-        {
-            var matches = Ordered(store, match).ToList();
-            return new()
-            {
-                Count = matches.Count,
-                ResponseData = matches.Skip(Math.Max(skip ?? 0, 0)).Take(take is > 0 ? take.Value : 10).Select(record => record.ToDTO(store.AttendanceName(record))).ToList()
-            };
-        }
+        lock (store.Gate) return Store.Page(Ordered(store, match).Select(record => record.ToDTO(store.AttendanceName(record))), skip, take);
     }
 
     private static PaginatedTableResponse<GetAttendanceDTO> Search(Store store, Func<AttendanceRecord, bool> match, string text)

@@ -32,7 +32,7 @@ public static class BranchEndpoints
 
         app.MapGet("api/branch/all-branch-paginated", (int? take, int? skip, Store store) =>
         {
-            lock (store.Gate) return UserEndpoints.Page(store.Branches.Select(branch => Row(store, branch)), store.Branches.Count, skip, take);
+            lock (store.Gate) return Store.Page(store.Branches.Select(branch => Row(store, branch)), skip, take);
         });
 
         app.MapGet("api/branch/search-branch", (string search, Store store) =>

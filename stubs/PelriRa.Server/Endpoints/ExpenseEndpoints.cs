@@ -187,12 +187,7 @@ public static class ExpenseEndpoints
     {
         int.TryParse(request.Query["Skip"], out var skip);
         int.TryParse(request.Query["Take"], out var take);
-        var list = matches.ToList();
-        return Results.Ok(new PaginatedTableResponse<TRow>
-        {
-            Count = list.Count,
-            ResponseData = list.Skip(Math.Max(skip, 0)).Take(take > 0 ? take : 10).Select(row).ToList()
-        });
+        return Results.Ok(Store.Page(matches.Select(row), skip, take));
     }
 
     private static IResult All<TItem, TRow>(IEnumerable<TItem> matches, Func<TItem, TRow> row)

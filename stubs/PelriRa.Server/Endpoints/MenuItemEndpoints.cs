@@ -56,10 +56,9 @@ public static class MenuItemEndpoints
         {
             lock (store.Gate)
             {
-                var all = store.MenuItems.OrderBy(item => item.Id).Select(AsListed).ToList();
-                var take = int.TryParse(request.Query["Take"], out var takeValue) && takeValue > 0 ? takeValue : 10;
-                var skip = int.TryParse(request.Query["Skip"], out var skipValue) && skipValue > 0 ? skipValue : 0;
-                return Results.Ok(new PaginatedTableResponse<MenuItem> { ResponseData = all.Skip(skip).Take(take).ToList(), Count = all.Count });
+                int.TryParse(request.Query["Skip"], out var skip);
+                int.TryParse(request.Query["Take"], out var take);
+                return Results.Ok(Store.Page(store.MenuItems.OrderBy(item => item.Id).Select(AsListed), skip, take));
             }
         });
 

@@ -42,12 +42,7 @@ public static class PosDiscountEndpoints
         {
             int.TryParse(request.Query["Skip"], out var skip);
             int.TryParse(request.Query["Take"], out var take);
-            var list = store.Discounts.OrderByDescending(item => item.Id).ToList();
-            return Results.Ok(new PaginatedTableResponse<SODiscount>
-            {
-                Count = list.Count,
-                ResponseData = list.Skip(Math.Max(skip, 0)).Take(take > 0 ? take : 10).ToList()
-            });
+            return Results.Ok(Store.Page(store.Discounts.OrderByDescending(item => item.Id), skip, take));
         });
 
         discount.MapGet("search-discount", (HttpRequest request, Store store) =>

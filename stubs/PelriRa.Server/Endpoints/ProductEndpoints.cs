@@ -142,9 +142,8 @@ public static class ProductEndpoints
     /// </summary>
     private static PaginatedTableResponse<MasterProduct> Page(IEnumerable<MasterProduct> products, HttpRequest request)
     {
-        var all = products.ToList();
-        var take = int.TryParse(request.Query["Take"], out var takeValue) && takeValue > 0 ? takeValue : 10;
-        var skip = int.TryParse(request.Query["Skip"], out var skipValue) && skipValue > 0 ? skipValue : 0;
-        return new PaginatedTableResponse<MasterProduct> { ResponseData = all.Skip(skip).Take(take).ToList(), Count = all.Count };
+        int.TryParse(request.Query["Skip"], out var skip);
+        int.TryParse(request.Query["Take"], out var take);
+        return Store.Page(products, skip, take);
     }
 }

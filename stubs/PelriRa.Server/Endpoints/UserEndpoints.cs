@@ -8,8 +8,6 @@ namespace PelriRa.Server.Endpoints;
 
 public static class UserEndpoints
 {
-    public const int DefaultPageSize = 10;
-
     public static void MapUserEndpoints(this WebApplication app)
     {
         app.MapGet("api/masteruser/all-users", (Store store) =>
@@ -21,8 +19,7 @@ public static class UserEndpoints
         {
             lock (store.Gate)
             {
-                var matches = store.Users.Where(user => HasRole(user, userRoles)).ToList();
-                return Page(matches.Select(user => user.Details), matches.Count, skip, take);
+                return Store.Page(store.Users.Where(user => HasRole(user, userRoles)).Select(user => user.Details), skip, take);
             }
         });
 
@@ -44,15 +41,6 @@ public static class UserEndpoints
             lock (store.Gate) return store.Branches.Where(branch => id != null && store.OwnerOf(branch)?.Details.FranchiseeId == id).ToList();
         });
     }
-
-    /// <summary>
-    /// The first page when Take is missing or 0 has the client's default size.
-    /// </summary>
-    public static PaginatedTableResponse<T> Page<T>(IEnumerable<T> matches, int count, int? skip, int? take) => new()
-    {
-        ResponseData = matches.Skip(Math.Max(skip ?? 0, 0)).Take(take > 0 ? take.Value : DefaultPageSize).ToList(),
-        Count = count
-    };
 
     public static bool IsPowerUser(Store store, HttpContext context) =>
         store.CurrentUser(context)?.Details.User.Role == nameof(UserRoles.POWERUSER);

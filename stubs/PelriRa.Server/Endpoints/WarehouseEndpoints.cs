@@ -60,7 +60,7 @@ public static class WarehouseEndpoints
         });
 
         app.MapGet("api/warehouse/all-rfms-paginated", (int? take, int? skip, string status, Store store) =>
-            Results.Ok(Page(FilterRfms(store.Rfms, status), take, skip)));
+            Results.Ok(Store.Page(FilterRfms(store.Rfms, status), skip, take)));
 
         app.MapGet("api/warehouse/search-rfm", (string search, string status, Store store) =>
         {
@@ -118,12 +118,7 @@ public static class WarehouseEndpoints
 
         app.MapGet("api/warehouse/all-delivery-paginated", (int? take, int? skip, Store store) =>
         {
-            var all = store.WarehouseDeliveries.OrderByDescending(delivery => delivery.DateCreated).ToList();
-            return Results.Ok(new PaginatedTableResponse<WarehouseDelivery>
-            {
-                Count = all.Count,
-                ResponseData = all.Skip(Math.Max(skip ?? 0, 0)).Take(take > 0 ? take.Value : 10).Select(Header).ToList()
-            });
+            return Results.Ok(Store.Page(store.WarehouseDeliveries.OrderByDescending(delivery => delivery.DateCreated).Select(Header), skip, take));
         });
 
         app.MapGet("api/warehouse/search-delivery", (string search, Store store) =>
@@ -145,12 +140,6 @@ public static class WarehouseEndpoints
     /// </summary>
     private static IEnumerable<GetRFMDTO> FilterRfms(IEnumerable<GetRFMDTO> rfms, string status) =>
         rfms.Where(rfm => !bool.TryParse(status, out var peeled) || (rfm.ImagePeeleds.Count > 0) == peeled).OrderByDescending(rfm => rfm.DateCreated);
-
-    private static PaginatedTableResponse<GetRFMDTO> Page(IEnumerable<GetRFMDTO> rfms, int? take, int? skip)
-    {
-        var all = rfms.ToList();
-        return new() { Count = all.Count, ResponseData = all.Skip(Math.Max(skip ?? 0, 0)).Take(take > 0 ? take.Value : 10).ToList() };
-    }
 
     private static bool Contains(string value, string text) =>
         !string.IsNullOrWhiteSpace(text) && value != null && value.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase);
