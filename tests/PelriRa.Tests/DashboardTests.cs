@@ -186,8 +186,14 @@ public class DashboardTests : AppTestContext
 
         var cut = Render<Chart>();
 
-        Assert.True(SpinWait.SpinUntil(() => JSInterop.Invocations["setup"].Select(call => call.Arguments[0]).Distinct().Count() == 2, TimeSpan.FromSeconds(30)));
-        foreach (var call in JSInterop.Invocations["setup"])
+        // The renderer records the calls on its own thread while the test waits, so each look takes
+        // a copy there.
+        Task<List<JSRuntimeInvocation>> Calls() => cut.InvokeAsync(() => JSInterop.Invocations["setup"].ToList());
+        var until = DateTime.Now.AddSeconds(30);
+        while ((await Calls()).Select(call => call.Arguments[0]).Distinct().Count() < 2 && DateTime.Now < until) await Task.Delay(50);
+        var calls = await Calls();
+        Assert.Equal(2, calls.Select(call => call.Arguments[0]).Distinct().Count());
+        foreach (var call in calls)
         {
             var config = JsonSerializer.SerializeToElement(call.Arguments[1]);
             var datasets = config.GetProperty("data").GetProperty("datasets");
