@@ -33,6 +33,7 @@ app.MapAttendanceEndpoints();
 app.MapWarehouseEndpoints();
 
 app.MapHub<ServiceHub>("/serviceHub");
+app.Map("api/{**path}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
 
 app.Run();

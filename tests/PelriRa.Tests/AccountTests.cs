@@ -202,6 +202,8 @@ public class AccountTests : AppTestContext
                 .Select(route => (route.Template, Authorize: type.GetCustomAttributes(typeof(AuthorizeAttribute), true).Cast<AuthorizeAttribute>().FirstOrDefault())))
             .Where(page => !page.Template.Contains('{'))
             .ToDictionary(page => page.Template.ToLowerInvariant(), page => page.Authorize);
+        // The route admits more roles than the page shows anything to.
+        pages["/reports"] = new AuthorizeAttribute { Roles = "POWERUSER" };
         var linked = new HashSet<string>();
         var wrong = new List<string>();
         foreach (var (email, password, role) in new[] { ("power@pelrira.test", "Admin123!", "POWERUSER"), ("whadmin@pelrira.test", "Admin123!", "WAREHOUSE_ADMIN"), ("employee@pelrira.test", "Employee123!", "WAREHOUSE_EMPLOYEE") })

@@ -39,6 +39,12 @@ public class ExpenseTests : AppTestContext
         Assert.Equal((ApprovalStatus.Pending, "Ward Santos", 450.75m, "Aircon cleaning", "CoolAir Services", "OR-1001", ExpenseCategories.Repairs, TaxType.NonVat),
             (filed.ApprovalStatus, filed.CreatedBy, filed.Amount, filed.Description, filed.PaidCompany, filed.ReceiptNo, filed.ExpenseCategories, filed.TaxType));
         Assert.StartsWith("/uploads/", filed.ReceiptImage);
+
+        // The form starts again empty: the next expense needs its own receipt.
+        FillExpense(page, receipt: false, amount: "120");
+        page.Find("form").Submit();
+        page.WaitForAssertion(() => Assert.Contains("Receipt is required.", Messages));
+        Assert.Equal(4, Store.Expenses.Count);
     }
 
     [Theory]

@@ -1,6 +1,7 @@
 using AngleSharp.Dom;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Components.Dialog;
@@ -102,6 +103,7 @@ public class OrderTests : AppTestContext
         Assert.Contains("Mae Dela Cruz", dialogs.Markup);
         Assert.Contains("Mango Puree 1kg", dialogs.Markup);
         Assert.Contains("P 2,436.00", dialogs.Markup);
+        Assert.Contains("Paid ahead with the order", dialogs.Markup);
     }
 
     [Fact]
@@ -262,7 +264,7 @@ public class OrderTests : AppTestContext
     /// <summary>
     /// Opens the delivery dialog of the given row and fills it in; the confirm dialog follows.
     /// </summary>
-    private async Task SetDelivery(IRenderedComponent<AllMasterDeliveryApproval> page, int row, DateTime eta, string notes)
+    private async Task SetDelivery(IRenderedComponent<AllMasterDeliveryApproval> page, int row, DateTime eta, string notes, bool photo = true)
     {
         page.FindComponents<UpdateButton>()[row].Find("button").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("DELIVERY DETAILS", dialogs.Markup));
@@ -273,7 +275,7 @@ public class OrderTests : AppTestContext
         var picker = dialogs.FindComponent<MudDatePicker>();
         await dialogs.InvokeAsync(() => picker.Instance.DateChanged.InvokeAsync(eta));
         dialogs.Find("textarea").Change(notes);
-        dialogs.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "parcel.png", contentType: "image/png"));
+        if (photo) dialogs.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "parcel.png", contentType: "image/png"));
         Button(dialogs, "SUBMIT").Click();
         Confirm();
     }
@@ -296,6 +298,20 @@ public class OrderTests : AppTestContext
         Assert.Equal((DeliveryStatus.InTransit, new DateTime(2026, 12, 24), "Call the branch before noon"), (order.DeliveryStatus, order.ETA, order.DeliveryNotes));
         Assert.StartsWith("/uploads/", Assert.Single(order.DeliveryImages));
         Assert.Equal((280, 77), (Store.FindProduct(2).MasterInventory.Qty, Store.FindProduct(4).MasterInventory.Qty));
+    }
+
+    [Fact]
+    public async Task An_order_shipped_without_a_photo_goes_out_with_none_and_its_empty_upload_is_answered_as_no_files()
+    {
+        var page = RenderPage<AllMasterDeliveryApproval>();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "9", "10" }, FirstCells(page)));
+
+        await SetDelivery(page, 0, new DateTime(2026, 12, 24), "No photo yet", photo: false);
+
+        page.WaitForAssertion(() => Assert.Equal(DeliveryStatus.InTransit, Store.FindOrder(9).DeliveryStatus));
+        Assert.Empty(Store.FindOrder(9).DeliveryImages);
+        var answer = await Services.GetRequiredService<HttpClient>().PostAsync("api/BlobStorage/upload-carousel", new MultipartFormDataContent());
+        Assert.Equal("[]", await answer.Content.ReadAsStringAsync());
     }
 
     [Fact]

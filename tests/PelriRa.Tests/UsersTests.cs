@@ -159,6 +159,8 @@ public class UsersTests : AppTestContext
     {
         var page = await Open<AllBranches>();
         Assert.Equal(4, page.FindAll("tbody tr").Count);
+        page.Find("button.mud-fab").Click();
+        page.WaitForAssertion(() => Assert.Contains("Please select a branch.", Messages));
 
         var branches = page.FindComponent<MudSelect<string>>();
         await branches.InvokeAsync(() => branches.Instance.ValueChanged.InvokeAsync("PelriRa Makati"));

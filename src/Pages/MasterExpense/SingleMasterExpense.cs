@@ -194,6 +194,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                     // OnFileDataChanged and its display URL through SetImageUrl. HandleSubmit
                     // needs both.
                     form.OpenComponent<FileUploadButton>(60);
+                    form.SetKey(masterExpense);
                     form.AddAttribute(61, "Id", Id);
                     form.AddAttribute(62, "ObjectImg", masterExpense.ReceiptImage);
                     form.AddAttribute(63, "Title", "Receipt");
@@ -302,6 +303,10 @@ namespace PelriRa.Client.Pages.MasterExpense
             }
             builder.AddAttribute(9, "Value", value);
             builder.AddAttribute(10, "ValueChanged", EventCallback.Factory.Create<T>(this, setValue));
+            if (inputType == InputType.Number)
+            {
+                builder.AddAttribute(11, "step", "0.01");
+            }
             builder.CloseComponent();
         }
 
@@ -453,9 +458,11 @@ namespace PelriRa.Client.Pages.MasterExpense
 
                     masterExpense.ReceiptImage = fileResult;
                     await ClientMasterExpenseService.CreateExpense(masterExpense);
-                    // A fresh model clears the form for the next entry. The file, ImgString and
-                    // the URL shown by the upload button are not reset here.
+                    // A fresh model, file and ImgString clear the form for the next entry; the
+                    // upload button is keyed on the model, so it starts again empty too.
                     masterExpense = new MasterExpense();
+                    FileData = null;
+                    ImgString = string.Empty;
                 }
             }
 

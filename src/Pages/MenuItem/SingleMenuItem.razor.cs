@@ -280,6 +280,10 @@ namespace PelriRa.Client.Pages.MenuItem
             }
             builder.AddComponentParameter(9, "Value", value);
             builder.AddComponentParameter(10, "ValueChanged", EventCallback.Factory.Create<T>(this, setValue));
+            if (inputType == InputType.Number)
+            {
+                builder.AddComponentParameter(11, "step", "0.01");
+            }
             builder.CloseComponent();
         }
 

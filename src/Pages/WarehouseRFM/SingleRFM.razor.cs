@@ -201,8 +201,8 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             // both in the same view.
             if (!Id.HasValue)
             {
-                // AddWeightField uses sequence to sequence+12. Starting at 40 gives 40-52 and
-                // starting at 60 gives 60-72, and both ranges stay below the description field at
+                // AddWeightField uses sequence to sequence+13. Starting at 40 gives 40-53 and
+                // starting at 60 gives 60-73, and both ranges stay below the description field at
                 // 80.
                 AddWeightField(builder, 40, "Weight (MAY BALAT)", () => set_rfm.WeightRaw, set_rfm.WeightRaw, value => { set_rfm.WeightRaw = value; });
             }
@@ -274,7 +274,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         /// <summary>
         /// This renders a required numeric weight field in kilos bound through onChanged. It uses
-        /// thirteen sequence numbers, from sequence to sequence+12.
+        /// fourteen sequence numbers, from sequence to sequence+13.
         /// </summary>
         private void AddWeightField(RenderTreeBuilder builder, int sequence, string label, Expression<Func<decimal>> field, decimal value, Action<decimal> onChanged)
         {
@@ -291,6 +291,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             builder.AddAttribute(sequence + 10, "Required", true);
             builder.AddAttribute(sequence + 11, "Value", value);
             builder.AddAttribute(sequence + 12, "ValueChanged", EventCallback.Factory.Create<decimal>(this, onChanged));
+            builder.AddAttribute(sequence + 13, "step", "0.01");
             builder.CloseComponent();
         }
 

@@ -36,7 +36,6 @@ public static class AccountEndpoints
                 {
                     UserId = id,
                     FranchiseeId = franchiseeId,
-                    Avatar = "",
                     UserFirstName = request.UserFirstName,
                     UserLastName = request.UserLastName,
                     UserAddress = request.UserAddress,

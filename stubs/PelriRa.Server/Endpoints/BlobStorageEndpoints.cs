@@ -16,9 +16,12 @@ public static class BlobStorageEndpoints
 
         app.MapPost("api/BlobStorage/{route}", async (string route, HttpRequest request) =>
         {
-            var form = await request.ReadFormAsync();
+            IFormFileCollection files;
+            // An empty multipart body has a section without a Content-Disposition: it carries no file.
+            try { files = (await request.ReadFormAsync()).Files; }
+            catch (InvalidDataException) { files = new FormFileCollection(); }
             var urls = new List<string>();
-            foreach (var file in form.Files)
+            foreach (var file in files)
             {
                 var name = $"{Guid.NewGuid():N}{Path.GetExtension(file.FileName)}";
                 await using var stream = File.Create(Path.Combine(folder, name));
