@@ -41,16 +41,24 @@ namespace PelriRa.Client.Pages.MasterDelivery
             Paginated.DeliveryStatus = SelectedStatus;
             StatusCounts = await ClientMasterDeliveryService.GetApprovalStatusCounts(Paginated);
 
-            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
-            // Count is the total matching rows for the pager, not the size of this page.
-            TotalItems = deliveryPaginated.Count;
-            MasterDeliveries = deliveryPaginated.ResponseData;
+            await LoadDeliveries();
 
             // Runs after the first page is assigned so the script sees the populated table.
             await JavaScript.InvokeVoidAsync("TablePaginate");
 
             loadingProgress = false;
             tableLoading = false;
+        }
+
+        /// <summary>
+        /// Loads the page that Paginated names. TotalItems is the total of matching rows for the
+        /// pager, not the size of this page.
+        /// </summary>
+        private async Task LoadDeliveries()
+        {
+            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            TotalItems = deliveryPaginated.Count;
+            MasterDeliveries = deliveryPaginated.ResponseData;
         }
 
         private void ShowOrder(int id)
@@ -79,9 +87,7 @@ namespace PelriRa.Client.Pages.MasterDelivery
             // the navbar badge; skipped when nobody has subscribed.
             ValueCallBackContainer.DeliveryCallBack?.Invoke(StatusCounts.PrepShipmentCount.ToString());
 
-            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
-            TotalItems = deliveryPaginated.Count;
-            MasterDeliveries = deliveryPaginated.ResponseData;
+            await LoadDeliveries();
             tableLoading = false;
             StateHasChanged();
         }
@@ -96,9 +102,7 @@ namespace PelriRa.Client.Pages.MasterDelivery
             SelectedStatus = status;
             Paginated.DeliveryStatus = status;
 
-            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
-            TotalItems = deliveryPaginated.Count;
-            MasterDeliveries = deliveryPaginated.ResponseData;
+            await LoadDeliveries();
             tableLoading = false;
             StateHasChanged();
         }
@@ -113,9 +117,7 @@ namespace PelriRa.Client.Pages.MasterDelivery
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
-            TotalItems = deliveryPaginated.Count;
-            MasterDeliveries = deliveryPaginated.ResponseData;
+            await LoadDeliveries();
             tableLoading = false;
             StateHasChanged();
         }
@@ -140,9 +142,7 @@ namespace PelriRa.Client.Pages.MasterDelivery
                 // Clearing the search resets to the first page with the current rows per page.
                 Paginated.Skip = 0;
                 Paginated.Take = RowsPerPage;
-                var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
-                TotalItems = deliveryPaginated.Count;
-                MasterDeliveries = deliveryPaginated.ResponseData;
+                await LoadDeliveries();
                 tableLoading = false;
                 StateHasChanged();
             }
@@ -154,9 +154,7 @@ namespace PelriRa.Client.Pages.MasterDelivery
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
-            TotalItems = deliveryPaginated.Count;
-            MasterDeliveries = deliveryPaginated.ResponseData;
+            await LoadDeliveries();
 
             tableLoading = false;
             StateHasChanged();
