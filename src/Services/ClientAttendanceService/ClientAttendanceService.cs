@@ -142,15 +142,16 @@ namespace PelriRa.Client.Services.ClientAttendanceService
         }
 
         /// <summary>
-        /// Null email or pin is sent as an empty value rather than the text "null". Escaping keeps
-        /// characters such as &amp; or + in a pin from breaking the query.
+        /// The email and pin travel in the body of a POST, so the pin stays out of the address
+        /// that logs and history keep.
         /// </summary>
         public async Task<CredValidationDTO> CredentialValidation(string email, string pin)
         {
 
-            // GetFromJsonAsync throws HttpRequestException on a non-success status, so failures
-            // surface as exceptions here, not as an empty DTO.
-            var response = await _http.GetFromJsonAsync<CredValidationDTO>($"api/attendance/credential-validation?Email={Uri.EscapeDataString(email ?? string.Empty)}&Pin={Uri.EscapeDataString(pin ?? string.Empty)}");
+            // EnsureSuccessStatusCode throws HttpRequestException on a non-success status, so
+            // failures surface as exceptions here, not as an empty DTO.
+            var result = await _http.PostAsJsonAsync("api/attendance/credential-validation", new WarehouseAttendanceDTO { Email = email, Pin = pin });
+            var response = await result.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<CredValidationDTO>();
 
             if(response != null)
             {

@@ -12,11 +12,11 @@ public static class AttendanceEndpoints
 {
     public static void MapAttendanceEndpoints(this WebApplication app)
     {
-        app.MapGet("api/attendance/credential-validation", (string email, string pin, Store store) =>
+        app.MapPost("api/attendance/credential-validation", (WarehouseAttendanceDTO request, Store store) =>
         {
             lock (store.Gate)
             {
-                var account = store.FindByAttendancePin(email, pin);
+                var account = store.FindByAttendancePin(request.Email, request.Pin);
                 if (account == null) return new CredValidationDTO();
                 return new CredValidationDTO { IsValid = true, FullName = account.FullName, CurrentState = store.TodaysAttendance(account.Id)?.CurrentState };
             }
