@@ -307,6 +307,20 @@ public class ProductsTests : AppTestContext
     }
 
     [Fact]
+    public async Task The_menu_search_keeps_an_ampersand_or_a_plus_in_its_text()
+    {
+        MenuItem("Mango & Cream");
+        MenuItem("Mango+Ube");
+        var page = await Open<AllMenuItems>();
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("tbody tr").Count));
+
+        page.FindAll("input")[0].Change("mango & cream");
+        page.WaitForAssertion(() => Assert.Contains("Mango & Cream", Assert.Single(page.FindAll("tbody tr")).TextContent));
+        page.FindAll("input")[0].Change("mango+ube");
+        page.WaitForAssertion(() => Assert.Contains("Mango+Ube", Assert.Single(page.FindAll("tbody tr")).TextContent));
+    }
+
+    [Fact]
     public async Task The_ingredient_picker_refuses_no_product_no_count_and_a_product_twice()
     {
         Product("Mango Puree");

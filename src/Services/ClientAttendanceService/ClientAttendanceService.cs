@@ -182,9 +182,9 @@ namespace PelriRa.Client.Services.ClientAttendanceService
 
         public async Task<PaginatedTableResponse<GetAttendanceDTO>> SearchDailyAttendance(GetPaginatedDTO request)
         {
-            // SearchValue is not escaped, so a value containing & or # would truncate or split the
-            // query. The search variants also send no Take or Skip.
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-daily-attendance?SearchValue={request.SearchValue}");
+            // SearchValue is escaped, and null becomes an empty string. The search variants send
+            // no Take or Skip.
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-daily-attendance?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
 
             if (response != null)
             {
@@ -209,7 +209,7 @@ namespace PelriRa.Client.Services.ClientAttendanceService
 
         public async Task<PaginatedTableResponse<GetAttendanceDTO>> SearchWeeklyAttendance(GetPaginatedDTO request)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-weekly-attendance?SearchValue={request.SearchValue}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-weekly-attendance?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
 
             if (response != null)
             {
@@ -233,7 +233,7 @@ namespace PelriRa.Client.Services.ClientAttendanceService
 
         public async Task<PaginatedTableResponse<GetAttendanceDTO>> SearchMonthlyAttendance(GetPaginatedDTO request)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-monthly-attendance?SearchValue={request.SearchValue}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-monthly-attendance?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
 
             if (response != null)
             {
@@ -258,7 +258,7 @@ namespace PelriRa.Client.Services.ClientAttendanceService
 
         public async Task<PaginatedTableResponse<GetAttendanceDTO>> SearchYearlyAttendance(GetPaginatedDTO request)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-yearly-attendance?SearchValue={request.SearchValue}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-yearly-attendance?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
 
             if (response != null)
             {
@@ -285,7 +285,7 @@ namespace PelriRa.Client.Services.ClientAttendanceService
 
         public async Task<PaginatedTableResponse<GetAttendanceDTO>> SearchAllAttendance(GetPaginatedDTO request)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-all-attendance?SearchValue={request.SearchValue}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetAttendanceDTO>>($"api/attendance/search-all-attendance?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
 
             if (response != null)
             {

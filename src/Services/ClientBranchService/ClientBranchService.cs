@@ -64,7 +64,7 @@ namespace PelriRa.Client.Services.ClientBranchService
 
         public async Task<PaginatedTableResponse<BranchDTO>> SearchBranch(string SearchText)
         {
-            var data = await _http.GetFromJsonAsync<PaginatedTableResponse<BranchDTO>>($"api/branch/search-branch?Search={SearchText}");
+            var data = await _http.GetFromJsonAsync<PaginatedTableResponse<BranchDTO>>($"api/branch/search-branch?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}");
             if(data is not null) return data;
             return new PaginatedTableResponse<BranchDTO>();
         }

@@ -209,12 +209,12 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
         }
 
         /// <summary>
-        /// The search text is interpolated without URL encoding, so '&amp;' or '#' in it cuts or
-        /// alters the query; a null status is sent as an empty value.
+        /// The search text is escaped, and null becomes an empty string; a null status is sent as
+        /// an empty value.
         /// </summary>
         public async Task<PaginatedTableResponse<MasterPO>?> SearchInvoice(string SearchText, ApprovalStatus? status)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<MasterPO>>($"api/masterinvoice/search-invoice?Search={SearchText}&Status={status}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<MasterPO>>($"api/masterinvoice/search-invoice?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}&Status={status}");
             if (response is not null)
                 return response;
             else
@@ -225,7 +225,7 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
         /// </summary>
         public async Task<PaginatedTableResponse<MasterPO>?> SearchPendingInvoice(string SearchText)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<MasterPO>>($"api/masterinvoice/search-pending-invoice?Search={SearchText}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<MasterPO>>($"api/masterinvoice/search-pending-invoice?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}");
             if (response is not null)
                 return response;
             else

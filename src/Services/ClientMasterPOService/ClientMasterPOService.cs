@@ -241,7 +241,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
         public async Task<PaginatedTableResponse<GetOrderDTO>> SearchPO(GetPaginatedDTO request)
         {
-            var result = await _http.GetFromJsonAsync<PaginatedTableResponse<GetOrderDTO>>($"api/masterpo/search-po?SearchValue=" + request.SearchValue);
+            var result = await _http.GetFromJsonAsync<PaginatedTableResponse<GetOrderDTO>>($"api/masterpo/search-po?SearchValue=" + Uri.EscapeDataString(request.SearchValue ?? string.Empty));
 
             if (result != null)
             {
@@ -255,7 +255,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
         public async Task<PaginatedTableResponse<GetOrderDTO>> SearchPendingPO(GetPaginatedDTO request)
         {
-            var result = await _http.GetFromJsonAsync<PaginatedTableResponse<GetOrderDTO>>($"api/masterpo/search-pending-po?SearchValue=" + request.SearchValue);
+            var result = await _http.GetFromJsonAsync<PaginatedTableResponse<GetOrderDTO>>($"api/masterpo/search-pending-po?SearchValue=" + Uri.EscapeDataString(request.SearchValue ?? string.Empty));
 
             if (result != null)
             {

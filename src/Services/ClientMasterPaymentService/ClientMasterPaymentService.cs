@@ -217,7 +217,7 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
         {
             // Only SearchValue is sent; the request's Take, Skip and status filters are ignored by
             // this call.
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetPaymentDTO>>($"api/masterpayment/search-payment?SearchValue={request.SearchValue}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetPaymentDTO>>($"api/masterpayment/search-payment?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
             if (response is not null)
                 return response;
             else
@@ -225,7 +225,7 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
         }
         public async Task<PaginatedTableResponse<GetPaymentDTO>?> SearchPendingPayment(GetPaginatedDTO request)
         {
-            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetPaymentDTO>>($"api/masterpayment/search-pending-payment?SearchValue={request.SearchValue}");
+            var response = await _http.GetFromJsonAsync<PaginatedTableResponse<GetPaymentDTO>>($"api/masterpayment/search-pending-payment?SearchValue={Uri.EscapeDataString(request.SearchValue ?? string.Empty)}");
             if (response is not null)
                 return response;
             else

@@ -89,7 +89,7 @@ public class ClientMasterProductService : IClientMasterProductService
 
     public async Task<PaginatedTableResponse<MasterProduct>> SearchProduct(string SearchText)
     {
-        var response = await _http.GetFromJsonAsync<PaginatedTableResponse<MasterProduct>>($"api/masterproduct/search-product?Search={SearchText}");
+        var response = await _http.GetFromJsonAsync<PaginatedTableResponse<MasterProduct>>($"api/masterproduct/search-product?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}");
         return response ?? new PaginatedTableResponse<MasterProduct>();
     }
 

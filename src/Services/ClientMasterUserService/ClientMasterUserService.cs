@@ -55,7 +55,7 @@ public class ClientMasterUserService : IClientMasterUserService
     public async Task<PaginatedTableResponse<UserDetails>> SearchUser(string SearchText, UserRoles? roles)
     {
         var response =
-            $"api/masteruser/search-users?Search={SearchText}&Roles={roles}";
+            $"api/masteruser/search-users?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}&Roles={roles}";
         var result = await _http.GetFromJsonAsync<PaginatedTableResponse<UserDetails>>(response);
         return result ?? new PaginatedTableResponse<UserDetails>();
     }

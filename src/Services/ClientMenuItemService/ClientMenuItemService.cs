@@ -141,8 +141,8 @@ public class ClientMenuItemService : IClientMenuItemService
 
     public async Task<PaginatedTableResponse<MenuItem>> SearchMenu(string SearchText)
     {
-        // Search text is placed in the query without escaping.
-        var response = $"api/menuitem/search-menu?Search={SearchText}";
+        // Search text is escaped before it is placed in the query.
+        var response = $"api/menuitem/search-menu?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}";
         var result = await _http.GetFromJsonAsync<PaginatedTableResponse<MenuItem>>(response);
         return result ?? new PaginatedTableResponse<MenuItem>();
     }
