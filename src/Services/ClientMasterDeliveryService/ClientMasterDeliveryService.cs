@@ -31,16 +31,16 @@ namespace PelriRa.Client.Services.ClientMasterDeliveryService
         {
             var response = await _http.GetAsync("api/masterdelivery/all-delivery");
 
-            // There is no return, so the body is still deserialized after an error status, as in
-            // the expense service.
+            // An error status clears the list without reading the body, as in the expense service.
             if (!response.IsSuccessStatusCode)
             {
                 MasterPayments = new List<MasterPayment>();
+                return;
             }
 
             var result = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
 
-            if (result is null || result.Count == 0)
+            if (result is null)
             {
                 return;
             }

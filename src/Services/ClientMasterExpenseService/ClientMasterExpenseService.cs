@@ -24,8 +24,8 @@ namespace PelriRa.Client.Services.ClientMasterExpenseService
         private readonly AuthenticationStateProvider _authStateProvider;
 
         /// <summary>
-        /// These lists are replaced, never appended to. A failed or empty fetch leaves the previous
-        /// contents in place, apart from the non-success branch, which resets them first.
+        /// These lists are replaced, never appended to. A failed fetch resets them and an empty one
+        /// empties them; only a null body leaves the previous contents in place.
         /// </summary>
         public List<ExpenseCategory> expenseCategories { get; set; } = new List<ExpenseCategory>();
         public List<MasterExpense> masterExpenses { get; set; } = new List<MasterExpense>();
@@ -86,19 +86,18 @@ namespace PelriRa.Client.Services.ClientMasterExpenseService
         {
             var response = await _http.GetAsync("api/masterexpense/all-categories");
 
-            // There is no return here. Execution still falls through to reading the body as a
-            // category list, so an error response whose body is not a JSON list throws at the read
-            // below.
+            // An error status resets the list and returns without reading the body, which need not
+            // be a JSON list.
             if (!response.IsSuccessStatusCode)
             {
                 expenseCategories = new List<ExpenseCategory>();
+                return;
             }
 
             var result = await response.Content.ReadFromJsonAsync<List<ExpenseCategory>>();
 
-            // An empty or null list keeps the earlier value of expenseCategories. After a
-            // non-success status that earlier value is the fresh empty list.
-            if (result is null || result.Count == 0)
+            // A null body keeps the earlier value of expenseCategories; an empty list replaces it.
+            if (result is null)
             {
                 return;
             }
@@ -110,16 +109,17 @@ namespace PelriRa.Client.Services.ClientMasterExpenseService
         {
             var response = await _http.GetAsync("api/masterexpense/all-expenses");
 
-            // This follows the same flow as the category fetch: the list is reset on failure, but
-            // the body is still read afterwards.
+            // This follows the same flow as the category fetch: the list is reset on failure and
+            // the body is not read.
             if (!response.IsSuccessStatusCode)
             {
                 masterExpenses = new List<MasterExpense>();
+                return;
             }
 
             var result = await response.Content.ReadFromJsonAsync<List<MasterExpense>>();
 
-            if (result is null || result.Count == 0)
+            if (result is null)
             {
                 return;
             }
@@ -138,11 +138,12 @@ namespace PelriRa.Client.Services.ClientMasterExpenseService
             if (!response.IsSuccessStatusCode)
             {
                 masterExpenses = new List<MasterExpense>();
+                return;
             }
 
             var result = await response.Content.ReadFromJsonAsync<List<MasterExpense>>();
 
-            if (result is null || result.Count == 0)
+            if (result is null)
             {
                 return;
             }
