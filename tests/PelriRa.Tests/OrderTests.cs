@@ -10,6 +10,9 @@ using PelriRa.Client.Pages.MasterInvoice;
 using PelriRa.Client.Pages.MasterPayment;
 using PelriRa.Client.Pages.MasterPO;
 using PelriRa.Client.Response;
+using PelriRa.Client.Services.ClientMasterInvoiceService;
+using PelriRa.Client.Services.ClientMasterPaymentService;
+using PelriRa.Client.Services.ClientMasterPOService;
 using PelriRa.Shared.Enums;
 
 namespace PelriRa.Tests;
@@ -259,6 +262,34 @@ public class OrderTests : AppTestContext
 
         Assert.Equal(buttons, page.FindComponents<ApproveButton>().Any());
         Assert.Equal(buttons, page.FindComponents<RejectButton>().Any());
+    }
+
+    /// <summary>
+    /// Approves every pending row of the approval list, then opens the list again.
+    /// </summary>
+    private IRenderedComponent<TPage> ApproveAllAndReopen<TPage>() where TPage : class, IComponent
+    {
+        var page = RenderPage<TPage>();
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindComponents<ApproveButton>()));
+        for (var left = page.FindComponents<ApproveButton>().Count; left > 0; left--)
+        {
+            page.FindComponents<ApproveButton>()[0].Find("button").Click();
+            Confirm();
+            page.WaitForAssertion(() => Assert.Equal(left - 1, page.FindComponents<ApproveButton>().Count));
+        }
+        return RenderPage<TPage>();
+    }
+
+    [Fact]
+    public void Approval_lists_opened_again_after_their_last_pending_item_was_approved_keep_none_to_reject()
+    {
+        var payments = Services.GetRequiredService<IClientMasterPaymentService>();
+        var invoices = Services.GetRequiredService<IClientMasterInvoiceService>();
+        var orders = Services.GetRequiredService<IClientMasterPOService>();
+
+        ApproveAllAndReopen<AllMasterPaymentApproval>().WaitForAssertion(() => Assert.Empty(payments.MasterPayments));
+        ApproveAllAndReopen<AllMasterInvoiceApproval>().WaitForAssertion(() => Assert.Empty(invoices.MasterPOs));
+        ApproveAllAndReopen<AllMasterPOApproval>().WaitForAssertion(() => Assert.Empty(orders.MasterPOs));
     }
 
     /// <summary>

@@ -33,8 +33,8 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
 
   
         /// <summary>
-        /// A failed request clears MasterPOs, but a successful empty or null body keeps the
-        /// previous list.
+        /// A failed request clears MasterPOs and a successful empty list empties it; only a null
+        /// body keeps the previous list.
         /// </summary>
         public async Task GetAllMasterInvoice()
         {
@@ -46,7 +46,7 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
             }
 
             var finance = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
-            if (finance != null && finance.Count > 0)
+            if (finance != null)
             {
                 MasterPOs = finance;
             }
@@ -65,7 +65,7 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
             }
 
             var finance = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
-            if (finance != null && finance.Count > 0)
+            if (finance != null)
             {
                 MasterPOs = finance;
             }

@@ -43,9 +43,8 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
             var result = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
 
-            // An empty or null body leaves MasterPOs as it was; only a failed status clears the
-            // list.
-            if (result != null && result.Count > 0)
+            // A null body leaves MasterPOs as it was; a failed status or an empty list clears it.
+            if (result != null)
             {
                 MasterPOs = result;
             }
@@ -63,8 +62,8 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
             var result = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
 
-            // As in GetAllMasterPOs, an empty result keeps whatever list was already loaded.
-            if (result != null && result.Count > 0)
+            // As in GetAllMasterPOs, an empty result replaces whatever list was already loaded.
+            if (result != null)
             {
                 MasterPOs = result;
             }
@@ -82,8 +81,8 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
             var result = await response.Content.ReadFromJsonAsync<List<POitem>>();
 
-            // An empty result keeps the POItems already loaded; only a failed status clears them.
-            if (result != null && result.Count > 0)
+            // An empty result or a failed status clears the POItems already loaded.
+            if (result != null)
             {
                 POItems = result;
             }

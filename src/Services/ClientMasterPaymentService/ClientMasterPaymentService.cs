@@ -34,8 +34,8 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
 
 
         /// <summary>
-        /// A failed request clears MasterPayments, but a successful empty or null body leaves the
-        /// previous list in place, so an empty result can still show stale rows.
+        /// A failed request clears MasterPayments and a successful empty list empties it; only a
+        /// null body leaves the previous list in place.
         /// </summary>
         public async Task GetAllMasterPayment()
         {
@@ -47,7 +47,7 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
             }
 
             var finance = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
-            if (finance != null && finance.Count > 0)
+            if (finance != null)
             {
                 MasterPayments = finance;
             }
@@ -67,7 +67,7 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
             }
 
             var finance = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
-            if (finance != null && finance.Count > 0)
+            if (finance != null)
             {
                 MasterPayments = finance;
             }

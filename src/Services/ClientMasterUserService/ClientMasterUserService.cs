@@ -28,11 +28,11 @@ public class ClientMasterUserService : IClientMasterUserService
     public async Task GetAllUsers()
     {
         var response = await _http.GetAsync("api/masteruser/all-users");
-        // A failed request clears Users; an empty successful result keeps the previous list.
+        // A failed request or an empty successful result clears Users.
         if (!response.IsSuccessStatusCode) { Users = new List<UserDetails>(); return; }
 
         var result = await response.Content.ReadFromJsonAsync<List<UserDetails>>();
-        if (result != null && result.Count > 0) Users = result;
+        if (result != null) Users = result;
     }
 
     public async Task<List<string>> GetAllEmployeeNames()

@@ -58,11 +58,11 @@ public class ClientMenuItemService : IClientMenuItemService
     public async Task GetAllMenuItems()
     {
         var response = await _http.GetAsync("api/menuitem/all-menus");
-        // A failed request empties the cache; an empty successful result keeps the old one.
+        // A failed request or an empty successful result empties the cache.
         if (!response.IsSuccessStatusCode) { menuItems = new List<MenuItem>(); return; }
 
         var result = await response.Content.ReadFromJsonAsync<List<MenuItem>>();
-        if (result != null && result.Count > 0) menuItems = result;
+        if (result != null) menuItems = result;
     }
 
     public async Task<MenuItemsDTO> GetSingleMenuItem(int id)

@@ -56,9 +56,8 @@ public class ClientPettyCashService : IClientPettyCashService
         if (!response.IsSuccessStatusCode) { pettyCashes = new List<PettyCash>(); return; }
 
         var result = await response.Content.ReadFromJsonAsync<List<PettyCash>>();
-        // An empty or null successful result leaves the previous list in place, so deleted rows
-        // can stay visible.
-        if (result != null && result.Count > 0) pettyCashes = result;
+        // An empty successful result empties the list; only a null body leaves the previous one.
+        if (result != null) pettyCashes = result;
     }
 
     public async Task<decimal> PettyCashTotal()

@@ -124,9 +124,8 @@ public class ClientWarehouseService : IClientWarehouseService
         
         var data = await result.Content.ReadFromJsonAsync<List<WarehouseDelivery>>();
 
-        // An empty or null list leaves the earlier cache in place, so an empty result never clears
-        // it.
-        if(data is not null && data.Count > 0)
+        // An empty list clears the cache too; only a null body leaves the earlier cache in place.
+        if(data is not null)
         {
             WarehouseDeliveries = data;
         }
