@@ -150,13 +150,14 @@ namespace PelriRa.Client.Pages.Announcements
             NavigationManager.NavigateTo("/single-announcement");
         }
 
-        private async void DeleteAnnouncement(int Id)
+        private async Task DeleteAnnouncement(int Id)
         {
             // The delete call returns the list to show, which replaces the local one outright
-            // rather than removing the item locally.
-            AnnouncementList = await ClientAnnouncementService.DeleteAnnouncement(Id);
-            // The click callback re-renders at the first await, before the new list arrives. This
-            // call shows the list returned by the delete.
+            // rather than removing the item locally. A failed delete returns null and keeps the
+            // list shown.
+            AnnouncementList = await ClientAnnouncementService.DeleteAnnouncement(Id) ?? AnnouncementList;
+            // The click callback re-renders at the first await, before the new list arrives, and
+            // again when this task ends; a failure reaches the callback instead of ending the app.
             StateHasChanged();
         }
     }
