@@ -202,6 +202,12 @@ public class WarehouseTests : AppTestContext
         var photos = dialogs.FindAll("img").Select(image => image.GetAttribute("src")).ToList();
         Assert.Contains("/uploads/receipt.png", photos);
         Assert.Contains("/uploads/proof.png", photos);
+
+        // A delivery without product lines shows its number and an empty product table.
+        Store.WarehouseDeliveries.Add(new StockDelivery { Id = 3, PersonInCharge = "Rosa Lim", DateCreated = DateTime.Now });
+        var empty = Render<ViewWarehouseDelivery>(parameters => parameters.Add(view => view.Id, 3));
+        empty.WaitForAssertion(() => Assert.Contains("No products found.", empty.Markup));
+        Assert.Contains("DELIVERY # 3", empty.Markup);
     }
 
     [Fact]

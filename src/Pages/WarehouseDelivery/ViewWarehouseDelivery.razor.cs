@@ -108,9 +108,9 @@ namespace PelriRa.Client.Pages.WarehouseDelivery
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // Every delivery header field below is read from the first loaded item whose
-            // WarehouseDeliveryId equals Id. The list must hold at least one such item before the
-            // markup is built, because the null-forgiving result is dereferenced at once.
-            WarehouseDeliveryItem SelectedItem() => deliveryList.FirstOrDefault(x => x.WarehouseDeliveryId == Id)!;
+            // WarehouseDeliveryId equals Id. A delivery without such an item shows empty fields
+            // and the table's no-records content.
+            WarehouseDeliveryItem SelectedItem() => deliveryList.FirstOrDefault(x => x.WarehouseDeliveryId == Id) ?? new() { WarehouseDelivery = new() };
 
             // The styles are added before the loading check, so they are present both while
             // loading and after.
