@@ -206,6 +206,10 @@ public class ProductsTests : AppTestContext
 
         Until(() => Navigation.Uri == "http://localhost/all-inventories");
         Assert.Equal((250, 100, 3.25m), (cups.MasterInventory.Qty, cups.MasterInventory.MinimumQty, cups.MasterInventory.WSP));
+
+        // Opened without a number, the page shows the empty form.
+        var blank = Render<SingleMasterInventory>();
+        blank.WaitForAssertion(() => Assert.Equal("0", Field(blank, "Quantity").GetAttribute("value")));
     }
 
     [Fact]

@@ -46,15 +46,19 @@ namespace PelriRa.Client.Pages.MasterInventory
 
         /// <summary>
         /// Runs after initialisation and again whenever Id changes, reloading the record each time.
+        /// Without an Id there is no record to load, and the form shows empty fields.
         /// </summary>
         protected override async Task OnParametersSetAsync()
         {
             loadingProgress = true;
-            PelriRa.Shared.Models.MasterProduct.MasterProduct response = await ClientMasterProductService.GetSingleMasterProduct((int)Id);
-            singleProduct = response;
-            // The form binds to this instance, so edits change it in place and HandleSubmit sends
-            // this same object.
-            singleInventory = singleProduct.MasterInventory;
+            if (Id.HasValue)
+            {
+                PelriRa.Shared.Models.MasterProduct.MasterProduct response = await ClientMasterProductService.GetSingleMasterProduct(Id.Value);
+                singleProduct = response;
+                // The form binds to this instance, so edits change it in place and HandleSubmit sends
+                // this same object.
+                singleInventory = singleProduct.MasterInventory;
+            }
             loadingProgress = false;
 
         }
