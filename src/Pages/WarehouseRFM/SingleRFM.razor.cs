@@ -371,105 +371,112 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             loadingProgress = true;
             isLoading = true;
 
-            if (Id == null)
+            try
             {
-                if(string.IsNullOrEmpty(set_rfm.BatchName))
+                if (Id == null)
                 {
-                    loadingProgress = false;
-                    isLoading = false;
-                    ModifiedSnackBar.ShowMessage("Batch Name is required.", Severity.Warning);
-                    return;
-                }
-                if (string.IsNullOrEmpty(set_rfm.Location))
-                {
-                    loadingProgress = false;
-                    isLoading = false;
-                    ModifiedSnackBar.ShowMessage("Location is required.", Severity.Warning);
-                    return;
-                }
-
-                // Zero and negative weights are both rejected, and the default value of 0 counts
-                // as missing.
-                if (set_rfm.WeightRaw <= 0)
-                {
-                    loadingProgress = false;
-                    isLoading = false;
-                    ModifiedSnackBar.ShowMessage("Please input a valid weight.", Severity.Error);
-                    return;
-                }
-
-                TransferImageToMultiContentForm();
-
-                // The list pattern [] matches only an empty list. The transfer just above adds
-                // nothing when the list is empty, so running it first changes nothing in that
-                // case.
-                if (files is [])
-                {
-                    loadingProgress = false;
-                    isLoading = false;
-                    ModifiedSnackBar.ShowMessage("Raw image is required.", Severity.Error);
-                    return;
-                }
-                if (files.Count > 0)
-                {
-                    // The record is created only if the upload returned at least one URL.
-                    // Otherwise the method falls through and just clears the flags, with no
-                    // message.
-                    imgs = await ClientBlobStorageService.UploadRawRFM(content);
-                    if (imgs.Count > 0)
+                    if(string.IsNullOrEmpty(set_rfm.BatchName))
                     {
-                        set_rfm.ImageRaws = imgs;
-                        await ClientWarehouseService.CreateRFM(set_rfm);
+                        loadingProgress = false;
+                        isLoading = false;
+                        ModifiedSnackBar.ShowMessage("Batch Name is required.", Severity.Warning);
+                        return;
                     }
-                } 
-            }
-            else
-            {
-                if (set_rfm.WeightPeeled <= 0)
-                {
-                    loadingProgress = false;
-                    isLoading = false;
-                    ModifiedSnackBar.ShowMessage("Please input a valid weight.", Severity.Error);
-                    return;
-                }
-
-                // Both forms are filled before the empty check, but only the peeled list is
-                // required.
-                TransferImageToMultiContentForm();
-                TransferRottenImageToMultiContentForm();
-
-                if (files is [])
-                {
-                    loadingProgress = false;
-                    isLoading = false;
-                    ModifiedSnackBar.ShowMessage("Peeled image is required.", Severity.Error);
-                    return;
-                }
-                if (files.Count > 0)
-                {
-                    var Urls = await ClientBlobStorageService.UploadPeeledRFM(content);
-
-                    // Rotten photos are optional. When none are selected, ImageRottens keeps
-                    // whatever value set_rfm already holds.
-                    if (rotten_files.Count > 0)
+                    if (string.IsNullOrEmpty(set_rfm.Location))
                     {
-                        var rottenUrls = await ClientBlobStorageService.UploadRottenRFM(content1);
-                        set_rfm.ImageRottens = rottenUrls;
+                        loadingProgress = false;
+                        isLoading = false;
+                        ModifiedSnackBar.ShowMessage("Location is required.", Severity.Warning);
+                        return;
                     }
 
-                    // The update is sent only when the peeled upload returned at least one URL.
-                    if (Urls.Count > 0)
+                    // Zero and negative weights are both rejected, and the default value of 0 counts
+                    // as missing.
+                    if (set_rfm.WeightRaw <= 0)
                     {
-                        set_rfm.ImagePeeleds = Urls;
-                        if (Id != null)
+                        loadingProgress = false;
+                        isLoading = false;
+                        ModifiedSnackBar.ShowMessage("Please input a valid weight.", Severity.Error);
+                        return;
+                    }
+
+                    TransferImageToMultiContentForm();
+
+                    // The list pattern [] matches only an empty list. The transfer just above adds
+                    // nothing when the list is empty, so running it first changes nothing in that
+                    // case.
+                    if (files is [])
+                    {
+                        loadingProgress = false;
+                        isLoading = false;
+                        ModifiedSnackBar.ShowMessage("Raw image is required.", Severity.Error);
+                        return;
+                    }
+                    if (files.Count > 0)
+                    {
+                        // The record is created only if the upload returned at least one URL.
+                        // Otherwise the method falls through and just clears the flags, with no
+                        // message.
+                        imgs = await ClientBlobStorageService.UploadRawRFM(content);
+                        if (imgs.Count > 0)
                         {
-                            await ClientWarehouseService.UpdateRFM(set_rfm, Id.Value);
+                            set_rfm.ImageRaws = imgs;
+                            await ClientWarehouseService.CreateRFM(set_rfm);
+                        }
+                    } 
+                }
+                else
+                {
+                    if (set_rfm.WeightPeeled <= 0)
+                    {
+                        loadingProgress = false;
+                        isLoading = false;
+                        ModifiedSnackBar.ShowMessage("Please input a valid weight.", Severity.Error);
+                        return;
+                    }
+
+                    // Both forms are filled before the empty check, but only the peeled list is
+                    // required.
+                    TransferImageToMultiContentForm();
+                    TransferRottenImageToMultiContentForm();
+
+                    if (files is [])
+                    {
+                        loadingProgress = false;
+                        isLoading = false;
+                        ModifiedSnackBar.ShowMessage("Peeled image is required.", Severity.Error);
+                        return;
+                    }
+                    if (files.Count > 0)
+                    {
+                        var Urls = await ClientBlobStorageService.UploadPeeledRFM(content);
+
+                        // Rotten photos are optional. When none are selected, ImageRottens keeps
+                        // whatever value set_rfm already holds.
+                        if (rotten_files.Count > 0)
+                        {
+                            var rottenUrls = await ClientBlobStorageService.UploadRottenRFM(content1);
+                            set_rfm.ImageRottens = rottenUrls;
+                        }
+
+                        // The update is sent only when the peeled upload returned at least one URL.
+                        if (Urls.Count > 0)
+                        {
+                            set_rfm.ImagePeeleds = Urls;
+                            if (Id != null)
+                            {
+                                await ClientWarehouseService.UpdateRFM(set_rfm, Id.Value);
+                            }
                         }
                     }
                 }
             }
-            loadingProgress = false;
-            isLoading = false;
+            finally
+            {
+                // Also when an upload or save throws, so the form comes back.
+                loadingProgress = false;
+                isLoading = false;
+            }
         }
 
         private void TransferImageToMultiContentForm()
@@ -478,8 +485,8 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             content = new MultipartFormDataContent();
             foreach (var file in files)
             {
-                // OpenReadStream throws if the file is larger than maxFileSize. An oversized file
-                // therefore fails here, during submit, and not when it is selected.
+                // OpenReadStream throws if the file is larger than maxFileSize; such a file is
+                // already left out when it is selected.
                 var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
                 fileContent.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
                 // Every part shares the form field name "files", written with quotes in the
@@ -530,23 +537,27 @@ namespace PelriRa.Client.Pages.WarehouseRFM
         /// <summary>
         /// Each selection is appended to the list, so picking files again adds to the earlier
         /// picks. The same list holds raw photos in create mode and peeled photos in edit mode.
+        /// A file that is not a JPEG or PNG image of at most maxFileSize is left out.
         /// </summary>
         private void HandleFilesSelected(IReadOnlyList<IBrowserFile> selectedFiles)
         {
             foreach (var file in selectedFiles)
             {
+                if (!isImageValid(file)) continue;
                 files.Add(file);
                 Console.WriteLine(file);
             }
         }
 
         /// <summary>
-        /// Rotten selections accumulate in the same way and are sent as a separate form.
+        /// Rotten selections accumulate and are checked in the same way, and are sent as a
+        /// separate form.
         /// </summary>
         private void HandleRottenFilesSelected(IReadOnlyList<IBrowserFile> selectedFiles)
         {
             foreach (var file in selectedFiles)
             {
+                if (!isImageValid(file)) continue;
                 rotten_files.Add(file);
             }
         }
