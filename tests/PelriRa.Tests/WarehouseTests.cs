@@ -84,7 +84,7 @@ public class WarehouseTests : AppTestContext
         // Seeded: batch 1 (Farm, mango) is peeled, batch 2 (Warehouse, avocado) is not.
         var rows = list.FindAll("tbody tr");
         Assert.Equal(2, rows.Count);
-        Assert.Contains("W                    -AVOCADO-011525-910", rows[0].TextContent);
+        Assert.Contains("W                    -AVOCADO-011525-0910", rows[0].TextContent);
         Assert.Equal(2, rows[0].QuerySelectorAll("button").Length);
         Assert.Equal(1, rows[1].QuerySelectorAll("button").Length);
 
@@ -96,6 +96,7 @@ public class WarehouseTests : AppTestContext
 
         list.FindComponent<ViewButton>().Find("button").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("NABUBULOK", dialogs.Markup));
+        Assert.Contains("F -MANGO-011425-0745", dialogs.Markup);
         Assert.Contains("MAY BALAT - 120.5 KG", dialogs.Markup);
         Assert.Contains("NABALATAN - 84.3 KG", dialogs.Markup);
         Assert.Contains("Morning harvest, north field", dialogs.Markup);

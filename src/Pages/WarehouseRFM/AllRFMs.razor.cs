@@ -117,7 +117,7 @@ namespace PelriRa . Client . Pages . WarehouseRFM
                 row.AddContent(42, "                    -");
                 row.AddContent(43, rfm.BatchName);
                 row.AddContent(44, "-");
-                row.AddContent(45, rfm.DateCreated.ToString("MMddyy-Hm"));
+                row.AddContent(45, rfm.DateCreated.ToString("MMddyy-HHmm"));
                 row.CloseElement();
                 row.AddMarkupContent(46, "\n                ");
 

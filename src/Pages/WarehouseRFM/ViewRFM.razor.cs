@@ -125,9 +125,12 @@ namespace PelriRa.Client.Pages.WarehouseRFM
                         DateCreated = response.DateCreated
                     };
 
-                    // The lists are appended to and never cleared. If the parameters are set
-                    // again, for example when Id changes, the new URLs are added after the old
-                    // ones. The loops also assume the service returns non-null collections.
+                    // The lists are emptied first, so parameters set again, for example when Id
+                    // changes, show only this entry's URLs. The loops assume the service returns
+                    // non-null collections.
+                    raw_imgs.Clear();
+                    peeled_imgs.Clear();
+                    rotten_imgs.Clear();
                     foreach (var itemRaw in response.ImageRaws)
                     {
                         raw_imgs.Add(itemRaw.ImageURL);
@@ -228,11 +231,10 @@ namespace PelriRa.Client.Pages.WarehouseRFM
         {
             // Only the exact, case-sensitive string "Farm" yields "F"; every other value,
             // including null or "farm", falls through to "W". Example: Location "Farm", BatchName
-            // "B12", created 2024-03-07 09:05 gives "F -B12-030724-95".
+            // "B12", created 2024-03-07 09:05 gives "F -B12-030724-0905".
             var prefix = rfm.Location == "Farm" ? "F" : "W";
-            // The "H" and "m" specifiers are not zero-padded, so hours and minutes both vary in
-            // width. 09:05 renders as "95" and 19:45 as "1945", so the time part can be ambiguous.
-            return $"{prefix} -{rfm.BatchName}-{rfm.DateCreated.ToString("MMddyy-Hm")}";
+            // Hours and minutes are two digits each, so 09:05 renders as "0905" and 19:45 as "1945".
+            return $"{prefix} -{rfm.BatchName}-{rfm.DateCreated.ToString("MMddyy-HHmm")}";
         }
 
         private static void RenderSectionTitle(RenderTreeBuilder builder, int sequence, string marginBottom, string iconMarginBottom, string iconSrc, string title)
