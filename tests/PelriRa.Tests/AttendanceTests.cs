@@ -109,6 +109,8 @@ public class AttendanceTests : AppTestContext
         await SignInAsPowerUser();
         for (var day = 2; day < 10; day++) AddRecord(Ward, DateTime.Today.AddDays(-day));
         var today = AddRecord(Emil, DateTime.Today, "09:15", "18:00", photo: "/uploads/emil.png");
+        // The paging script is left without an answer: the rows must not wait for it.
+        JSInterop.SetupVoid("TablePaginate");
         var cut = RenderWithProviders(typeof(AllAttendance));
 
         cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
@@ -152,6 +154,7 @@ public class AttendanceTests : AppTestContext
         Store.Attendances.Clear();
         AddRecord(Emil, today, photo: "/uploads/today.png");
         AddRecord(Ward, periodStart.AddDays(-1));
+        JSInterop.SetupVoid("TablePaginate");
         var cut = RenderWithProviders(page);
 
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Emil Cruz" }, Names(cut)));

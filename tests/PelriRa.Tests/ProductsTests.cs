@@ -174,6 +174,8 @@ public class ProductsTests : AppTestContext
     public async Task Stock_typed_in_the_grid_is_saved_with_enter_and_a_row_under_its_minimum_turns_red()
     {
         var cups = Product("Plastic Cups (16oz)", qty: 300, minimumQty: 100);
+        // The paging script is left without an answer: the rows must not wait for it.
+        JSInterop.SetupVoid("TablePaginate");
         var page = await Open<AllMasterInventory>();
         page.WaitForAssertion(() => Row(page, "Plastic Cups"));
         var name = Row(page, "Plastic Cups").QuerySelectorAll("td")[1];

@@ -157,6 +157,8 @@ public class UsersTests : AppTestContext
     [Fact]
     public async Task The_branch_page_shows_a_chosen_branchs_cards_and_report_and_a_branchs_owner()
     {
+        // The paging script is left without an answer: the rows must not wait for it.
+        JSInterop.SetupVoid("TablePaginate");
         var page = await Open<AllBranches>();
         Assert.Equal(4, page.FindAll("tbody tr").Count);
         page.Find("button.mud-fab").Click();

@@ -78,6 +78,8 @@ public class WarehouseTests : AppTestContext
     {
         await SignInWithProviders();
         var dialogs = Render<MudDialogProvider>();
+        // The paging script is left without an answer: the rows must not wait for it.
+        JSInterop.SetupVoid("TablePaginate");
         var list = Render<AllRFMs>();
         list.WaitForElement("tbody tr");
 
@@ -190,6 +192,7 @@ public class WarehouseTests : AppTestContext
         Store.WarehouseDeliveries.Add(new StockDelivery { Id = 2, PersonInCharge = "Ana Cruz", Description = "", DateCreated = DateTime.Now, ImageUrl = "", ProofUrl = "", Items = { new WarehouseDeliveryItemDTO { MasterProductId = pulp.Id, Qty = 3 } } });
         await SignInWithProviders();
         var dialogs = Render<MudDialogProvider>();
+        JSInterop.SetupVoid("TablePaginate");
         var list = Render<AllWarehouseDelivery>();
         list.WaitForElement("tbody tr");
         Assert.Equal(2, list.FindAll("tbody tr").Count);

@@ -93,13 +93,14 @@ namespace PelriRa.Client.Pages.Attendance
             TotalItems = response.Count;
             Attendances = response.ResponseData;
 
-            // Runs only after the records are loaded and before the loading flags clear.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             // Until this flag clears, the page renders only the progress bar, not the filters or
             // the table.
             loadingProgress = false;
             tableLoading = false;
+
+            // The table is rendered first, so the script finds its rows.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private async Task EditTime(GetAttendanceDTO payload)

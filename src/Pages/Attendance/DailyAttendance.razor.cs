@@ -51,11 +51,11 @@ namespace PelriRa.Client.Pages.Attendance
             var response = await ClientAttendanceService.GetAllDailyAttendancePaginated(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
-            // Runs after the first data load; the table flags stay true until this interop call
-            // returns.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is rendered first, so the script finds its rows.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private int attendanceID;

@@ -58,12 +58,12 @@ namespace PelriRa.Client.Pages.Attendance
             var response = await this.ClientAttendanceService.GetAllMonthlyAttendancePaginated(Paginated);
             TotalItems = response.Count;
             this.Attendances = response.ResponseData;
-            // Runs only after the first page of data has been assigned, so the script sees the
-            // loaded rows.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             this.loadingProgress = false;
 
             this.tableLoading = false;
+            // The table is rendered first, so the script sees the loaded rows.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
         void ShowImage(int id, AttendanceState state)
         {

@@ -255,13 +255,13 @@ public class WeeklyAttendance : ComponentBase
         TotalItems = response.Count;
         Attendances = response.ResponseData;
 
-        // The table script is called only after the first page of data is assigned, so it runs
-        // against loaded rows.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
         // Removes Loaders
         loadingProgress = false;
         tableLoading = false;
+
+        // The table is rendered first, so the script runs against loaded rows.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     private void ShowImage(int id, AttendanceState state)

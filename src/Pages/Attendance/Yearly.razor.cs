@@ -257,12 +257,13 @@ public class YearlyAttendance : ComponentBase
         var getAttendance = await ClientAttendanceService.GetAllYearlyAttendancePaginated(Paginated);
         TotalItems = getAttendance.Count;
         Attendances = getAttendance.ResponseData;
-        // Runs after the data is assigned, so the page's JavaScript paging hook sees the first
-        // page of rows.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
         loadingProgress = false;
         tableLoading = false;
+
+        // The table is rendered first, so the page's JavaScript paging hook sees the first page
+        // of rows.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     /// <summary>

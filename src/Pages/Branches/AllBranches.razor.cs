@@ -71,11 +71,11 @@ namespace PelriRa.Client.Pages.Branches
             TotalItems = allbranches.Count;
             Branches = allbranches.ResponseData;
             
-            // This runs after the data is loaded but before loadingProgress is cleared, so the
-            // table markup has not rendered yet when it is called.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table markup is rendered first, so the script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         /// <summary>

@@ -46,10 +46,11 @@ public partial class AllMasterInventory : ComponentBase
         PaginatedTableResponse<MasterProduct> response = await ClientMasterProductService.GetAllProductPaginated(Paginated);
         TotalItems = response.Count;
         MasterProducts = response.ResponseData;
-        // Runs after the first data load so the script sees the rendered rows.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
         loadingProgress = false;
         tableLoading = false;
+        // The rows are rendered first, so the script sees them.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
     /// <summary>
     /// Once dismissed, the popup stays hidden until the component is created again.

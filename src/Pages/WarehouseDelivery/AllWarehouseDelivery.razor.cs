@@ -164,11 +164,12 @@ public class AllWarehouseDelivery : ComponentBase
         TotalItems = result.Count;
         WarehouseDelivery = result.ResponseData!;
 
-        // TablePaginate runs after the first page is loaded, so the script finds the data in place
-        // when it runs.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
         loadingProgress = false;
         tableLoading = false;
+        // The first page is rendered before TablePaginate runs, so the script finds the data in
+        // place.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     private void ShowWarehouseDelivery(int id)

@@ -204,8 +204,8 @@ namespace PelriRa . Client . Pages . WarehouseRFM
         }
 
         /// <summary>
-        /// Both loading flags clear only after the service call and the JS call return. If either
-        /// throws, the progress bar stays in place of the page.
+        /// Both loading flags clear once the service call returns, before the JS call. If the
+        /// service call throws, the progress bar stays in place of the page.
         /// </summary>
         protected async override Task OnInitializedAsync()
         {
@@ -218,10 +218,12 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             // those defaults rather than on RowsPerPage.
             RFMs = response.ResponseData;
 
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+
+            // The table is rendered first, so the script finds its rows.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private void ShowRFM(int id)
