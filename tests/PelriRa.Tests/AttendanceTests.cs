@@ -45,6 +45,16 @@ public class AttendanceTests : AppTestContext
     private static List<string> Names(IRenderedComponent<IComponent> cut) =>
         cut.FindAll("td[data-title=Name]").Select(cell => cell.TextContent).ToList();
 
+    private static void GoToPage(IRenderedComponent<IComponent> cut, string number) =>
+        cut.FindAll(".mud-pagination-item button").Single(button => button.TextContent == number).Click();
+
+    private static void PickEmployee(IRenderedComponent<IComponent> cut, string name)
+    {
+        cut.Find(".mud-select .mud-input-control").Click();
+        cut.WaitForElement(".mud-popover-open .mud-list-item");
+        cut.FindAll(".mud-popover-open .mud-list-item").Single(item => item.TextContent == name).Click();
+    }
+
     /// <summary>
     /// Opens Set Attendance from the employee's menu and signs the step with the email and PIN.
     /// </summary>
@@ -116,9 +126,9 @@ public class AttendanceTests : AppTestContext
         cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
         Assert.Equal("Emil Cruz", Names(cut)[0]);
         Assert.Contains("Showing 1 to 10 of 13 entries", cut.Markup);
-        cut.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "2").Click();
+        GoToPage(cut, "2");
         cut.WaitForAssertion(() => Assert.Equal(3, Names(cut).Count));
-        cut.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "1").Click();
+        GoToPage(cut, "1");
         cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
 
         var row = cut.FindAll("tbody tr")[0];
@@ -160,11 +170,35 @@ public class AttendanceTests : AppTestContext
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Emil Cruz" }, Names(cut)));
         cut.Find(".search-input input").Change("ward");
         cut.WaitForAssertion(() => Assert.Contains("No results found", cut.Markup));
+        // A new page size keeps the search.
+        var rows = cut.FindComponent<MudSelect<int>>();
+        await cut.InvokeAsync(() => rows.Instance.ValueChanged.InvokeAsync(20));
+        cut.WaitForAssertion(() => Assert.Contains("No results found", cut.Markup));
         cut.Find(".search-input input").Change("emil");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Emil Cruz" }, Names(cut)));
 
         cut.Find("td[data-title='Time In'] button").Click();
         cut.WaitForElement(".mud-dialog img[src='/uploads/today.png']");
+    }
+
+    [Theory]
+    [InlineData(typeof(DailyAttendance))]
+    [InlineData(typeof(MonthlyAttendance))]
+    [InlineData(typeof(YearlyAttendance))]
+    [InlineData(typeof(AllAttendance))]
+    public async Task A_search_typed_on_the_second_page_shows_just_its_matches(Type page)
+    {
+        await SignInAsPowerUser();
+        Store.Attendances.Clear();
+        for (var i = 0; i < 11; i++) AddRecord(Ward, DateTime.Today);
+        AddRecord(Emil, DateTime.Today);
+        var cut = RenderWithProviders(page);
+        cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
+        GoToPage(cut, "2");
+        cut.WaitForAssertion(() => Assert.Equal(2, Names(cut).Count));
+
+        cut.Find(".search-input input").Change("emil");
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "Emil Cruz" }, Names(cut)));
     }
 
     [Fact]
@@ -193,9 +227,7 @@ public class AttendanceTests : AppTestContext
         var cut = RenderWithProviders(typeof(AllAttendance));
         cut.WaitForAssertion(() => Assert.Equal(5, Names(cut).Count));
 
-        cut.Find(".mud-select .mud-input-control").Click();
-        cut.WaitForElement(".mud-popover-open .mud-list-item");
-        cut.FindAll(".mud-popover-open .mud-list-item").Single(item => item.TextContent == "Ward Santos").Click();
+        PickEmployee(cut, "Ward Santos");
         var range = cut.FindComponent<MudDateRangePicker>();
         await cut.InvokeAsync(() => range.Instance.DateRangeChanged.InvokeAsync(new DateRange(start, end)));
         Button(cut, "FILTER").Click();
@@ -204,5 +236,24 @@ public class AttendanceTests : AppTestContext
         var dates = cut.FindAll("td[data-title=Date]").Select(cell => cell.TextContent).ToList();
         Assert.Equal(new[] { end.ToString("yyyy-MM-dd"), start.ToString("yyyy-MM-dd") }, dates);
         Assert.Contains("Ward Santos has been selected.", Messages);
+    }
+
+    [Fact]
+    public async Task A_filter_chosen_on_the_second_page_starts_at_its_first_match()
+    {
+        await SignInAsPowerUser();
+        Store.Attendances.Clear();
+        for (var day = 1; day <= 12; day++) AddRecord(Ward, DateTime.Today.AddDays(-day));
+        AddRecord(Emil, DateTime.Today);
+        var cut = RenderWithProviders(typeof(AllAttendance));
+        cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
+        GoToPage(cut, "2");
+        cut.WaitForAssertion(() => Assert.Equal(3, Names(cut).Count));
+
+        PickEmployee(cut, "Ward Santos");
+        Button(cut, "FILTER").Click();
+
+        cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
+        Assert.Equal(DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), cut.Find("td[data-title=Date]").TextContent);
     }
 }

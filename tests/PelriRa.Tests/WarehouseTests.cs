@@ -199,6 +199,10 @@ public class WarehouseTests : AppTestContext
 
         list.Find("input.mud-input-root").Change("joel");
         list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
+        // A new page size keeps the search.
+        var rows = list.FindComponent<MudSelect<int>>();
+        await list.InvokeAsync(() => rows.Instance.ValueChanged.InvokeAsync(20));
+        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
         list.FindComponent<ViewButton>().Find("button").Click();
 
         dialogs.WaitForAssertion(() => Assert.Contains("Mango Pulp Pack", dialogs.Markup));

@@ -164,7 +164,8 @@ namespace PelriRa.Client.Pages.Attendance
             Paginated.Take = state.PageSize;
             Paginated.EmployeeName = selectedEmployee;
 
-            var response = await ClientAttendanceService.GetAllAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllAttendancePaginated(Paginated)
+                : await ClientAttendanceService.SearchAllAttendance(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
 
@@ -176,10 +177,14 @@ namespace PelriRa.Client.Pages.Attendance
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so the paging handlers go on searching while the text is there.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
 
+                // A new search starts at the first page.
+                Paginated.Skip = 0;
                 Paginated.SearchValue = textValue;
 
                 var response = await ClientAttendanceService.SearchAllAttendance(Paginated);
@@ -216,7 +221,8 @@ namespace PelriRa.Client.Pages.Attendance
             Paginated.EmployeeName = selectedEmployee;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientAttendanceService.GetAllAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllAttendancePaginated(Paginated)
+                : await ClientAttendanceService.SearchAllAttendance(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
 
@@ -246,6 +252,8 @@ namespace PelriRa.Client.Pages.Attendance
         private async Task FilterDateRange(DateRange filter)
         {
             // Start or End may be null when the picker is cleared. They are passed on unchanged.
+            // A new filter starts at the first page.
+            Paginated.Skip = 0;
             Paginated.AttendanceDateStart = filter.Start;
             Paginated.AttendanceDateEnd = filter.End;
 

@@ -79,7 +79,8 @@ namespace PelriRa.Client.Pages.Attendance
             // handler changes both values because a new page size shifts every page boundary.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await ClientAttendanceService.GetAllDailyAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllDailyAttendancePaginated(Paginated)
+                : await ClientAttendanceService.SearchDailyAttendance(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
             tableLoading = false;
@@ -91,11 +92,13 @@ namespace PelriRa.Client.Pages.Attendance
         /// </summary>
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so the paging handlers go on searching while the text is there.
+            TextValue = textValue;
             if(!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
-                // The search reuses the current Skip and Take, so results start at whatever page
-                // was last shown.
+                // A new search starts at the first page, whatever page was last shown.
+                Paginated.Skip = 0;
                 Paginated.SearchValue = textValue;
                 var response = await ClientAttendanceService.SearchDailyAttendance(Paginated);
                 TotalItems = response.Count;
@@ -122,7 +125,8 @@ namespace PelriRa.Client.Pages.Attendance
             tableLoading = true;
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await ClientAttendanceService.GetAllDailyAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllDailyAttendancePaginated(Paginated)
+                : await ClientAttendanceService.SearchDailyAttendance(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
             tableLoading = false;

@@ -86,7 +86,8 @@ namespace PelriRa.Client.Pages.Attendance
             // skips 20 and takes rows 21 to 30.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await this.ClientAttendanceService.GetAllMonthlyAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await this.ClientAttendanceService.GetAllMonthlyAttendancePaginated(Paginated)
+                : await this.ClientAttendanceService.SearchMonthlyAttendance(Paginated);
             TotalItems = response.Count;
             this.Attendances = response.ResponseData;
             this.tableLoading = false;
@@ -95,11 +96,14 @@ namespace PelriRa.Client.Pages.Attendance
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so the paging handlers go on searching while the text is there.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 this.tableLoading = true;
                 // SearchValue stays on the shared Paginated object, and the paging handlers send
-                // it along with every later page request.
+                // it along with every later page request. A new search starts at the first page.
+                Paginated.Skip = 0;
                 Paginated.SearchValue = textValue;
                 var response = await this.ClientAttendanceService.SearchMonthlyAttendance(Paginated);
                 TotalItems = response.Count;
@@ -128,7 +132,8 @@ namespace PelriRa.Client.Pages.Attendance
             this.tableLoading = true;
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await this.ClientAttendanceService.GetAllMonthlyAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await this.ClientAttendanceService.GetAllMonthlyAttendancePaginated(Paginated)
+                : await this.ClientAttendanceService.SearchMonthlyAttendance(Paginated);
             TotalItems = response.Count;
             this.Attendances = response.ResponseData;
             this.tableLoading = false;

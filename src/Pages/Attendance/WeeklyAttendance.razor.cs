@@ -293,7 +293,8 @@ public class WeeklyAttendance : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        PaginatedTableResponse<GetAttendanceDTO> response = await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated);
+        PaginatedTableResponse<GetAttendanceDTO> response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated)
+            : await ClientAttendanceService.SearchWeeklyAttendance(Paginated);
 
         TotalItems = response.Count;
         Attendances = response.ResponseData;
@@ -308,14 +309,16 @@ public class WeeklyAttendance : ComponentBase
     private async void HandleSearchTextValue(string textValue)
     {
         // Only non-blank text runs a search; empty or whitespace text reloads the plain weekly
-        // list.
+        // list. TextValue keeps it, so the paging handlers go on searching while it is there.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
 
             tableLoading = true;
 
             // The search text stays on the shared paging DTO, so the same object carries it into
-            // later paging requests.
+            // later paging requests. A new search starts at the first page.
+            Paginated.Skip = 0;
             Paginated.SearchValue = textValue;
             PaginatedTableResponse<GetAttendanceDTO> response = await ClientAttendanceService.SearchWeeklyAttendance(Paginated);
             TotalItems = response.Count;
@@ -353,7 +356,8 @@ public class WeeklyAttendance : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        PaginatedTableResponse<GetAttendanceDTO> response = await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated);
+        PaginatedTableResponse<GetAttendanceDTO> response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated)
+            : await ClientAttendanceService.SearchWeeklyAttendance(Paginated);
 
         TotalItems = response.Count;
         Attendances = response.ResponseData;

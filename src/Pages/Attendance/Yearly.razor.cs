@@ -288,7 +288,8 @@ public class YearlyAttendance : ComponentBase
         Paginated.Skip = (state.Page * state.PageSize);
         Paginated.Take = state.PageSize;
 
-        var attendance = await ClientAttendanceService.GetAllYearlyAttendancePaginated(Paginated);
+        var attendance = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllYearlyAttendancePaginated(Paginated)
+            : await ClientAttendanceService.SearchYearlyAttendance(Paginated);
         TotalItems = attendance.Count;
         Attendances = attendance.ResponseData;
 
@@ -299,16 +300,19 @@ public class YearlyAttendance : ComponentBase
     }
 
     /// <summary>
-    /// Non-blank text goes to the search endpoint with the current Skip and Take. Blank or
-    /// whitespace text clears back to the first page of the yearly list at RowsPerPage.
+    /// Non-blank text goes to the search endpoint from the first page. Blank or whitespace text
+    /// clears back to the first page of the yearly list at RowsPerPage.
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so the paging handlers go on searching while the text is there.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             tableLoading = true;
             // SearchValue stays set on Paginated after this call, so later paging requests carry
             // the last search text.
+            Paginated.Skip = 0;
             Paginated.SearchValue = textValue;
 
             var attendance = await ClientAttendanceService.SearchYearlyAttendance(Paginated);
@@ -344,7 +348,8 @@ public class YearlyAttendance : ComponentBase
         Paginated.Skip = (state.Page * state.PageSize);
         Paginated.Take = state.PageSize;
 
-        var attendance = await ClientAttendanceService.GetAllYearlyAttendancePaginated(Paginated);
+        var attendance = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllYearlyAttendancePaginated(Paginated)
+            : await ClientAttendanceService.SearchYearlyAttendance(Paginated);
         TotalItems = attendance.Count;
         Attendances = attendance.ResponseData;
 

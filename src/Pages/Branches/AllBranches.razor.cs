@@ -104,7 +104,8 @@ namespace PelriRa.Client.Pages.Branches
 
             // The page and the count both come from the same response, so TotalItems always
             // matches the query that filled Branches.
-            var allbranches = await ClientBranchService.GetAllBranchesPaginated(Paginated);
+            var allbranches = string.IsNullOrWhiteSpace(TextValue) ? await ClientBranchService.GetAllBranchesPaginated(Paginated)
+                : await ClientBranchService.SearchBranch(TextValue);
             TotalItems = allbranches.Count;
             Branches = allbranches.ResponseData;
 
@@ -116,6 +117,8 @@ namespace PelriRa.Client.Pages.Branches
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so the paging handlers go on searching while the text is there.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
@@ -152,7 +155,8 @@ namespace PelriRa.Client.Pages.Branches
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var allbranches = await ClientBranchService.GetAllBranchesPaginated(Paginated);
+            var allbranches = string.IsNullOrWhiteSpace(TextValue) ? await ClientBranchService.GetAllBranchesPaginated(Paginated)
+                : await ClientBranchService.SearchBranch(TextValue);
             TotalItems = allbranches.Count;
             Branches = allbranches.ResponseData;
             tableLoading = false;

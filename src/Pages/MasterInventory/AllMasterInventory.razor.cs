@@ -77,7 +77,8 @@ public partial class AllMasterInventory : ComponentBase
         // next 10.
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
-        PaginatedTableResponse<MasterProduct> response = await ClientMasterProductService.GetAllProductPaginated(Paginated);
+        PaginatedTableResponse<MasterProduct> response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterProductService.GetAllProductPaginated(Paginated)
+            : await ClientMasterProductService.SearchProduct(TextValue);
         TotalItems = response.Count;
         MasterProducts = response.ResponseData;
         tableLoading = false;
@@ -87,6 +88,8 @@ public partial class AllMasterInventory : ComponentBase
     }
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so the paging handlers go on searching while the text is there.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             tableLoading = true;
@@ -116,7 +119,8 @@ public partial class AllMasterInventory : ComponentBase
         tableLoading = true;
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
-        PaginatedTableResponse<MasterProduct> response = await ClientMasterProductService.GetAllProductPaginated(Paginated);
+        PaginatedTableResponse<MasterProduct> response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterProductService.GetAllProductPaginated(Paginated)
+            : await ClientMasterProductService.SearchProduct(TextValue);
         TotalItems = response.Count;
         MasterProducts = response.ResponseData;
         tableLoading = false;

@@ -201,7 +201,8 @@ public class AllWarehouseDelivery : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        var result = await ClientWarehouseService.GetAllDeliveryPaginated(Paginated);
+        var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllDeliveryPaginated(Paginated)
+            : await ClientWarehouseService.SearchDelivery(TextValue);
         TotalItems = result.Count;
         WarehouseDelivery = result.ResponseData;
 
@@ -215,6 +216,8 @@ public class AllWarehouseDelivery : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so the paging handlers go on searching while the text is there.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             tableLoading = true;
@@ -248,7 +251,8 @@ public class AllWarehouseDelivery : ComponentBase
         tableLoading = true;
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
-        var result = await ClientWarehouseService.GetAllDeliveryPaginated(Paginated);
+        var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllDeliveryPaginated(Paginated)
+            : await ClientWarehouseService.SearchDelivery(TextValue);
         TotalItems = result.Count;
         WarehouseDelivery = result.ResponseData;
 

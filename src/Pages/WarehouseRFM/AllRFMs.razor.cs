@@ -260,7 +260,8 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientWarehouseService.GetAllRFMPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllRFMPaginated(Paginated)
+                : await ClientWarehouseService.SearchRFM(TextValue, null);
             TotalItems = response.Count;
             RFMs = response.ResponseData;
 
@@ -271,7 +272,9 @@ namespace PelriRa . Client . Pages . WarehouseRFM
         private async void HandleSearchTextValue(string textValue)
         {
             // Null, empty or whitespace-only text is not sent to the search service. It resets the
-            // table to the first unfiltered page instead.
+            // table to the first unfiltered page instead. TextValue keeps the text, so the paging
+            // handlers go on searching while it is there.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
@@ -311,7 +314,8 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientWarehouseService.GetAllRFMPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllRFMPaginated(Paginated)
+                : await ClientWarehouseService.SearchRFM(TextValue, null);
             TotalItems = response.Count;
             RFMs = response.ResponseData;
 
