@@ -473,9 +473,11 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             }
             finally
             {
-                // Also when an upload or save throws, so the form comes back.
+                // Also when an upload or save throws: the form is rendered again before the
+                // error goes on to the renderer.
                 loadingProgress = false;
                 isLoading = false;
+                StateHasChanged();
             }
         }
 
