@@ -78,13 +78,15 @@ public class WarehouseTests : AppTestContext
     {
         await SignInWithProviders();
         var dialogs = Render<MudDialogProvider>();
+        // The paging script is left without an answer: the rows must not wait for it.
+        JSInterop.SetupVoid("TablePaginate");
         var list = Render<AllRFMs>();
         list.WaitForElement("tbody tr");
 
         // Seeded: batch 1 (Farm, mango) is peeled, batch 2 (Warehouse, avocado) is not.
         var rows = list.FindAll("tbody tr");
         Assert.Equal(2, rows.Count);
-        Assert.Contains("W                    -AVOCADO-011525-910", rows[0].TextContent);
+        Assert.Contains("W                    -AVOCADO-011525-0910", rows[0].TextContent);
         Assert.Equal(2, rows[0].QuerySelectorAll("button").Length);
         Assert.Equal(1, rows[1].QuerySelectorAll("button").Length);
 
@@ -96,6 +98,7 @@ public class WarehouseTests : AppTestContext
 
         list.FindComponent<ViewButton>().Find("button").Click();
         dialogs.WaitForAssertion(() => Assert.Contains("NABUBULOK", dialogs.Markup));
+        Assert.Contains("F -MANGO-011425-0745", dialogs.Markup);
         Assert.Contains("MAY BALAT - 120.5 KG", dialogs.Markup);
         Assert.Contains("NABALATAN - 84.3 KG", dialogs.Markup);
         Assert.Contains("Morning harvest, north field", dialogs.Markup);
@@ -109,6 +112,8 @@ public class WarehouseTests : AppTestContext
         await SignInWithProviders();
         var create = Render<SingleRFM>();
         create.WaitForElement("form");
+        create.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("weights", "notes.txt"));
+        create.WaitForAssertion(() => Assert.Contains("Please upload a valid image.", Messages));
         Choose(create, "Location", "Warehouse");
         Choose(create, "Batch Name", "BUKO");
         Type<string, SingleRFM>(create, "Person In Charge", "Nina Reyes");
@@ -187,11 +192,16 @@ public class WarehouseTests : AppTestContext
         Store.WarehouseDeliveries.Add(new StockDelivery { Id = 2, PersonInCharge = "Ana Cruz", Description = "", DateCreated = DateTime.Now, ImageUrl = "", ProofUrl = "", Items = { new WarehouseDeliveryItemDTO { MasterProductId = pulp.Id, Qty = 3 } } });
         await SignInWithProviders();
         var dialogs = Render<MudDialogProvider>();
+        JSInterop.SetupVoid("TablePaginate");
         var list = Render<AllWarehouseDelivery>();
         list.WaitForElement("tbody tr");
         Assert.Equal(2, list.FindAll("tbody tr").Count);
 
         list.Find("input.mud-input-root").Change("joel");
+        list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
+        // A new page size keeps the search.
+        var rows = list.FindComponent<MudSelect<int>>();
+        await list.InvokeAsync(() => rows.Instance.ValueChanged.InvokeAsync(20));
         list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
         list.FindComponent<ViewButton>().Find("button").Click();
 
@@ -202,6 +212,12 @@ public class WarehouseTests : AppTestContext
         var photos = dialogs.FindAll("img").Select(image => image.GetAttribute("src")).ToList();
         Assert.Contains("/uploads/receipt.png", photos);
         Assert.Contains("/uploads/proof.png", photos);
+
+        // A delivery without product lines shows its number and an empty product table.
+        Store.WarehouseDeliveries.Add(new StockDelivery { Id = 3, PersonInCharge = "Rosa Lim", DateCreated = DateTime.Now });
+        var empty = Render<ViewWarehouseDelivery>(parameters => parameters.Add(view => view.Id, 3));
+        empty.WaitForAssertion(() => Assert.Contains("No products found.", empty.Markup));
+        Assert.Contains("DELIVERY # 3", empty.Markup);
     }
 
     [Fact]

@@ -93,13 +93,14 @@ namespace PelriRa.Client.Pages.Attendance
             TotalItems = response.Count;
             Attendances = response.ResponseData;
 
-            // Runs only after the records are loaded and before the loading flags clear.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             // Until this flag clears, the page renders only the progress bar, not the filters or
             // the table.
             loadingProgress = false;
             tableLoading = false;
+
+            // The table is rendered first, so the script finds its rows.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private async Task EditTime(GetAttendanceDTO payload)
@@ -163,7 +164,8 @@ namespace PelriRa.Client.Pages.Attendance
             Paginated.Take = state.PageSize;
             Paginated.EmployeeName = selectedEmployee;
 
-            var response = await ClientAttendanceService.GetAllAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllAttendancePaginated(Paginated)
+                : await ClientAttendanceService.SearchAllAttendance(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
 
@@ -175,10 +177,14 @@ namespace PelriRa.Client.Pages.Attendance
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so the paging handlers go on searching while the text is there.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
 
+                // A new search starts at the first page.
+                Paginated.Skip = 0;
                 Paginated.SearchValue = textValue;
 
                 var response = await ClientAttendanceService.SearchAllAttendance(Paginated);
@@ -215,7 +221,8 @@ namespace PelriRa.Client.Pages.Attendance
             Paginated.EmployeeName = selectedEmployee;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientAttendanceService.GetAllAttendancePaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllAttendancePaginated(Paginated)
+                : await ClientAttendanceService.SearchAllAttendance(Paginated);
             TotalItems = response.Count;
             Attendances = response.ResponseData;
 
@@ -245,6 +252,8 @@ namespace PelriRa.Client.Pages.Attendance
         private async Task FilterDateRange(DateRange filter)
         {
             // Start or End may be null when the picker is cleared. They are passed on unchanged.
+            // A new filter starts at the first page.
+            Paginated.Skip = 0;
             Paginated.AttendanceDateStart = filter.Start;
             Paginated.AttendanceDateEnd = filter.End;
 

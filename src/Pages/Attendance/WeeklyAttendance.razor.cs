@@ -255,13 +255,13 @@ public class WeeklyAttendance : ComponentBase
         TotalItems = response.Count;
         Attendances = response.ResponseData;
 
-        // The table script is called only after the first page of data is assigned, so it runs
-        // against loaded rows.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
         // Removes Loaders
         loadingProgress = false;
         tableLoading = false;
+
+        // The table is rendered first, so the script runs against loaded rows.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     private void ShowImage(int id, AttendanceState state)
@@ -293,7 +293,8 @@ public class WeeklyAttendance : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        PaginatedTableResponse<GetAttendanceDTO> response = await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated);
+        PaginatedTableResponse<GetAttendanceDTO> response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated)
+            : await ClientAttendanceService.SearchWeeklyAttendance(Paginated);
 
         TotalItems = response.Count;
         Attendances = response.ResponseData;
@@ -308,14 +309,16 @@ public class WeeklyAttendance : ComponentBase
     private async void HandleSearchTextValue(string textValue)
     {
         // Only non-blank text runs a search; empty or whitespace text reloads the plain weekly
-        // list.
+        // list. TextValue keeps it, so the paging handlers go on searching while it is there.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
 
             tableLoading = true;
 
             // The search text stays on the shared paging DTO, so the same object carries it into
-            // later paging requests.
+            // later paging requests. A new search starts at the first page.
+            Paginated.Skip = 0;
             Paginated.SearchValue = textValue;
             PaginatedTableResponse<GetAttendanceDTO> response = await ClientAttendanceService.SearchWeeklyAttendance(Paginated);
             TotalItems = response.Count;
@@ -353,7 +356,8 @@ public class WeeklyAttendance : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        PaginatedTableResponse<GetAttendanceDTO> response = await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated);
+        PaginatedTableResponse<GetAttendanceDTO> response = string.IsNullOrWhiteSpace(TextValue) ? await ClientAttendanceService.GetAllWeeklyAttendancePaginated(Paginated)
+            : await ClientAttendanceService.SearchWeeklyAttendance(Paginated);
 
         TotalItems = response.Count;
         Attendances = response.ResponseData;

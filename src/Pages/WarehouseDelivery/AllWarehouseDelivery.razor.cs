@@ -164,11 +164,12 @@ public class AllWarehouseDelivery : ComponentBase
         TotalItems = result.Count;
         WarehouseDelivery = result.ResponseData!;
 
-        // TablePaginate runs after the first page is loaded, so the script finds the data in place
-        // when it runs.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
         loadingProgress = false;
         tableLoading = false;
+        // The first page is rendered before TablePaginate runs, so the script finds the data in
+        // place.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     private void ShowWarehouseDelivery(int id)
@@ -200,7 +201,8 @@ public class AllWarehouseDelivery : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        var result = await ClientWarehouseService.GetAllDeliveryPaginated(Paginated);
+        var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllDeliveryPaginated(Paginated)
+            : await ClientWarehouseService.SearchDelivery(TextValue);
         TotalItems = result.Count;
         WarehouseDelivery = result.ResponseData;
 
@@ -214,6 +216,8 @@ public class AllWarehouseDelivery : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so the paging handlers go on searching while the text is there.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             tableLoading = true;
@@ -247,7 +251,8 @@ public class AllWarehouseDelivery : ComponentBase
         tableLoading = true;
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
-        var result = await ClientWarehouseService.GetAllDeliveryPaginated(Paginated);
+        var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllDeliveryPaginated(Paginated)
+            : await ClientWarehouseService.SearchDelivery(TextValue);
         TotalItems = result.Count;
         WarehouseDelivery = result.ResponseData;
 

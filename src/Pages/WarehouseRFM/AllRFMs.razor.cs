@@ -117,7 +117,7 @@ namespace PelriRa . Client . Pages . WarehouseRFM
                 row.AddContent(42, "                    -");
                 row.AddContent(43, rfm.BatchName);
                 row.AddContent(44, "-");
-                row.AddContent(45, rfm.DateCreated.ToString("MMddyy-Hm"));
+                row.AddContent(45, rfm.DateCreated.ToString("MMddyy-HHmm"));
                 row.CloseElement();
                 row.AddMarkupContent(46, "\n                ");
 
@@ -204,8 +204,8 @@ namespace PelriRa . Client . Pages . WarehouseRFM
         }
 
         /// <summary>
-        /// Both loading flags clear only after the service call and the JS call return. If either
-        /// throws, the progress bar stays in place of the page.
+        /// Both loading flags clear once the service call returns, before the JS call. If the
+        /// service call throws, the progress bar stays in place of the page.
         /// </summary>
         protected async override Task OnInitializedAsync()
         {
@@ -218,10 +218,12 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             // those defaults rather than on RowsPerPage.
             RFMs = response.ResponseData;
 
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+
+            // The table is rendered first, so the script finds its rows.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private void ShowRFM(int id)
@@ -258,7 +260,8 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientWarehouseService.GetAllRFMPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllRFMPaginated(Paginated)
+                : await ClientWarehouseService.SearchRFM(TextValue, null);
             TotalItems = response.Count;
             RFMs = response.ResponseData;
 
@@ -269,7 +272,9 @@ namespace PelriRa . Client . Pages . WarehouseRFM
         private async void HandleSearchTextValue(string textValue)
         {
             // Null, empty or whitespace-only text is not sent to the search service. It resets the
-            // table to the first unfiltered page instead.
+            // table to the first unfiltered page instead. TextValue keeps the text, so the paging
+            // handlers go on searching while it is there.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
@@ -309,7 +314,8 @@ namespace PelriRa . Client . Pages . WarehouseRFM
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientWarehouseService.GetAllRFMPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllRFMPaginated(Paginated)
+                : await ClientWarehouseService.SearchRFM(TextValue, null);
             TotalItems = response.Count;
             RFMs = response.ResponseData;
 
