@@ -116,8 +116,13 @@ public class AttendanceTests : AppTestContext
         Assert.Contains("Showing 1 to 10 of 13 entries", cut.Markup);
         cut.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "2").Click();
         cut.WaitForAssertion(() => Assert.Equal(3, Names(cut).Count));
-        cut.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "1").Click();
-        cut.WaitForAssertion(() => Assert.Equal(10, Names(cut).Count));
+        // 20 rows a page from page 2 leaves one page, which shows every record and never none.
+        var emptied = false;
+        cut.OnMarkupUpdated += (_, _) => emptied |= cut.Markup.Contains("No results found");
+        var size = cut.FindComponents<MudSelect<int>>().Last();
+        await cut.InvokeAsync(() => size.Instance.ValueChanged.InvokeAsync(20));
+        cut.WaitForAssertion(() => Assert.Equal(13, Names(cut).Count));
+        Assert.False(emptied);
 
         var row = cut.FindAll("tbody tr")[0];
         row.QuerySelector("td[data-title='Time Out'] button").Click();

@@ -139,6 +139,16 @@ public class ProductsTests : AppTestContext
         page.WaitForAssertion(() => Assert.Equal(10, page.FindAll("tbody tr").Count));
         Assert.Contains($"of {Store.Products.Count} entries", page.Markup);
 
+        // From page 2 to 20 rows a page, which leaves one page: every product shows, none is lost.
+        var emptied = false;
+        page.OnMarkupUpdated += (_, _) => emptied |= page.Markup.Contains("No results found");
+        page.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "2").Click();
+        page.WaitForAssertion(() => Assert.Equal(Store.Products.Count - 10, page.FindAll("tbody tr").Count));
+        var size = page.FindComponent<MudSelect<int>>();
+        await page.InvokeAsync(() => size.Instance.ValueChanged.InvokeAsync(20));
+        page.WaitForAssertion(() => Assert.Equal(Store.Products.Count, page.FindAll("tbody tr").Count));
+        Assert.False(emptied);
+
         page.FindAll("input")[0].Change("plastic");
         page.WaitForAssertion(() => Assert.Contains("Plastic Cups", Assert.Single(page.FindAll("tbody tr")).TextContent));
         page.FindAll("input")[0].Change("syr-1");

@@ -85,7 +85,9 @@ namespace PelriRa.Client.Components.TableContainer
 
             PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
 
-            // CurrPage is not reset, so the reported page may lie beyond the new page count.
+            // A larger size can leave fewer pages, so the page is kept within the new last page.
+            CurrPage = Math.Min(CurrPage, Math.Max(PaginationCount - 1, 0));
+
             TableStates tableStates = new TableStates
             {
                 Page = CurrPage,

@@ -322,10 +322,10 @@ namespace PelriRa.Client.Components.TableContainer
             builder.AddAttribute(70, "class", "mt-7");
             builder.OpenElement(71, "p");
             builder.AddAttribute(72, "class", "total-items-text");
-            // The figure shown after "to" is the number of items currently passed in, while the
-            // figure after "of" is TotalItems from the host.
-            builder.AddMarkupContent(73, "\n                Showing 1 to ");
-            builder.AddContent(74, Items.Count());
+            // The range is that of the current page: page 2 of 10 rows shows 11 to 20. The figure
+            // after "of" is TotalItems from the host.
+            builder.AddMarkupContent(73, "\n                Showing ");
+            builder.AddContent(74, $"{CurrPage * PageSize + 1} to {CurrPage * PageSize + Items.Count()}");
             builder.AddContent(75, " of ");
             builder.AddContent(76, TotalItems);
             builder.AddMarkupContent(77, " entries\n            ");
@@ -383,8 +383,9 @@ namespace PelriRa.Client.Components.TableContainer
             decimal newPageSize = (decimal)newValue;
             PageSize = newValue;
             PaginationCount = (int)Math.Ceiling(totalPages / newPageSize);
-            // CurrPage is reported as it stands: zero-based, and still 0 if the pager has never
-            // been clicked.
+            // CurrPage is zero-based; a larger size can leave fewer pages, so it is kept within
+            // the new last page.
+            CurrPage = Math.Min(CurrPage, Math.Max(PaginationCount - 1, 0));
             TableStates state = new()
             {
                 Page = CurrPage,
