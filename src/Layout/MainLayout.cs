@@ -19,7 +19,7 @@ using MudBlazor;
 namespace PelriRa.Client.Layout
 {
     [Authorize]
-    public class MainLayout : LayoutComponentBase
+    public class MainLayout : LayoutComponentBase, IDisposable
     {
         /// <summary>
         /// Added as a bare attribute to the style block and to the petty-cash box. Changing it
@@ -40,6 +40,11 @@ namespace PelriRa.Client.Layout
         decimal pettyTotal = decimal.Zero;
         bool openEnd = false;
         bool isInitialized = false;
+        /// <summary>
+        /// The layout's own "UpdatePettyCash" handler on the shared connection, removed when the
+        /// layout goes, so a layout made again does not leave the old one's handler behind.
+        /// </summary>
+        IDisposable pettyCashHandler;
         /// <summary>
         /// This starts empty and is only filled through the Change* callbacks. The cascaded values
         /// are read from it again on every render.
@@ -230,11 +235,9 @@ namespace PelriRa.Client.Layout
             var state = await AuthStateProvider.GetAuthenticationStateAsync();
             var user = state.User;
 
-            // Only the first role claim is read. A user with several roles is judged by whichever
-            // role comes first. With no role claim, role is null and no total is fetched.
-            string role = user.Claims.FirstOrDefault(claim => claim.Type == "http://schemas.microsoft.com/ws/2008/06/identity/claims/role")?.Value;
-
-            if (role == UserRoles.POWERUSER.ToString() || role == UserRoles.WAREHOUSE_ADMIN.ToString())
+            // Every role claim counts, as in the box's AuthorizeView; with no role claim no total
+            // is fetched.
+            if (user.IsInRole(UserRoles.POWERUSER.ToString()) || user.IsInRole(UserRoles.WAREHOUSE_ADMIN.ToString()))
             {
                 // This keeps showing 0 unless the user is a power user or warehouse admin.
                 pettyTotal = await ClientPettyCashService.PettyCashTotal();
@@ -248,7 +251,7 @@ namespace PelriRa.Client.Layout
                 // The handler is registered before StartAsync so that no "UpdatePettyCash" message
                 // arriving after the connection opens is missed. It fetches the total again
                 // instead of taking a value from the message.
-                HubConnection.On("UpdatePettyCash", async () =>
+                pettyCashHandler = HubConnection.On("UpdatePettyCash", async () =>
                 {
                     pettyTotal = await ClientPettyCashService.PettyCashTotal();
                     // The call comes from the hub, not from a UI event, so the layout does not
@@ -257,8 +260,9 @@ namespace PelriRa.Client.Layout
                 });
 
                 // If this throws, isInitialized stays false and the exception leaves
-                // OnInitializedAsync. A layout made again after a navigation finds the shared
-                // connection already started.
+                // OnInitializedAsync. The connection is the program's, shared and kept open: a
+                // layout made again after a navigation finds it already started and adds its own
+                // handler.
                 if (HubConnection.State == HubConnectionState.Disconnected)
                     await HubConnection.StartAsync();
                 isInitialized = true;
@@ -310,5 +314,7 @@ namespace PelriRa.Client.Layout
         {
             openEnd = !openEnd;
         }
+
+        public void Dispose() => pettyCashHandler?.Dispose();
     }
 }

@@ -1,5 +1,6 @@
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
+using System.Reflection;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
@@ -197,6 +198,11 @@ public class ExpenseTests : AppTestContext
     public async Task The_layout_box_shows_the_balance_and_follows_the_hub_message_after_cash_or_an_approval_elsewhere()
     {
         await SignInAsWarehouseAdmin();
+        // A layout left for a page with another layout, such as sign-in, and made again.
+        var left = Render<MainLayout>(parameters => parameters.Add(p => p.Body, (RenderFragment)(body => body.AddContent(0, "page"))));
+        left.WaitForAssertion(() => Assert.Contains("PETTY CASH ( P 5,749.50", left.Markup));
+        var leftLayout = left.Instance;
+        await DisposeComponentsAsync();
         var layout = Render<MainLayout>(parameters => parameters.Add(p => p.Body, (RenderFragment)(body => body.AddContent(0, "page"))));
         layout.WaitForAssertion(() => Assert.Contains("PETTY CASH ( P 5,749.50", layout.Markup));
 
@@ -206,6 +212,8 @@ public class ExpenseTests : AppTestContext
         other.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
         await other.PostAsJsonAsync("api/pettycash/add-petty-cash", new { Amount = 1000m });
         layout.WaitForAssertion(() => Assert.Contains("PETTY CASH ( P 6,749.50", layout.Markup));
+        // The layout left follows no message: its handler went with it.
+        Assert.Equal(5749.50m, typeof(MainLayout).GetField("pettyTotal", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(leftLayout));
         await other.PutAsync("api/masterexpense/approved-expense/3", null);
         layout.WaitForAssertion(() => Assert.Contains("PETTY CASH ( P 4,649.50", layout.Markup));
     }
