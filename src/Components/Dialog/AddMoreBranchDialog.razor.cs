@@ -123,8 +123,6 @@ namespace PelriRa.Client.Components.Dialog
             // just as a false answer would.
             if (dialog.Data is bool isAproved && isAproved is true)
             {
-                loadingProgress = false;
-                isLoading = false;
                 await ClientBranchService.AddMoreFranchiseBranch(userId, branchDTO);
 
                 // A fresh DTO clears the bound fields for the next entry. userId is not part of
@@ -132,7 +130,8 @@ namespace PelriRa.Client.Components.Dialog
                 branchDTO = new AddMoreBranchDTO();
             }
 
-            // This also covers the declined or cancelled path, where the block above did not run.
+            // Cleared only after the save has finished, so SUBMIT cannot send the branch again
+            // meanwhile; this also covers the declined or cancelled path.
             loadingProgress = false;
             isLoading = false;
         }
