@@ -179,7 +179,8 @@ public class AccountTests : AppTestContext
         page.WaitForAssertion(() => Assert.Contains(page.FindAll(".mud-dialog input"), input => input.GetAttribute("value") == "Emil"), Wait);
         page.FindAll(".mud-dialog input").First(input => input.GetAttribute("value") == "Emil").Input("Emilio");
         var image = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
-        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(image, "me.png", null, "image/png"));
+        // Two images picked at once: the first becomes the avatar.
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(image, "me.png", null, "image/png"), InputFileContent.CreateFromBinary(new byte[] { 9 }, "other.png", null, "image/png"));
         page.FindAll(".mud-dialog button").Single(button => button.TextContent.Trim() == "UPDATE").Click();
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")), Wait);

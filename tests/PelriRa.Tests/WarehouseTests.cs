@@ -121,6 +121,11 @@ public class WarehouseTests : AppTestContext
         var complete = Render<SingleRFM>(parameters => parameters.Add(page => page.Id, 2));
         complete.WaitForElement("form");
         complete.FindComponents<InputFile>()[1].UploadFiles(Photo("rotten.png"));
+        // Eleven peeled photos at once, then a PDF: each is refused with a message, none is taken.
+        complete.FindComponents<InputFile>()[0].UploadFiles(Enumerable.Range(1, 11).Select(n => Photo($"peeled{n}.png")).ToArray());
+        Assert.Contains("The maximum number of files accepted is 10, but 11 were supplied.", Messages);
+        complete.FindComponents<InputFile>()[1].UploadFiles(InputFileContent.CreateFromText("notes", "notes.pdf", contentType: "application/pdf"));
+        Assert.Contains("This file is application/pdf", Messages);
         Type<decimal, SingleRFM>(complete, "Weight (NABALATAN)", "50");
         complete.Find("form").Submit();
 
@@ -229,6 +234,9 @@ public class WarehouseTests : AppTestContext
         AddLine(page, "Mango Pulp Pack", "6");
 
         page.FindComponents<InputFile>()[0].UploadFiles(Photo("receipt.png"));
+        // A proof photo over 5 MB is refused with a message and not kept.
+        page.FindComponents<InputFile>()[1].UploadFiles(InputFileContent.CreateFromBinary(new byte[6 * 1024 * 1024], "proof.png", contentType: "image/png"));
+        Assert.Contains("Change this file proof.png with smaller Image Size", Messages);
         Type<string, SingleWarehouseDelivery>(page, "Person In Charge", "Joel Santos");
         page.Find("form").Submit();
         page.WaitForAssertion(() => Assert.Contains("Proof image is required.", Messages));

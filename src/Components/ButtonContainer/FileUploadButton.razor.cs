@@ -114,14 +114,15 @@ public class FileUploadButton : ComponentBase
 
     /// <summary>
     /// Handles a newly picked file: notifies the parent, validates size and type, then builds the
-    /// data URL and pushes it out.
+    /// data URL and pushes it out. The input lets several files be picked at once; the first is
+    /// taken.
     /// </summary>
     private async Task OnInputFileChanged(InputFileChangeEventArgs e)
     {
-        if (e is not null && e.File is not null)
+        if (e is not null && e.FileCount > 0)
         {
-            var file = e.File;
-            FileData = e.File;
+            var file = e.GetMultipleFiles(e.FileCount)[0];
+            FileData = file;
             if (FileData is not null)
             {
                 // The parent is told about the file before validation, so it also receives files

@@ -53,6 +53,9 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 __builder.AddComponentParameter(7, "InputStyle", "opacity:0");
                 __builder.AddComponentParameter(8, "ActivatorContent",
                     (RenderFragment)BuildButtonTemplate);
+                // The input passes on any number of files; OnFileChanged takes at most 10 and
+                // tells the user when more were picked.
+                __builder.AddComponentParameter(9, "MaximumFileCount", int.MaxValue);
                 // Keying each input by its index lets the renderer keep existing inputs in place
                 // when a new one is appended.
                 __builder.SetKey(i);
@@ -107,9 +110,11 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         private async Task<string> ConvertImgToString(IBrowserFile file)
         {
             var imgBytes = new byte[file.Size];
-            // A single ReadAsync may return fewer bytes than requested, and its count is not
-            // checked here. OpenReadStream throws if the file is larger than maxFileSize.
-            await file.OpenReadStream(maxFileSize).ReadAsync(imgBytes);
+            // One ReadAsync may return fewer bytes than asked, so reading goes on until the buffer
+            // is full or the stream ends. OpenReadStream throws if the file is larger than
+            // maxFileSize.
+            await using var stream = file.OpenReadStream(maxFileSize);
+            await stream.ReadAtLeastAsync(imgBytes, imgBytes.Length, throwOnEndOfStream: false);
             return Convert.ToBase64String(imgBytes);
         }
 
@@ -148,7 +153,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             try
             {
                 // GetMultipleFiles throws when more than 10 files are chosen at once. The catch
-                // below then records the error in status.
+                // below then tells the user and records the error in status.
                 var files = e.GetMultipleFiles(10);
                 var buffer = new byte[4096];
                 // FileDatas holds only the current batch and is reported to the parent in full.
@@ -157,9 +162,12 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
 
                 foreach (var file in files)
                 {
+                    // A file that is not an image or is over maxFileSize is told of and left out.
+                    if (!isImageValid(file)) continue;
                     status += "\nReading file: " + file.Name;
-                    // With long.MaxValue the stream size limit never triggers. Each file is read
-                    // to the end in 4 KB chunks and the bytes are discarded.
+                    // isImageValid has checked the size; long.MaxValue only lifts the stream's
+                    // own limit. Each file is read to the end in 4 KB chunks and the bytes are
+                    // discarded.
                     using (var stream = file.OpenReadStream(long.MaxValue))
                     {
                         while (await stream.ReadAsync(buffer) != 0)
@@ -180,6 +188,12 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             catch (Exception ex)
             {
                 status += "\nError: " + ex.Message;
+                Snackbar.Add(ex.Message, MudBlazor.Severity.Error, config =>
+                {
+                    config.ShowTransitionDuration = 200;
+                    config.HideTransitionDuration = 400;
+                    config.VisibleStateDuration = 2500;
+                });
                 await InvokeAsync(StateHasChanged);
             }
         }

@@ -129,16 +129,15 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
 
 
         /// <summary>
-        /// e.File is the first selected file, so only one file is handled even if several are
-        /// chosen.
+        /// Only the first selected file is handled, even if several are chosen.
         /// </summary>
         private async Task OnInputFileChangedProof(InputFileChangeEventArgs e)
         {
-            if (e != null && e.File != null)
+            if (e != null && e.FileCount > 0)
             {
-                var file = e.File;
+                var file = e.GetMultipleFiles(e.FileCount)[0];
                             
-                FileDataProof = e!.File;
+                FileDataProof = file;
                 if (FileDataProof != null)
                 {
                     // The parent gets the file before the size and type checks, so it also

@@ -29,22 +29,23 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         private async Task<string> ConvertImgToString(IBrowserFile file)
         {
             var buffer = new byte[file.Size];
-            // A single ReadAsync may return fewer bytes than requested, and the returned count is
-            // not checked.
-            await file.OpenReadStream(maxFileSize).ReadAsync(buffer);
+            // One ReadAsync may return fewer bytes than asked, so reading goes on until the buffer
+            // is full or the stream ends.
+            await using var stream = file.OpenReadStream(maxFileSize);
+            await stream.ReadAtLeastAsync(buffer, buffer.Length, throwOnEndOfStream: false);
             return Convert.ToBase64String(buffer);
         }
 
         /// <summary>
         /// The parent is notified of the new file before the size and type checks, so it receives
-        /// rejected files too.
+        /// rejected files too. Of several files picked at once, the first is taken.
         /// </summary>
         private async Task OnInputFileChangedReceipt(InputFileChangeEventArgs e)
         {
-            if (e != null && e.File != null)
+            if (e != null && e.FileCount > 0)
             {
-                var file = e.File;
-                FileDataReceipt = e.File;
+                var file = e.GetMultipleFiles(e.FileCount)[0];
+                FileDataReceipt = file;
                 if (FileDataReceipt != null)
                 {
                     await OnFileDataChangedReceipt.InvokeAsync(FileDataReceipt);

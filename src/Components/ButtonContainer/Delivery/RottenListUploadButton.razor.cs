@@ -40,7 +40,8 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         private async Task<string> ConvertImgToString(IBrowserFile file)
         {
             var buffer = new byte[file.Size];
-            await file.OpenReadStream(maxFileSize).ReadAsync(buffer);
+            await using var stream = file.OpenReadStream(maxFileSize);
+            await stream.ReadAtLeastAsync(buffer, buffer.Length, throwOnEndOfStream: false);
             return Convert.ToBase64String(buffer);
         }
 
@@ -72,20 +73,23 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
 
         private async Task OnFileChanged(InputFileChangeEventArgs e, int index)
         {
-            // Takes at most 10 files; GetMultipleFiles throws when more are selected, and the
-            // catch block handles that.
-            var loadingUploadImages = e.GetMultipleFiles(10);
             var buffer = new byte[1024 * 4]; 
             try
             {
+                // Takes at most 10 files; GetMultipleFiles throws when more are selected, and the
+                // catch block tells the user.
+                var loadingUploadImages = e.GetMultipleFiles(10);
             		// Each selection replaces the list passed to OnFilesSelected, while
             		// displayFileNames keeps growing across selections.
             		FileDatas.Clear();
                     foreach (var file in loadingUploadImages)
                     {
+                        // A file that is not an image or is over maxFileSize is told of and left
+                        // out.
+                        if (!isImageValid(file)) continue;
                         status += $"\nReading file: {file.Name}";
-                        // long.MaxValue lifts the stream size limit, so maxFileSize and
-                        // isImageValid play no part here.
+                        // isImageValid has checked the size; long.MaxValue only lifts the
+                        // stream's own limit.
                         using var stream = file.OpenReadStream(long.MaxValue);
                         // Reads through a 4 KB buffer and throws the bytes away; only reading to
                         // the end matters.
@@ -107,6 +111,12 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             catch (Exception ex)
             {
                 status += $"\nError: {ex.Message}";
+                Snackbar.Add(ex.Message, Severity.Error, config =>
+                {
+                    config.ShowTransitionDuration = 200;
+                    config.HideTransitionDuration = 400;
+                    config.VisibleStateDuration = 2500;
+                }, "");
                 await InvokeAsync(StateHasChanged);
             }
             finally

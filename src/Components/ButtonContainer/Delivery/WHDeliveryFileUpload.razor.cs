@@ -120,10 +120,10 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         }
 
         /// <summary>
-        /// Only reports problems through the snackbar; it returns nothing, so callers cannot tell
-        /// from it whether the file passed.
+        /// Reports a problem through the snackbar and returns false; the caller then drops the
+        /// file.
         /// </summary>
-        private async Task isImageValid(IBrowserFile file)
+        private bool isImageValid(IBrowserFile file)
         {
             if ((file.ContentType != "image/jpeg") && (file.ContentType != "image/png") && (file.ContentType != "image/jpg"))
             {
@@ -135,6 +135,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                     options.HideTransitionDuration = 400;
                     options.VisibleStateDuration = 2500;
                 }, "");
+                return false;
             }
 
             else if (file.Size > maxFileSize )
@@ -146,7 +147,9 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                     options.HideTransitionDuration = 400;
                     options.VisibleStateDuration = 2500;
                 }, "");
+                return false;
             }
+            return true;
         }
 
         public string ObjectImg { get; set; } = string.Empty;
@@ -154,6 +157,8 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
 
         private async Task OnFileChanged(InputFileChangeEventArgs e)
         {
+            // A file of another type or over maxFileSize is told of and neither read nor passed on.
+            if (!isImageValid(e.File)) return;
             var file = e.File;
             FileData = e.File;
 
