@@ -315,7 +315,7 @@ public class OrderTests : AppTestContext
     }
 
     [Fact]
-    public async Task An_order_with_a_product_short_of_stock_is_not_shipped_and_the_product_is_named()
+    public async Task An_order_with_a_product_short_of_stock_is_not_shipped_and_the_product_is_named_and_once_restocked_ships_with_every_photo_picked()
     {
         var page = RenderPage<AllMasterDeliveryApproval>();
         page.WaitForAssertion(() => Assert.Equal(new[] { "9", "10" }, FirstCells(page)));
@@ -326,6 +326,22 @@ public class OrderTests : AppTestContext
         Assert.Contains("DELIVERY DETAILS", dialogs.Markup);
         Assert.Equal(DeliveryStatus.Pending, Store.FindOrder(10).DeliveryStatus);
         Assert.Equal((3, 200), (Store.FindProduct(5).MasterInventory.Qty, Store.FindProduct(3).MasterInventory.Qty));
+
+        // Marked arrived meanwhile elsewhere: refused without a product, and the dialog stays.
+        Store.FindOrder(10).DeliveryStatus = DeliveryStatus.Arrived;
+        Button(dialogs, "SUBMIT").Click();
+        Confirm();
+        dialogs.WaitForAssertion(() => Assert.Contains("Delivery Failed, Something went wrong.", Messages));
+        Assert.Contains("DELIVERY DETAILS", dialogs.Markup);
+
+        // Restocked, it ships with the first photo and one more picked since, each once.
+        Store.FindOrder(10).DeliveryStatus = DeliveryStatus.Pending;
+        Store.FindProduct(5).MasterInventory.Qty = 100;
+        dialogs.FindComponents<InputFile>().Last().UploadFiles(InputFileContent.CreateFromBinary(Png, "crates.png", contentType: "image/png"));
+        Button(dialogs, "SUBMIT").Click();
+        Confirm();
+        dialogs.WaitForAssertion(() => Assert.Equal(DeliveryStatus.InTransit, Store.FindOrder(10).DeliveryStatus));
+        Assert.Equal(2, Store.FindOrder(10).DeliveryImages.Count);
     }
 
     [Theory]

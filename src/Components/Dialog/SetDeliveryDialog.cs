@@ -248,8 +248,8 @@ public class SetDeliveryDialog : ComponentBase
                     DeliveryNotes = get_delivery.DeliveryNotes,
                 };
 
-                // The loop appends without clearing imgs, so if parameters are set again the
-                // existing image URLs are added a second time.
+                // imgs is filled afresh, so parameters set again do not add the URLs twice.
+                imgs.Clear();
                 foreach (var carousel in get_delivery.Carousels)
                 {
                     imgs.Add(carousel.ImageURL);
@@ -296,9 +296,8 @@ public class SetDeliveryDialog : ComponentBase
                 if (Id != 0)
                 {
                     // This runs before the imgs check, so every selected file is opened as a
-                    // stream and added to the shared content even when no upload follows. Each
-                    // call appends to the same content field, so a second submit after an
-                    // out-of-stock return adds the same files again.
+                    // stream even when no upload follows. Each call starts a fresh content, so a
+                    // second submit after an out-of-stock return sends each file once.
                     TransferImageToMultiContentForm();
 
 
@@ -315,29 +314,27 @@ public class SetDeliveryDialog : ComponentBase
 
                     var orders = await ClientMasterDeliveryService.SetDelivery(Id, MasterDelivery);
 
-                    // A positive ProductId together with a failed result is read as an
-                    // out-of-stock signal. Any other failure falls through and still closes the
-                    // dialog as if it had succeeded.
-                    if (orders.ProductId > 0 && !orders.IsSuccess)
+                    // A failed result keeps the dialog open. A positive ProductId is read as an
+                    // out-of-stock signal; without one the service has already shown its error.
+                    if (!orders.IsSuccess)
                     {
-                        // The product name comes from the list loaded in OnInitializedAsync. If
-                        // that product is not in the list, no message is shown and the dialog
-                        // closes.
-                        if (ClientMasterProductService.masterProducts.Any(p => p.Id == orders.ProductId))
+                        // isLoading is cleared and a render is forced before returning, so the
+                        // submit button is enabled again and the user can retry without
+                        // reopening the dialog.
+                        isLoading = false;
+                        StateHasChanged();
+                        // The product name comes from the list loaded in OnInitializedAsync; a
+                        // product not in that list is named by its id.
+                        if (orders.ProductId > 0)
                         {
-                            // isLoading is cleared and a render is forced before returning, so the
-                            // submit button is enabled again and the user can retry without
-                            // reopening the dialog.
-                            isLoading = false;
-                            StateHasChanged();
-                            Snackbar.Add($"{ClientMasterProductService.masterProducts.FirstOrDefault(p => p.Id == orders.ProductId)?.Name} is out of stock.", Severity.Error, config =>
+                            Snackbar.Add($"{ClientMasterProductService.masterProducts.FirstOrDefault(p => p.Id == orders.ProductId)?.Name ?? $"Product {orders.ProductId}"} is out of stock.", Severity.Error, config =>
                             {
                                 config.ShowTransitionDuration = 200;
                                 config.HideTransitionDuration = 400;
                                 config.VisibleStateDuration = 2500;
                             });
-                            return;
                         }
+                        return;
                     }
 
                     Cancel();
@@ -356,10 +353,11 @@ public class SetDeliveryDialog : ComponentBase
 
     private void TransferImageToMultiContentForm()
     {
+        content = new MultipartFormDataContent();
         foreach (var file in files)
         {
-            // OpenReadStream throws if the file is larger than maxFileSize, so a file that was not
-            // filtered by isImageValid fails here instead of being sent.
+            // The upload button has passed only images within maxFileSize; OpenReadStream would
+            // throw for a larger one.
             var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
             fileContent.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
             // The part name is passed with literal quotes, giving a form field named "files" in
@@ -403,8 +401,7 @@ public class SetDeliveryDialog : ComponentBase
 
 
     /// <summary>
-    /// Selected files are appended without running isImageValid, so type and size are only enforced
-    /// by OpenReadStream at submit time.
+    /// DeliveryListUploadButton passes on only the files its own isImageValid accepts.
     /// </summary>
     private void HandleFilesSelected(IReadOnlyList<IBrowserFile> selectedFiles)
     {
