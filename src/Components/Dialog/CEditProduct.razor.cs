@@ -69,7 +69,7 @@ namespace PelriRa.Client.Components.Dialog
                 builder.OpenComponent<MudText>(13);
                 builder.AddComponentParameter(14, "Typo", Typo.h4);
                 builder.AddComponentParameter(15, "Class", "mt-5");
-                builder.AddComponentParameter(16, "Style", "font-size: 14px!important; #97A5B4!important font-family: 'Poppins'!important; font-weight: 400!important;");
+                builder.AddComponentParameter(16, "Style", "font-size: 14px!important; color: #97A5B4!important; font-family: 'Poppins'!important; font-weight: 400!important;");
                 builder.AddAttribute(17, "ChildContent", (RenderFragment)(label => label.AddMarkupContent(18, "\n                    ENTER COUNT\n                ")));
                 builder.CloseComponent();
                 builder.CloseElement();

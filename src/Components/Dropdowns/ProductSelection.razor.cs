@@ -271,6 +271,17 @@ namespace PelriRa.Client.Components.Dropdowns
                 }
 
             }
+            // The row is edited in place, so a quantity of zero or less keeps edit mode open with
+            // the same warning as in add mode.
+            else if (WarehouseDeliveryItems.Qty <= 0)
+            {
+                Snackbar.Add($"Please enter a valid qty.", Severity.Warning, config =>
+                {
+                    config.ShowTransitionDuration = 200;
+                    config.HideTransitionDuration = 400;
+                    config.VisibleStateDuration = 2500;
+                });
+            }
             else
             {
                 // Leaves edit mode. A new item object detaches the Qty field from the edited row,

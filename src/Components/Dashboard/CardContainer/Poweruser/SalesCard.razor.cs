@@ -16,7 +16,8 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
         [Parameter] public string Icon { get; set; } = string.Empty;
 
         /// <summary>
-        /// The amount arrives as text and is rendered after the "P " prefix.
+        /// The amount arrives as text and is rendered after the "P " prefix, with two decimals and
+        /// group separators when it reads as a number.
         /// </summary>
         [Parameter] public string Value { get; set; } = string.Empty;
 
@@ -73,7 +74,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder2.AddAttribute(28, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                 {
                     __builder3.AddContent(29, "P ");
-                    __builder3.AddContent(30, string.Format("{0:N2}", Value));
+                    __builder3.AddContent(30, decimal.TryParse(Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var amount) ? string.Format("{0:N2}", amount) : Value);
                 }
                 ));
                 __builder2.CloseComponent();
