@@ -487,8 +487,8 @@ namespace PelriRa.Client.Pages.WarehouseRFM
             content = new MultipartFormDataContent();
             foreach (var file in files)
             {
-                // OpenReadStream throws if the file is larger than maxFileSize; such a file is
-                // already left out when it is selected.
+                // OpenReadStream throws if the file is larger than maxFileSize; the upload box
+                // already leaves such a file out when it is selected.
                 var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
                 fileContent.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
                 // Every part shares the form field name "files", written with quotes in the
@@ -539,27 +539,24 @@ namespace PelriRa.Client.Pages.WarehouseRFM
         /// <summary>
         /// Each selection is appended to the list, so picking files again adds to the earlier
         /// picks. The same list holds raw photos in create mode and peeled photos in edit mode.
-        /// A file that is not a JPEG or PNG image of at most maxFileSize is left out.
+        /// The upload box passes on only JPEG and PNG images of at most 5 MB.
         /// </summary>
         private void HandleFilesSelected(IReadOnlyList<IBrowserFile> selectedFiles)
         {
             foreach (var file in selectedFiles)
             {
-                if (!isImageValid(file)) continue;
                 files.Add(file);
                 Console.WriteLine(file);
             }
         }
 
         /// <summary>
-        /// Rotten selections accumulate and are checked in the same way, and are sent as a
-        /// separate form.
+        /// Rotten selections accumulate in the same way and are sent as a separate form.
         /// </summary>
         private void HandleRottenFilesSelected(IReadOnlyList<IBrowserFile> selectedFiles)
         {
             foreach (var file in selectedFiles)
             {
-                if (!isImageValid(file)) continue;
                 rotten_files.Add(file);
             }
         }
