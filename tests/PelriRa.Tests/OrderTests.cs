@@ -171,6 +171,17 @@ public class OrderTests : AppTestContext
     }
 
     [Fact]
+    public void A_purchase_order_without_items_opens_with_its_status_and_no_approval_buttons()
+    {
+        Store.FindOrder(2).Items.Clear();
+        var page = RenderPage<SingleMasterPOApproval>(2);
+        page.WaitForAssertion(() => Assert.Contains("ORDER IS WAITING FOR APPROVAL.", page.Markup));
+
+        Assert.Contains("P 0.00", page.Markup);
+        Assert.Empty(page.FindComponents<ApproveButton>());
+    }
+
+    [Fact]
     public void The_power_user_approves_one_pending_invoice_and_rejects_another_with_a_reason()
     {
         var page = RenderPage<AllMasterInvoiceApproval>();

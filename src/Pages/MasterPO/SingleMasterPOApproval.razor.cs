@@ -49,9 +49,9 @@ namespace PelriRa.Client.Pages.MasterPO
             CalculateTotalAmount();
             loadingProgress = false;
             // Runs after loadingProgress is cleared, so poitem is set before the page first
-            // renders the approval buttons. If no item has MasterPOId equal to Id, FirstOrDefault
-            // returns null and .MasterPO throws.
-            poitem = POItemList.FirstOrDefault(x => x.MasterPOId == Id).MasterPO;
+            // renders the approval buttons. An order with no item of its own leaves poitem null,
+            // and the page then shows no order details and no approval buttons.
+            poitem = POItemList.FirstOrDefault(x => x.MasterPOId == Id)?.MasterPO;
         }
 
         private decimal TotalAmount;
