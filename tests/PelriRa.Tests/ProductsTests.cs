@@ -250,6 +250,9 @@ public class ProductsTests : AppTestContext
         dialogs.WaitForAssertion(() => Assert.Contains("MANGO PUREE", dialogs.Markup.ToUpperInvariant()));
         dialogs.Find(".mud-dialog input").Input("3");
         Click(dialogs, "EDIT");
+        // Once the dialog has closed, the add form's count no longer writes into the edited row.
+        dialogs.WaitForAssertion(() => Assert.DoesNotContain("ENTER COUNT", dialogs.Markup));
+        Field(form, "Count").Input("5");
         form.Find("form").Submit();
 
         Until(() => Navigation.Uri == "http://localhost/all-menus");

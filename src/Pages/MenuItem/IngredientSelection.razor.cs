@@ -470,12 +470,13 @@ namespace PelriRa.Client.Pages.MenuItem
                 }
             }
             // The dialog is rendered in both modes and receives the same IngredientsDTO instance
-            // that UpdateProduct bound to the selected row.
+            // that UpdateProduct bound to the selected row. Closing it gives the add form a fresh
+            // object again, so its count field no longer writes into that row.
             __builder.OpenComponent<MudBlazor.MudDialog>(175);
             __builder.AddComponentParameter(176, "Class", "no-dialog");
             __builder.AddComponentParameter(177, "Options", (object)RuntimeHelpers.TypeCheck<DialogOptions>(dialogOptionsEditProduct));
             __builder.AddComponentParameter(178, "Visible", (object)RuntimeHelpers.TypeCheck<bool>(visibleEditProduct));
-            __builder.AddComponentParameter(179, "VisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => visibleEditProduct = __value, visibleEditProduct))));
+            __builder.AddComponentParameter(179, "VisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => { visibleEditProduct = __value; if (!__value) IngredientsDTO = new IngredientsDTO(); }, visibleEditProduct))));
             __builder.AddAttribute(180, "DialogContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<PelriRa.Client.Components.Dialog.CEditProduct>(181);
