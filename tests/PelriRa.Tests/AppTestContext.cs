@@ -67,6 +67,25 @@ public abstract class AppTestContext : BunitContext
     protected Task SignInAsEmployee() => SignIn("employee@pelrira.test", "Employee123!");
 
     /// <summary>
+    /// Searches a list page for the text, then changes its page size and moves to its first page:
+    /// the rows stay the ones the search found.
+    /// </summary>
+    protected static async Task SearchThenPage(IRenderedComponent<IComponent> page, string text)
+    {
+        string Rows() => string.Join("|", page.FindAll("tbody tr").Select(row => row.TextContent));
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")));
+        var all = Rows();
+        page.FindComponents<MudTextField<string>>().Single(field => field.Instance.Label == "Search").Find("input").Change(text);
+        page.WaitForAssertion(() => Assert.True(Rows() != all && Rows() != ""));
+        var found = Rows();
+
+        await page.InvokeAsync(() => page.FindComponent<MudSelect<int>>().Instance.ValueChanged.InvokeAsync(20));
+        page.WaitForAssertion(() => Assert.Equal(found, Rows()));
+        await page.InvokeAsync(() => page.FindComponent<MudPagination>().Instance.SelectedChanged.InvokeAsync(1));
+        page.WaitForAssertion(() => Assert.Equal(found, Rows()));
+    }
+
+    /// <summary>
     /// MudBlazor's services dispose only asynchronously, so the synchronous dispose goes through
     /// DisposeAsync.
     /// </summary>

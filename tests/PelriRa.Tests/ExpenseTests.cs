@@ -131,6 +131,16 @@ public class ExpenseTests : AppTestContext
         page.WaitForAssertion(() => Assert.Contains("Petron", page.Find("tbody").TextContent));
     }
 
+    [Theory]
+    [InlineData(typeof(AllMasterExpense), "Petron")]
+    [InlineData(typeof(AllMasterExpenseApproval), "meralco")]
+    [InlineData(typeof(AllPettyCash), "2000")]
+    public async Task A_search_holds_when_the_list_is_paged_or_resized(Type list, string text)
+    {
+        await SignInAsPowerUser();
+        await SearchThenPage(Render(builder => { builder.OpenComponent(0, list); builder.CloseComponent(); }), text);
+    }
+
     [Fact]
     public async Task The_expense_list_shows_every_expense_with_its_status_and_filters_by_status()
     {

@@ -107,6 +107,14 @@ public class OrderTests : AppTestContext
     }
 
     [Fact]
+    public async Task A_search_of_orders_invoices_or_payments_holds_when_the_list_is_paged_or_resized()
+    {
+        await SearchThenPage(RenderPage<AllMasterPOApproval>(), "cebu");
+        await SearchThenPage(RenderPage<AllMasterInvoiceApproval>(), "makati");
+        await SearchThenPage(RenderPage<AllMasterPaymentApproval>(), "cebu");
+    }
+
+    [Fact]
     public void Approving_a_purchase_order_after_the_confirm_dialog_opens_its_invoice_and_the_PO_badge_follows()
     {
         var page = RenderPage<AllMasterPOApproval>();

@@ -35,6 +35,13 @@ public class PosDiscountTests : AppTestContext
     }
 
     [Fact]
+    public async Task A_search_holds_when_the_list_is_paged_or_resized()
+    {
+        await SignInAsPowerUser();
+        await SearchThenPage(Render<AllPOSDiscounts>(), "opening");
+    }
+
+    [Fact]
     public async Task A_discount_is_disabled_and_enabled_again_only_after_a_confirm()
     {
         await SignInAsPowerUser();

@@ -146,6 +146,15 @@ public class ProductsTests : AppTestContext
     }
 
     [Fact]
+    public async Task A_product_or_menu_search_holds_when_the_list_is_paged_or_resized()
+    {
+        MenuItem("Mango Shake");
+        MenuItem("Avocado Shake");
+        await SearchThenPage(await Open<AllMasterProducts>(), "mango");
+        await SearchThenPage(Render<AllMenuItems>(), "mango");
+    }
+
+    [Fact]
     public async Task A_product_is_disabled_and_enabled_again_only_after_the_confirm()
     {
         var cups = Product("Plastic Cups (16oz)");

@@ -67,6 +67,18 @@ public class UsersTests : AppTestContext
         Assert.True(CarlaIsActive);
     }
 
+    [Theory]
+    [InlineData(typeof(AllMasterUsers), "carla")]
+    [InlineData(typeof(AllFranchisees), "mendoza")]
+    [InlineData(typeof(AllWHAdmin), "nobody")]
+    [InlineData(typeof(AllWHEmployee), "nobody")]
+    public async Task A_search_holds_when_the_list_is_paged_or_resized(Type list, string text)
+    {
+        await SignInAsPowerUser();
+        Render<MudPopoverProvider>();
+        await SearchThenPage(Render(builder => { builder.OpenComponent(0, list); builder.CloseComponent(); }), text);
+    }
+
     [Fact]
     public async Task An_account_changes_only_after_the_confirm()
     {

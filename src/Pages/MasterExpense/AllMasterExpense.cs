@@ -30,6 +30,7 @@ namespace PelriRa.Client.Pages.MasterExpense
 
         int TotalItems { get; set; }
         private int RowsPerPage { get; set; } = 10;
+        public string TextValue { get; set; } = string.Empty;
         /// <summary>
         /// The status filter travels in Paginated.ApprovalStatus; null lists every expense.
         /// </summary>
@@ -204,7 +205,8 @@ namespace PelriRa.Client.Pages.MasterExpense
         }
 
         /// <summary>
-        /// Switching the status returns to the first page with the last rows-per-page choice.
+        /// Switching the status returns to the first page with the last rows-per-page choice; a
+        /// search in force is run again within the new status.
         /// </summary>
         async Task FilterByStatus(ApprovalStatus? status)
         {
@@ -213,7 +215,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = 0;
             Paginated.Take = RowsPerPage;
 
-            var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated) : await ClientMasterExpenseService.SearchExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;
@@ -227,7 +229,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated) : await ClientMasterExpenseService.SearchExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;
@@ -240,6 +242,8 @@ namespace PelriRa.Client.Pages.MasterExpense
         /// </summary>
         async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 this.tableLoading = true;
@@ -272,7 +276,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated) : await ClientMasterExpenseService.SearchExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;

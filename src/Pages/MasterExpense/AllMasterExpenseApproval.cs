@@ -272,7 +272,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpensess = response.ResponseData;
@@ -284,6 +284,8 @@ namespace PelriRa.Client.Pages.MasterExpense
 
         async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 this.tableLoading = true;
@@ -323,7 +325,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpensess = response.ResponseData;

@@ -182,7 +182,7 @@ public partial class AllMasterInvoiceApproval
         // Page is multiplied by PageSize, so Page 2 with PageSize 10 skips 20 rows and takes 10.
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
-        PaginatedTableResponse<MasterPO> invoiceResponse = await ClientMasterInvoiceService.GetAllPendingInvoicePaginated(Paginated);
+        PaginatedTableResponse<MasterPO> invoiceResponse = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterInvoiceService.GetAllPendingInvoicePaginated(Paginated) : await ClientMasterInvoiceService.SearchPendingInvoice(TextValue);
 
         TotalItems = invoiceResponse.Count;
         MasterPOs = invoiceResponse.ResponseData;
@@ -193,6 +193,8 @@ public partial class AllMasterInvoiceApproval
 
     async void HandleSearchTextValue(string textValue)
     {
+        // Kept so that paging and page-size changes search again while a term is in force.
+        TextValue = textValue;
         // Whitespace-only text counts as a cleared search and returns to the paged list.
         if (!string.IsNullOrWhiteSpace(textValue))
         {
@@ -232,7 +234,7 @@ public partial class AllMasterInvoiceApproval
         Paginated.Take = state.PageSize;
 
         // Pagination
-        PaginatedTableResponse<MasterPO> invoiceResponse = await ClientMasterInvoiceService.GetAllPendingInvoicePaginated(Paginated);
+        PaginatedTableResponse<MasterPO> invoiceResponse = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterInvoiceService.GetAllPendingInvoicePaginated(Paginated) : await ClientMasterInvoiceService.SearchPendingInvoice(TextValue);
         TotalItems = invoiceResponse.Count;
         MasterPOs = invoiceResponse.ResponseData;
         tableLoading = false;

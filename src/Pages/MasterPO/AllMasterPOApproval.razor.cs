@@ -159,7 +159,7 @@ namespace PelriRa.Client.Pages.MasterPO
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+            var pOPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
             TotalItems = pOPaginated.Count;
             MasterPOs = pOPaginated.ResponseData;
             tableLoading = false;
@@ -168,6 +168,8 @@ namespace PelriRa.Client.Pages.MasterPO
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
 
@@ -206,7 +208,7 @@ namespace PelriRa.Client.Pages.MasterPO
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+            var pOPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
             TotalItems = pOPaginated.Count;
             MasterPOs = pOPaginated.ResponseData;
 

@@ -420,7 +420,7 @@ namespace PelriRa.Client.Pages.MasterPayment
             // 10.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+            PaginatedTableResponse<GetPaymentDTO> MasterPO = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated) : await ClientMasterPaymentService.SearchPendingPayment(Paginated);
 
             TotalItems = MasterPO.Count;
             MasterPOs = MasterPO.ResponseData;
@@ -436,6 +436,8 @@ namespace PelriRa.Client.Pages.MasterPayment
         /// </summary>
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
@@ -482,7 +484,7 @@ namespace PelriRa.Client.Pages.MasterPayment
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+            PaginatedTableResponse<GetPaymentDTO> MasterPO = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated) : await ClientMasterPaymentService.SearchPendingPayment(Paginated);
 
             TotalItems = MasterPO.Count;
             MasterPOs = MasterPO.ResponseData;

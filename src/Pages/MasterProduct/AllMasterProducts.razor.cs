@@ -181,7 +181,7 @@ namespace PelriRa.Client.Pages.MasterProduct
             // current page index is kept and the offset is rescaled to the new size.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var myRequest = await ClientMasterProductService.GetAllProductPaginated(Paginated);
+            var myRequest = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterProductService.GetAllProductPaginated(Paginated) : await ClientMasterProductService.SearchProduct(TextValue);
             TotalItems = myRequest.Count;
             MasterProducts = myRequest.ResponseData;
 
@@ -198,12 +198,14 @@ namespace PelriRa.Client.Pages.MasterProduct
         /// <param name="textValue">The searched SKU MasterProduct</param>
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
 
                 // A search call sends only the text, so Paginated is left unchanged. The next page
-                // or size change therefore loads unfiltered rows and ends the search view.
+                // or size change searches again with the kept TextValue.
                 var paginatedResponse = await ClientMasterProductService.SearchProduct(textValue);
                 TotalItems = paginatedResponse.Count;
                 MasterProducts = paginatedResponse.ResponseData;
@@ -236,7 +238,7 @@ namespace PelriRa.Client.Pages.MasterProduct
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var paginatedResponse = await ClientMasterProductService.GetAllProductPaginated(Paginated);
+            var paginatedResponse = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterProductService.GetAllProductPaginated(Paginated) : await ClientMasterProductService.SearchProduct(TextValue);
             TotalItems = paginatedResponse.Count;
             MasterProducts = paginatedResponse.ResponseData;
             tableLoading = false;

@@ -134,7 +134,7 @@ namespace PelriRa.Client.Pages.MasterUser
             // Page is zero-based here: page 2 at 10 rows skips 20 and takes 10.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.FRANCHISEE);
             TotalItems = response.Count;
             Users = response.ResponseData!;
             tableLoading = false;
@@ -143,6 +143,8 @@ namespace PelriRa.Client.Pages.MasterUser
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue?.Trim();
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 textValue = textValue.Trim();
@@ -175,7 +177,7 @@ namespace PelriRa.Client.Pages.MasterUser
             tableLoading = true;
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.FRANCHISEE);
             TotalItems = response.Count;
             Users = response.ResponseData!;
             tableLoading = false;

@@ -324,7 +324,7 @@ namespace PelriRa.Client.Pages.MasterUser
 
             Paginated.Take = state.PageSize;
 
-            var item = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var item = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, null);
 
             TotalItems = item.Count;
 
@@ -344,6 +344,8 @@ namespace PelriRa.Client.Pages.MasterUser
         /// </summary>
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue?.Trim();
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 // Surrounding spaces are trimmed so they do not become part of the search term.
@@ -390,7 +392,7 @@ namespace PelriRa.Client.Pages.MasterUser
 
             Paginated.Take = state.PageSize;
 
-            var item = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var item = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, null);
 
             TotalItems = item.Count;
 

@@ -71,7 +71,7 @@ public partial class AllWHAdmin : ComponentBase
         this.Paginated.Skip = state.Page * state.PageSize;
         this.Paginated.Take = state.PageSize;
 
-        var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.WAREHOUSE_ADMIN);
         TotalItems = response.Count;
         Users = response.ResponseData;
         tableLoading = false;
@@ -83,6 +83,8 @@ public partial class AllWHAdmin : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so that paging and page-size changes search again while a term is in force.
+        TextValue = textValue?.Trim();
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             textValue = textValue.Trim();
@@ -117,7 +119,7 @@ public partial class AllWHAdmin : ComponentBase
         this.Paginated.Skip = state.Page * state.PageSize;
         this.Paginated.Take = state.PageSize;
 
-        var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.WAREHOUSE_ADMIN);
         TotalItems = response.Count;
         Users = response.ResponseData;
         tableLoading = false;

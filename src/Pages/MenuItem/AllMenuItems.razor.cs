@@ -277,7 +277,7 @@ public class AllMenuItems : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMenuItemService.GetAllMenuPaginated(Paginated) : await ClientMenuItemService.SearchMenu(TextValue);
         TotalItems = response.Count;
         MenuItem = response.ResponseData;
 
@@ -291,12 +291,14 @@ public class AllMenuItems : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so that paging and page-size changes search again while a term is in force.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             tableLoading = true;
 
-            // A search result replaces both the rows and TotalItems. Paginated is left as it was,
-            // so the next page or page-size event goes back to the unfiltered paginated query.
+            // A search result replaces both the rows and TotalItems. Paginated is left as it was;
+            // the next page or page-size event searches again with the kept TextValue.
             var response = await ClientMenuItemService.SearchMenu(textValue);
             TotalItems = response.Count;
             MenuItem = response.ResponseData;
@@ -335,7 +337,7 @@ public class AllMenuItems : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMenuItemService.GetAllMenuPaginated(Paginated) : await ClientMenuItemService.SearchMenu(TextValue);
         TotalItems = response.Count;
         MenuItem = response.ResponseData;
 

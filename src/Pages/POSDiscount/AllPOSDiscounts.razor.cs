@@ -274,7 +274,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             // Skip counts whole pages. Page 2 with 10 rows per page gives Skip 20 and Take 10.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var result = await ClientSODiscountService.GetAllDiscountPaginated(Paginated);
+            var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientSODiscountService.GetAllDiscountPaginated(Paginated) : await ClientSODiscountService.SearchDiscount(TextValue);
             TotalItems = result.Count;
             SODiscounts = result.ResponseData;
             tableLoading = false;
@@ -282,6 +282,8 @@ namespace PelriRa.Client.Pages.POSDiscount
         }
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             // Non-blank text goes to SearchDiscount, which takes no Skip or Take, so the table
             // shows whatever Count and data that search returns.
             if (!string.IsNullOrWhiteSpace(textValue))
@@ -316,7 +318,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             tableLoading = true;
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var result = await ClientSODiscountService.GetAllDiscountPaginated(Paginated);
+            var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientSODiscountService.GetAllDiscountPaginated(Paginated) : await ClientSODiscountService.SearchDiscount(TextValue);
             TotalItems = result.Count;
             SODiscounts = result.ResponseData;
             tableLoading = false;
