@@ -2,6 +2,7 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Layout;
@@ -184,6 +185,21 @@ public class ExpenseTests : AppTestContext
 
         Search(page, "2000");
         page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
+    }
+
+    [Fact]
+    public async Task The_cash_dialog_closes_as_ok_once_the_cash_is_added()
+    {
+        await SignInAsPowerUser();
+        var dialogs = Render<MudDialogProvider>();
+        var dialog = await dialogs.InvokeAsync(() => Services.GetRequiredService<IDialogService>().ShowAsync<SinglePettyCash>(""));
+
+        dialogs.WaitForElement(".mud-dialog input").Change("1500");
+        Answer(dialogs, "SUBMIT");
+        Answer(dialogs, "Yes");
+
+        Assert.False((await dialog.Result.WaitAsync(DefaultWaitTimeout)).Canceled);
+        Assert.Equal(3, Store.PettyCash.Count);
     }
 
     [Fact]

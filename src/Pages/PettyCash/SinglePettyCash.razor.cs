@@ -163,6 +163,9 @@ namespace PelriRa.Client.Pages.PettyCash
                ModifiedSnackBar.ShowMessage("Amount is required.", MudBlazor.Severity.Warning);
                return;
             }
+            // The button shows the spinner and stays disabled while the add is sent.
+            isLoading = true;
+            StateHasChanged();
             // The call is awaited before the model is replaced, so the service receives the
             // entered instance and not the fresh empty one.
             await ClientPettyCashService.AddPettyCash(pettyCash);
@@ -170,9 +173,12 @@ namespace PelriRa.Client.Pages.PettyCash
             // shows the reset value.
             pettyCash = new PelriRa.Shared.Models.PettyCash.PettyCash();
             StateHasChanged();
+            // The dialog closes as Ok, so the caller knows the cash was sent.
+            Submit(true);
+            return;
          }
-         // This is reached after a save and after a declined prompt alike. In both cases the
-         // dialog closes through Cancel, so callers get a cancelled result either way.
+         // A declined prompt closes the dialog through Cancel, so the caller gets a cancelled
+         // result.
          Cancel();
       }
 
