@@ -458,8 +458,8 @@ namespace PelriRa.Client.Pages.MenuItem
             else
             {
                 // A new item is created only when a file was picked and the upload returned a
-                // non-empty URL. If the upload comes back empty, nothing is created and no message
-                // is shown.
+                // non-empty URL. If the upload comes back empty, nothing is created and the user is
+                // told so.
                 if(FileData != null)
                 {
                     string url = await ClientBlobStorageService.UploadMenuItem(FileData);
@@ -471,6 +471,10 @@ namespace PelriRa.Client.Pages.MenuItem
                         menuItem.IngredientsDTO = IngredientsDTOList;
                         menuItem.ImageUrl = url;
                         await ClientMenuItemService.CreateMenuItem(menuItem);
+                    }
+                    else
+                    {
+                        ModifiedSnackBar.ShowMessage("Failed to Create Menu", Severity.Error);
                     }
                 }
                 
