@@ -67,13 +67,18 @@ public abstract class AppTestContext : BunitContext
     protected Task SignInAsEmployee() => SignIn("employee@pelrira.test", "Employee123!");
 
     /// <summary>
-    /// Searches a list page for the text, then changes its page size and moves to its first page:
-    /// the rows stay the ones the search found.
+    /// Opens a list page with its TablePaginate call held: the table is drawn before the script
+    /// runs. Then searches the page for the text, changes its page size and moves to its first
+    /// page: the rows stay the ones the search found.
     /// </summary>
-    protected static async Task SearchThenPage(IRenderedComponent<IComponent> page, string text)
+    protected async Task OpenSearchAndPage(Type list, string text)
     {
+        var script = JSInterop.SetupVoid("TablePaginate");
+        var page = Render(builder => { builder.OpenComponent(0, list); builder.CloseComponent(); });
         string Rows() => string.Join("|", page.FindAll("tbody tr").Select(row => row.TextContent));
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")));
+        await page.InvokeAsync(() => Assert.Single(script.Invocations));
+        await page.InvokeAsync(script.SetVoidResult);
         var all = Rows();
         page.FindComponents<MudTextField<string>>().Single(field => field.Instance.Label == "Search").Find("input").Change(text);
         page.WaitForAssertion(() => Assert.True(Rows() != all && Rows() != ""));

@@ -136,10 +136,10 @@ public class ExpenseTests : AppTestContext
     [InlineData(typeof(AllMasterExpense), "Petron")]
     [InlineData(typeof(AllMasterExpenseApproval), "meralco")]
     [InlineData(typeof(AllPettyCash), "2000")]
-    public async Task A_search_holds_when_the_list_is_paged_or_resized(Type list, string text)
+    public async Task A_list_is_drawn_before_its_script_and_keeps_a_search_when_paged_or_resized(Type list, string text)
     {
         await SignInAsPowerUser();
-        await SearchThenPage(Render(builder => { builder.OpenComponent(0, list); builder.CloseComponent(); }), text);
+        await OpenSearchAndPage(list, text);
     }
 
     [Fact]

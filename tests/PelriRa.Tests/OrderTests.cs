@@ -107,11 +107,11 @@ public class OrderTests : AppTestContext
     }
 
     [Fact]
-    public async Task A_search_of_orders_invoices_or_payments_holds_when_the_list_is_paged_or_resized()
+    public async Task The_order_invoice_and_payment_lists_are_drawn_before_their_script_and_keep_a_search_when_paged_or_resized()
     {
-        await SearchThenPage(RenderPage<AllMasterPOApproval>(), "cebu");
-        await SearchThenPage(RenderPage<AllMasterInvoiceApproval>(), "makati");
-        await SearchThenPage(RenderPage<AllMasterPaymentApproval>(), "cebu");
+        await OpenSearchAndPage(typeof(AllMasterPOApproval), "cebu");
+        await OpenSearchAndPage(typeof(AllMasterInvoiceApproval), "makati");
+        await OpenSearchAndPage(typeof(AllMasterPaymentApproval), "cebu");
     }
 
     [Fact]

@@ -35,10 +35,10 @@ public class PosDiscountTests : AppTestContext
     }
 
     [Fact]
-    public async Task A_search_holds_when_the_list_is_paged_or_resized()
+    public async Task The_list_is_drawn_before_its_script_and_keeps_a_search_when_paged_or_resized()
     {
         await SignInAsPowerUser();
-        await SearchThenPage(Render<AllPOSDiscounts>(), "opening");
+        await OpenSearchAndPage(typeof(AllPOSDiscounts), "opening");
     }
 
     [Fact]

@@ -146,12 +146,14 @@ public class ProductsTests : AppTestContext
     }
 
     [Fact]
-    public async Task A_product_or_menu_search_holds_when_the_list_is_paged_or_resized()
+    public async Task The_product_and_menu_lists_are_drawn_before_their_script_and_keep_a_search_when_paged_or_resized()
     {
         MenuItem("Mango Shake");
         MenuItem("Avocado Shake");
-        await SearchThenPage(await Open<AllMasterProducts>(), "mango");
-        await SearchThenPage(Render<AllMenuItems>(), "mango");
+        await SignInAsPowerUser();
+        Render<MudPopoverProvider>();
+        await OpenSearchAndPage(typeof(AllMasterProducts), "mango");
+        await OpenSearchAndPage(typeof(AllMenuItems), "mango");
     }
 
     [Fact]

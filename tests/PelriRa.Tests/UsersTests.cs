@@ -72,11 +72,11 @@ public class UsersTests : AppTestContext
     [InlineData(typeof(AllFranchisees), "mendoza")]
     [InlineData(typeof(AllWHAdmin), "nobody")]
     [InlineData(typeof(AllWHEmployee), "nobody")]
-    public async Task A_search_holds_when_the_list_is_paged_or_resized(Type list, string text)
+    public async Task A_list_is_drawn_before_its_script_and_keeps_a_search_when_paged_or_resized(Type list, string text)
     {
         await SignInAsPowerUser();
         Render<MudPopoverProvider>();
-        await SearchThenPage(Render(builder => { builder.OpenComponent(0, list); builder.CloseComponent(); }), text);
+        await OpenSearchAndPage(list, text);
     }
 
     [Fact]

@@ -194,9 +194,11 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         void ShowExpense(int id)

@@ -184,11 +184,11 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
             TotalItems = response.Count;
             MasterExpensess = response.ResponseData;
-            // The TablePaginate script runs once after the first data load, before the loading
-            // flags are cleared.
-            await JavaScript!.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript!.InvokeVoidAsync("TablePaginate");
         }
 
         void ShowExpenses(int id)

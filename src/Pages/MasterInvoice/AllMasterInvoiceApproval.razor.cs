@@ -75,11 +75,12 @@ public partial class AllMasterInvoiceApproval
 
         TotalItems = invoiceResponse.Count;
         MasterPOs = invoiceResponse.ResponseData;
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
         // Loading Circle Indicator
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     private void ShowOrder(int id)

@@ -57,11 +57,11 @@ namespace PelriRa.Client.Pages.MasterPO
             TotalItems = pOPaginated.Count;
             MasterPOs = pOPaginated.ResponseData;
 
-            // Runs after the first page is assigned so the script sees the populated table.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private void ShowOrder(int id)

@@ -310,12 +310,12 @@ namespace PelriRa.Client.Pages.MasterPayment
 
             MasterPOs = MasterPO.ResponseData;
 
-            // The host page must define TablePaginate. It is called only after the data is
-            // assigned.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+            // The host page must define TablePaginate. The table is drawn first, so the script
+            // finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         /// <summary>

@@ -83,13 +83,13 @@ namespace PelriRa.Client.Pages.MasterProduct
             TotalItems = paginatedResponse.Count;
             MasterProducts = paginatedResponse.ResponseData;
 
-            // Call JavaScript function for potential table pagination
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             // Both flags start true, so the progress bar shows in place of the whole page until
-            // the first load and the script call have finished.
+            // the first load has finished.
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         /// <summary>

@@ -78,11 +78,11 @@ namespace PelriRa.Client.Pages.MasterUser
             var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
             TotalItems = response.Count;
             Users = response.ResponseData!;
-            // Runs after the first data load; the page-level spinner stays up until this interop
-            // call returns.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         /// <summary>

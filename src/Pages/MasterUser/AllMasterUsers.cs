@@ -232,12 +232,11 @@ namespace PelriRa.Client.Pages.MasterUser
 
             Users = item.ResponseData;
 
-            // Called after the rows are assigned so the script runs against a list that is already
-            // loaded.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private List<BreadcrumbItem> _items =

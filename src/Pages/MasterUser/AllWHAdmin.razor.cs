@@ -50,13 +50,13 @@ public partial class AllWHAdmin : ComponentBase
         var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
         TotalItems = response.Count;
         Users = response.ResponseData;
-        // Called only after the first rows are assigned.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
-        // The progress bar hides the whole table, so it is cleared only once both the data and the
-        // script call have finished.
+        // The progress bar hides the whole table, so it is cleared only once the data has
+        // arrived.
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     /// <summary>

@@ -51,10 +51,11 @@ public partial class AllWHEmployee : ComponentBase
         var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
         TotalItems = response.Count;
         Users = response.ResponseData;
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     /// <summary>

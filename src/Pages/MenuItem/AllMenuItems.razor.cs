@@ -192,15 +192,13 @@ public class AllMenuItems : ComponentBase
         TotalItems = response.Count;
         MenuItem = response.ResponseData;
 
-        // This runs only after the first data has been assigned, while the page still shows the
-        // progress bar.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
-
         // The table markup is built only once loadingProgress is false; until then BuildRenderTree
         // returns after the progress bar.
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     void ShowItem(int id)

@@ -194,11 +194,11 @@ namespace PelriRa.Client.Pages.POSDiscount
             TotalItems = response.Count;
             SODiscounts = response.ResponseData;
 
-            // The TablePaginate script runs after the data has been assigned but before the flags
-            // clear and the table renders.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
         [Inject] private IJSRuntime JavaScript { get; set; }
         private void ShowDiscount(int id)
