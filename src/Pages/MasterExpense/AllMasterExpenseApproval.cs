@@ -289,8 +289,9 @@ namespace PelriRa.Client.Pages.MasterExpense
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 this.tableLoading = true;
-                // The search reuses the shared Paginated object, so the current Skip and Take go
-                // along with the search text.
+                // The search reuses the shared Paginated object and starts at the first page, so
+                // an offset left from earlier paging does not go along with the search text.
+                Paginated.Skip = 0;
                 Paginated.SearchValue = textValue;
                 var response = await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
