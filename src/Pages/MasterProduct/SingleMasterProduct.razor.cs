@@ -27,10 +27,10 @@ public partial class SingleMasterProduct : ComponentBase
     public int? Id { get; set; }
 
     /// <summary>
-    /// Runs once per component instance, so breadcrumbs built here keep the first Id even if
-    /// OnParametersSetAsync later runs for a different route value.
+    /// Runs on every parameter change, before OnParametersSetAsync, so the breadcrumbs follow the
+    /// route's Id when the component is reused for another product or for a new one.
     /// </summary>
-    protected override void OnInitialized()
+    protected override void OnParametersSet()
     {
         if (Id.HasValue)
         {
