@@ -182,6 +182,9 @@ public class ExpenseTests : AppTestContext
         Assert.Contains("P 1,500.00", page.Find("tbody tr").TextContent);
         Assert.Contains("Paula Reyes", page.Find("tbody tr").TextContent);
         Assert.Contains("Petty Cash Added Successfully", Messages);
+        // The next entry starts empty.
+        page.FindComponent<AddButton>().Find("button").Click();
+        Assert.Equal("0", dialogs.WaitForElement(".mud-dialog input").GetAttribute("value"));
 
         Search(page, "2000");
         page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
