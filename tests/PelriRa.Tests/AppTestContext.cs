@@ -67,6 +67,30 @@ public abstract class AppTestContext : BunitContext
     protected Task SignInAsEmployee() => SignIn("employee@pelrira.test", "Employee123!");
 
     /// <summary>
+    /// Opens a list page with its TablePaginate call held: the table is drawn before the script
+    /// runs. Then searches the page for the text, changes its page size and moves to its first
+    /// page: the rows stay the ones the search found.
+    /// </summary>
+    protected async Task OpenSearchAndPage(Type list, string text)
+    {
+        var script = JSInterop.SetupVoid("TablePaginate");
+        var page = Render(builder => { builder.OpenComponent(0, list); builder.CloseComponent(); });
+        string Rows() => string.Join("|", page.FindAll("tbody tr").Select(row => row.TextContent));
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tbody tr")));
+        await page.InvokeAsync(() => Assert.Single(script.Invocations));
+        await page.InvokeAsync(script.SetVoidResult);
+        var all = Rows();
+        page.FindComponents<MudTextField<string>>().Single(field => field.Instance.Label == "Search").Find("input").Change(text);
+        page.WaitForAssertion(() => Assert.True(Rows() != all && Rows() != ""));
+        var found = Rows();
+
+        await page.InvokeAsync(() => page.FindComponent<MudSelect<int>>().Instance.ValueChanged.InvokeAsync(20));
+        page.WaitForAssertion(() => Assert.Equal(found, Rows()));
+        await page.InvokeAsync(() => page.FindComponent<MudPagination>().Instance.SelectedChanged.InvokeAsync(1));
+        page.WaitForAssertion(() => Assert.Equal(found, Rows()));
+    }
+
+    /// <summary>
     /// MudBlazor's services dispose only asynchronously, so the synchronous dispose goes through
     /// DisposeAsync.
     /// </summary>

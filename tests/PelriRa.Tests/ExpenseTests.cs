@@ -3,6 +3,7 @@ using System.Net.Http.Json;
 using System.Reflection;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using PelriRa.Client.Components.ButtonContainer;
 using PelriRa.Client.Layout;
@@ -132,6 +133,16 @@ public class ExpenseTests : AppTestContext
         page.WaitForAssertion(() => Assert.Contains("Petron", page.Find("tbody").TextContent));
     }
 
+    [Theory]
+    [InlineData(typeof(AllMasterExpense), "Petron")]
+    [InlineData(typeof(AllMasterExpenseApproval), "meralco")]
+    [InlineData(typeof(AllPettyCash), "2000")]
+    public async Task A_list_is_drawn_before_its_script_and_keeps_a_search_when_paged_or_resized(Type list, string text)
+    {
+        await SignInAsPowerUser();
+        await OpenSearchAndPage(list, text);
+    }
+
     [Fact]
     public async Task The_expense_list_shows_every_expense_with_its_status_and_filters_by_status()
     {
@@ -172,9 +183,27 @@ public class ExpenseTests : AppTestContext
         Assert.Contains("P 1,500.00", page.Find("tbody tr").TextContent);
         Assert.Contains("Paula Reyes", page.Find("tbody tr").TextContent);
         Assert.Contains("Petty Cash Added Successfully", Messages);
+        // The next entry starts empty.
+        page.FindComponent<AddButton>().Find("button").Click();
+        Assert.Equal("0", dialogs.WaitForElement(".mud-dialog input").GetAttribute("value"));
 
         Search(page, "2000");
         page.WaitForAssertion(() => Assert.Single(page.FindAll("tbody tr")));
+    }
+
+    [Fact]
+    public async Task The_cash_dialog_closes_as_ok_once_the_cash_is_added()
+    {
+        await SignInAsPowerUser();
+        var dialogs = Render<MudDialogProvider>();
+        var dialog = await dialogs.InvokeAsync(() => Services.GetRequiredService<IDialogService>().ShowAsync<SinglePettyCash>(""));
+
+        dialogs.WaitForElement(".mud-dialog input").Change("1500");
+        Answer(dialogs, "SUBMIT");
+        Answer(dialogs, "Yes");
+
+        Assert.False((await dialog.Result.WaitAsync(DefaultWaitTimeout)).Canceled);
+        Assert.Equal(3, Store.PettyCash.Count);
     }
 
     [Fact]

@@ -110,6 +110,14 @@ public class OrderTests : AppTestContext
     }
 
     [Fact]
+    public async Task The_order_invoice_and_payment_lists_are_drawn_before_their_script_and_keep_a_search_when_paged_or_resized()
+    {
+        await OpenSearchAndPage(typeof(AllMasterPOApproval), "cebu");
+        await OpenSearchAndPage(typeof(AllMasterInvoiceApproval), "makati");
+        await OpenSearchAndPage(typeof(AllMasterPaymentApproval), "cebu");
+    }
+
+    [Fact]
     public void Approving_a_purchase_order_after_the_confirm_dialog_opens_its_invoice_and_the_PO_badge_follows()
     {
         var page = RenderPage<AllMasterPOApproval>();
@@ -171,6 +179,17 @@ public class OrderTests : AppTestContext
 
         Assert.Equal(buttons, page.FindComponents<ApproveButton>().Any());
         Assert.Equal(buttons, page.FindComponents<RejectButton>().Any());
+    }
+
+    [Fact]
+    public void A_purchase_order_without_items_opens_with_its_status_and_no_approval_buttons()
+    {
+        Store.FindOrder(2).Items.Clear();
+        var page = RenderPage<SingleMasterPOApproval>(2);
+        page.WaitForAssertion(() => Assert.Contains("ORDER IS WAITING FOR APPROVAL.", page.Markup));
+
+        Assert.Contains("P 0.00", page.Markup);
+        Assert.Empty(page.FindComponents<ApproveButton>());
     }
 
     [Fact]

@@ -35,6 +35,13 @@ public class PosDiscountTests : AppTestContext
     }
 
     [Fact]
+    public async Task The_list_is_drawn_before_its_script_and_keeps_a_search_when_paged_or_resized()
+    {
+        await SignInAsPowerUser();
+        await OpenSearchAndPage(typeof(AllPOSDiscounts), "opening");
+    }
+
+    [Fact]
     public async Task A_discount_is_disabled_and_enabled_again_only_after_a_confirm()
     {
         await SignInAsPowerUser();

@@ -156,6 +156,17 @@ public class ProductsTests : AppTestContext
     }
 
     [Fact]
+    public async Task The_product_and_menu_lists_are_drawn_before_their_script_and_keep_a_search_when_paged_or_resized()
+    {
+        MenuItem("Mango Shake");
+        MenuItem("Avocado Shake");
+        await SignInAsPowerUser();
+        Render<MudPopoverProvider>();
+        await OpenSearchAndPage(typeof(AllMasterProducts), "mango");
+        await OpenSearchAndPage(typeof(AllMenuItems), "mango");
+    }
+
+    [Fact]
     public async Task A_product_is_disabled_and_enabled_again_only_after_the_confirm()
     {
         var cups = Product("Plastic Cups (16oz)");
@@ -266,6 +277,9 @@ public class ProductsTests : AppTestContext
         dialogs.WaitForAssertion(() => Assert.Contains("MANGO PUREE", dialogs.Markup.ToUpperInvariant()));
         dialogs.Find(".mud-dialog input").Input("3");
         Click(dialogs, "EDIT");
+        // Once the dialog has closed, the add form's count no longer writes into the edited row.
+        dialogs.WaitForAssertion(() => Assert.DoesNotContain("ENTER COUNT", dialogs.Markup));
+        Field(form, "Count").Input("5");
         form.Find("form").Submit();
 
         Until(() => Navigation.Uri == "http://localhost/all-menus");

@@ -67,6 +67,18 @@ public class UsersTests : AppTestContext
         Assert.True(CarlaIsActive);
     }
 
+    [Theory]
+    [InlineData(typeof(AllMasterUsers), "carla")]
+    [InlineData(typeof(AllFranchisees), "mendoza")]
+    [InlineData(typeof(AllWHAdmin), "nobody")]
+    [InlineData(typeof(AllWHEmployee), "nobody")]
+    public async Task A_list_is_drawn_before_its_script_and_keeps_a_search_when_paged_or_resized(Type list, string text)
+    {
+        await SignInAsPowerUser();
+        Render<MudPopoverProvider>();
+        await OpenSearchAndPage(list, text);
+    }
+
     [Fact]
     public async Task An_account_changes_only_after_the_confirm()
     {

@@ -30,6 +30,7 @@ namespace PelriRa.Client.Pages.MasterExpense
 
         int TotalItems { get; set; }
         private int RowsPerPage { get; set; } = 10;
+        public string TextValue { get; set; } = string.Empty;
         /// <summary>
         /// The status filter travels in Paginated.ApprovalStatus; null lists every expense.
         /// </summary>
@@ -193,9 +194,11 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         void ShowExpense(int id)
@@ -204,7 +207,8 @@ namespace PelriRa.Client.Pages.MasterExpense
         }
 
         /// <summary>
-        /// Switching the status returns to the first page with the last rows-per-page choice.
+        /// Switching the status returns to the first page with the last rows-per-page choice; a
+        /// search in force is run again within the new status.
         /// </summary>
         async Task FilterByStatus(ApprovalStatus? status)
         {
@@ -213,7 +217,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = 0;
             Paginated.Take = RowsPerPage;
 
-            var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated) : await ClientMasterExpenseService.SearchExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;
@@ -227,7 +231,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated) : await ClientMasterExpenseService.SearchExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;
@@ -240,6 +244,8 @@ namespace PelriRa.Client.Pages.MasterExpense
         /// </summary>
         async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 this.tableLoading = true;
@@ -272,7 +278,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService.GetAllExpensesPaginated(Paginated) : await ClientMasterExpenseService.SearchExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpenses = response.ResponseData;

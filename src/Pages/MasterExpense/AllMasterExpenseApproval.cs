@@ -184,11 +184,11 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
             TotalItems = response.Count;
             MasterExpensess = response.ResponseData;
-            // The TablePaginate script runs once after the first data load, before the loading
-            // flags are cleared.
-            await JavaScript!.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript!.InvokeVoidAsync("TablePaginate");
         }
 
         void ShowExpenses(int id)
@@ -272,7 +272,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpensess = response.ResponseData;
@@ -284,11 +284,14 @@ namespace PelriRa.Client.Pages.MasterExpense
 
         async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 this.tableLoading = true;
-                // The search reuses the shared Paginated object, so the current Skip and Take go
-                // along with the search text.
+                // The search reuses the shared Paginated object and starts at the first page, so
+                // an offset left from earlier paging does not go along with the search text.
+                Paginated.Skip = 0;
                 Paginated.SearchValue = textValue;
                 var response = await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
@@ -323,7 +326,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
             MasterExpensess = response.ResponseData;

@@ -78,11 +78,11 @@ namespace PelriRa.Client.Pages.MasterUser
             var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
             TotalItems = response.Count;
             Users = response.ResponseData!;
-            // Runs after the first data load; the page-level spinner stays up until this interop
-            // call returns.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace PelriRa.Client.Pages.MasterUser
             // Page is zero-based here: page 2 at 10 rows skips 20 and takes 10.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.FRANCHISEE);
             TotalItems = response.Count;
             Users = response.ResponseData!;
             tableLoading = false;
@@ -143,6 +143,8 @@ namespace PelriRa.Client.Pages.MasterUser
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue?.Trim();
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 textValue = textValue.Trim();
@@ -175,7 +177,7 @@ namespace PelriRa.Client.Pages.MasterUser
             tableLoading = true;
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.FRANCHISEE);
             TotalItems = response.Count;
             Users = response.ResponseData!;
             tableLoading = false;

@@ -232,12 +232,11 @@ namespace PelriRa.Client.Pages.MasterUser
 
             Users = item.ResponseData;
 
-            // Called after the rows are assigned so the script runs against a list that is already
-            // loaded.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         private List<BreadcrumbItem> _items =
@@ -324,7 +323,7 @@ namespace PelriRa.Client.Pages.MasterUser
 
             Paginated.Take = state.PageSize;
 
-            var item = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var item = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, null);
 
             TotalItems = item.Count;
 
@@ -344,6 +343,8 @@ namespace PelriRa.Client.Pages.MasterUser
         /// </summary>
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept so that paging and page-size changes search again while a term is in force.
+            TextValue = textValue?.Trim();
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 // Surrounding spaces are trimmed so they do not become part of the search term.
@@ -390,7 +391,7 @@ namespace PelriRa.Client.Pages.MasterUser
 
             Paginated.Take = state.PageSize;
 
-            var item = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+            var item = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, null);
 
             TotalItems = item.Count;
 

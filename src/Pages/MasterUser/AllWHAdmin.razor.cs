@@ -50,13 +50,13 @@ public partial class AllWHAdmin : ComponentBase
         var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
         TotalItems = response.Count;
         Users = response.ResponseData;
-        // Called only after the first rows are assigned.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
-        // The progress bar hides the whole table, so it is cleared only once both the data and the
-        // script call have finished.
+        // The progress bar hides the whole table, so it is cleared only once the data has
+        // arrived.
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ public partial class AllWHAdmin : ComponentBase
         this.Paginated.Skip = state.Page * state.PageSize;
         this.Paginated.Take = state.PageSize;
 
-        var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.WAREHOUSE_ADMIN);
         TotalItems = response.Count;
         Users = response.ResponseData;
         tableLoading = false;
@@ -83,6 +83,8 @@ public partial class AllWHAdmin : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so that paging and page-size changes search again while a term is in force.
+        TextValue = textValue?.Trim();
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             textValue = textValue.Trim();
@@ -117,7 +119,7 @@ public partial class AllWHAdmin : ComponentBase
         this.Paginated.Skip = state.Page * state.PageSize;
         this.Paginated.Take = state.PageSize;
 
-        var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.WAREHOUSE_ADMIN);
         TotalItems = response.Count;
         Users = response.ResponseData;
         tableLoading = false;

@@ -51,10 +51,11 @@ public partial class AllWHEmployee : ComponentBase
         var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
         TotalItems = response.Count;
         Users = response.ResponseData;
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     /// <summary>
@@ -68,7 +69,7 @@ public partial class AllWHEmployee : ComponentBase
         this.Paginated.Skip = state.Page * state.PageSize;
         this.Paginated.Take = state.PageSize;
 
-        var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.WAREHOUSE_EMPLOYEE);
         TotalItems = response.Count;
         Users = response.ResponseData;
         tableLoading = false;
@@ -80,6 +81,8 @@ public partial class AllWHEmployee : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so that paging and page-size changes search again while a term is in force.
+        TextValue = textValue?.Trim();
         if(!string.IsNullOrWhiteSpace(textValue))
         {
             textValue = textValue.Trim();
@@ -117,7 +120,7 @@ public partial class AllWHEmployee : ComponentBase
         this.Paginated.Skip = state.Page * state.PageSize;
         this.Paginated.Take = state.PageSize;
 
-        var response = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterUserService.GetAllUsersPaginated(Paginated) : await ClientMasterUserService.SearchUser(TextValue, UserRoles.WAREHOUSE_EMPLOYEE);
         TotalItems = response.Count;
         Users = response.ResponseData;
         tableLoading = false;

@@ -192,15 +192,13 @@ public class AllMenuItems : ComponentBase
         TotalItems = response.Count;
         MenuItem = response.ResponseData;
 
-        // This runs only after the first data has been assigned, while the page still shows the
-        // progress bar.
-        await JavaScript.InvokeVoidAsync("TablePaginate");
-
-
         // The table markup is built only once loadingProgress is false; until then BuildRenderTree
         // returns after the progress bar.
         loadingProgress = false;
         tableLoading = false;
+        // The table is drawn first, so the TablePaginate script finds it.
+        StateHasChanged();
+        await JavaScript.InvokeVoidAsync("TablePaginate");
     }
 
     void ShowItem(int id)
@@ -277,7 +275,7 @@ public class AllMenuItems : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMenuItemService.GetAllMenuPaginated(Paginated) : await ClientMenuItemService.SearchMenu(TextValue);
         TotalItems = response.Count;
         MenuItem = response.ResponseData;
 
@@ -291,12 +289,14 @@ public class AllMenuItems : ComponentBase
     /// </summary>
     private async void HandleSearchTextValue(string textValue)
     {
+        // Kept so that paging and page-size changes search again while a term is in force.
+        TextValue = textValue;
         if (!string.IsNullOrWhiteSpace(textValue))
         {
             tableLoading = true;
 
-            // A search result replaces both the rows and TotalItems. Paginated is left as it was,
-            // so the next page or page-size event goes back to the unfiltered paginated query.
+            // A search result replaces both the rows and TotalItems. Paginated is left as it was;
+            // the next page or page-size event searches again with the kept TextValue.
             var response = await ClientMenuItemService.SearchMenu(textValue);
             TotalItems = response.Count;
             MenuItem = response.ResponseData;
@@ -335,7 +335,7 @@ public class AllMenuItems : ComponentBase
         Paginated.Skip = state.Page * state.PageSize;
         Paginated.Take = state.PageSize;
 
-        var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
+        var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMenuItemService.GetAllMenuPaginated(Paginated) : await ClientMenuItemService.SearchMenu(TextValue);
         TotalItems = response.Count;
         MenuItem = response.ResponseData;
 
