@@ -144,6 +144,15 @@ public class ProductsTests : AppTestContext
         page.OnMarkupUpdated += (_, _) => emptied |= page.Markup.Contains("No results found");
         page.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "2").Click();
         page.WaitForAssertion(() => Assert.Equal(Store.Products.Count - 10, page.FindAll("tbody tr").Count));
+        // A search from page 2 shows its matches as page 1, and so does the list once it is cleared.
+        page.FindAll("input")[0].Change("syrup");
+        page.WaitForAssertion(() => Assert.Contains("Showing 1 to 12 of 12 entries", page.Markup));
+        Assert.Equal("1", page.Find(".mud-pagination-item-selected").TextContent);
+        page.FindAll("input")[0].Change("");
+        page.WaitForAssertion(() => Assert.Equal(10, page.FindAll("tbody tr").Count));
+        Assert.Equal("1", page.Find(".mud-pagination-item-selected").TextContent);
+        page.FindAll(".mud-pagination-item button").Single(button => button.TextContent == "2").Click();
+        page.WaitForAssertion(() => Assert.Equal(Store.Products.Count - 10, page.FindAll("tbody tr").Count));
         var size = page.FindComponent<MudSelect<int>>();
         await page.InvokeAsync(() => size.Instance.ValueChanged.InvokeAsync(20));
         page.WaitForAssertion(() => Assert.Equal(Store.Products.Count, page.FindAll("tbody tr").Count));

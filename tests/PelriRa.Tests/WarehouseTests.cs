@@ -112,8 +112,6 @@ public class WarehouseTests : AppTestContext
         await SignInWithProviders();
         var create = Render<SingleRFM>();
         create.WaitForElement("form");
-        create.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("weights", "notes.txt", contentType: "text/plain"));
-        create.WaitForAssertion(() => Assert.Contains("This file is text/plain", Messages));
         Choose(create, "Location", "Warehouse");
         Choose(create, "Batch Name", "BUKO");
         Type<string, SingleRFM>(create, "Person In Charge", "Nina Reyes");

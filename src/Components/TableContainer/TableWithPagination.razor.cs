@@ -100,6 +100,8 @@ namespace PelriRa.Client.Components.TableContainer
         private async Task HandleSearchTextValue(string textValue)
         {
             SearchString = textValue;
+            // The host shows a new search, or the list once the search is cleared, from its first row.
+            CurrPage = 0;
 
             await SearchBar.InvokeAsync(textValue);
         }

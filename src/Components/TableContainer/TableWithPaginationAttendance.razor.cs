@@ -342,7 +342,8 @@ namespace PelriRa.Client.Components.TableContainer
             builder.AddComponentParameter(86, "Color", Color.Warning);
             builder.AddComponentParameter(87, "Class", "mt-4");
             builder.AddComponentParameter(88, "Count", PaginationCount);
-            builder.AddComponentParameter(89, "SelectedChanged", EventCallback.Factory.Create<int>(this, HandlePaginatedBtn));
+            builder.AddComponentParameter(89, "Selected", CurrPage + 1);
+            builder.AddComponentParameter(90, "SelectedChanged", EventCallback.Factory.Create<int>(this, HandlePaginatedBtn));
             builder.CloseComponent();
             builder.CloseElement();
 
@@ -396,6 +397,8 @@ namespace PelriRa.Client.Components.TableContainer
         private async Task HandleSearchTextValue(string textValue)
         {
             SearchString = textValue;
+            // The host shows a new search, or the list once the search is cleared, from its first row.
+            CurrPage = 0;
             await SearchBar.InvokeAsync(textValue);
         }
 
