@@ -181,6 +181,9 @@ public class AccountTests : AppTestContext
         var image = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
         // Two images picked at once: the first becomes the avatar.
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(image, "me.png", null, "image/png"), InputFileContent.CreateFromBinary(new byte[] { 9 }, "other.png", null, "image/png"));
+        // A file that is not an image is refused and does not replace the picked avatar.
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("notes", "notes.pdf", null, "application/pdf"));
+        Assert.Contains("Please upload a valid image.", Messages);
         page.FindAll(".mud-dialog button").Single(button => button.TextContent.Trim() == "UPDATE").Click();
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")), Wait);

@@ -113,7 +113,7 @@ public class FileUploadButton : ComponentBase
     }
 
     /// <summary>
-    /// Handles a newly picked file: notifies the parent, validates size and type, then builds the
+    /// Handles a newly picked file: validates size and type, notifies the parent, then builds the
     /// data URL and pushes it out. The input lets several files be picked at once; the first is
     /// taken.
     /// </summary>
@@ -123,12 +123,6 @@ public class FileUploadButton : ComponentBase
         {
             var file = e.GetMultipleFiles(e.FileCount)[0];
             FileData = file;
-            if (FileData is not null)
-            {
-                // The parent is told about the file before validation, so it also receives files
-                // that are then rejected below.
-                await OnFileDataChanged.InvokeAsync(FileData);
-            }
 
             // Size is checked before type, so an oversized file of a wrong type gets only the "too
             // large" message.
@@ -154,6 +148,13 @@ public class FileUploadButton : ComponentBase
                     config.VisibleStateDuration = 2500;
                 });
                 return;
+            }
+
+            if (FileData is not null)
+            {
+                // The parent is told about the file only once it has passed the checks above, so
+                // a rejected file never replaces the one it holds.
+                await OnFileDataChanged.InvokeAsync(FileData);
             }
 
             ImgString = await ConvertImgToString(file);
