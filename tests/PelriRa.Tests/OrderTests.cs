@@ -110,11 +110,12 @@ public class OrderTests : AppTestContext
     }
 
     [Fact]
-    public async Task The_order_invoice_and_payment_lists_are_drawn_before_their_script_and_keep_a_search_when_paged_or_resized()
+    public async Task The_order_invoice_payment_and_delivery_lists_are_drawn_before_their_script_and_keep_a_search_when_paged_or_resized()
     {
         await OpenSearchAndPage(typeof(AllMasterPOApproval), "cebu");
         await OpenSearchAndPage(typeof(AllMasterInvoiceApproval), "makati");
         await OpenSearchAndPage(typeof(AllMasterPaymentApproval), "cebu");
+        await OpenSearchAndPage(typeof(AllMasterDeliveryApproval), "cebu");
     }
 
     [Fact]

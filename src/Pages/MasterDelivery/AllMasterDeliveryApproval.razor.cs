@@ -43,20 +43,20 @@ namespace PelriRa.Client.Pages.MasterDelivery
 
             await LoadDeliveries();
 
-            // Runs after the first page is assigned so the script sees the populated table.
-            await JavaScript.InvokeVoidAsync("TablePaginate");
-
             loadingProgress = false;
             tableLoading = false;
+            // The table is drawn first, so the TablePaginate script finds it.
+            StateHasChanged();
+            await JavaScript.InvokeVoidAsync("TablePaginate");
         }
 
         /// <summary>
-        /// Loads the page that Paginated names. TotalItems is the total of matching rows for the
-        /// pager, not the size of this page.
+        /// Loads the page that Paginated names, or searches again while a search is in force.
+        /// TotalItems is the total of matching rows for the pager, not the size of this page.
         /// </summary>
         private async Task LoadDeliveries()
         {
-            var deliveryPaginated = await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated);
+            var deliveryPaginated = string.IsNullOrWhiteSpace(Paginated.SearchValue) ? await ClientMasterDeliveryService.GetAllDeliveryPaginated(Paginated) : await ClientMasterDeliveryService.SearchDelivery(Paginated);
             TotalItems = deliveryPaginated.Count;
             MasterDeliveries = deliveryPaginated.ResponseData;
         }
@@ -124,11 +124,13 @@ namespace PelriRa.Client.Pages.MasterDelivery
 
         private async void HandleSearchTextValue(string textValue)
         {
+            // Kept in Paginated, so that paging and page-size changes search again while a term
+            // is in force.
+            Paginated.SearchValue = textValue;
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
                 // The search looks through every paid order, whatever status is selected.
-                Paginated.SearchValue = textValue;
                 var deliveryPaginated = await ClientMasterDeliveryService.SearchDelivery(Paginated);
                 TotalItems = deliveryPaginated.Count;
                 MasterDeliveries = deliveryPaginated.ResponseData;
