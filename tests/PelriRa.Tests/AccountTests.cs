@@ -181,9 +181,6 @@ public class AccountTests : AppTestContext
         var image = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
         // Two images picked at once: the first becomes the avatar.
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(image, "me.png", null, "image/png"), InputFileContent.CreateFromBinary(new byte[] { 9 }, "other.png", null, "image/png"));
-        // A file that is not an image is refused and does not replace the picked avatar.
-        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("notes", "notes.pdf", null, "application/pdf"));
-        Assert.Contains("Please upload a valid image.", Messages);
         page.FindAll(".mud-dialog button").Single(button => button.TextContent.Trim() == "UPDATE").Click();
 
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")), Wait);
@@ -192,6 +189,14 @@ public class AccountTests : AppTestContext
         Assert.Equal(image, await Server.CreateClient().GetByteArrayAsync(details.Avatar));
         var menu = Render<NavMenuRight>();
         menu.WaitForAssertion(() => Assert.Equal(details.Avatar, menu.Find(".mud-avatar img").GetAttribute("src")), Wait);
+
+        // A file that is not an image is refused and never uploaded as the avatar.
+        page.FindAll("a, .mud-nav-link").First(item => item.TextContent.Trim() == "Edit Profile").Click();
+        page.WaitForAssertion(() => page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("notes", "notes.pdf", null, "application/pdf")), Wait);
+        Assert.Contains("Please upload a valid image.", Messages);
+        page.FindAll(".mud-dialog button").Single(button => button.TextContent.Trim() == "UPDATE").Click();
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")), Wait);
+        Assert.Equal(image, await Server.CreateClient().GetByteArrayAsync(Store.FindUser("employee@pelrira.test").Details.Avatar));
     }
 
     // ---- the role menus ----

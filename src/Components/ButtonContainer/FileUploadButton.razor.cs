@@ -153,7 +153,7 @@ public class FileUploadButton : ComponentBase
             if (FileData is not null)
             {
                 // The parent is told about the file only once it has passed the checks above, so
-                // a rejected file never replaces the one it holds.
+                // a rejected file is never handed on for upload.
                 await OnFileDataChanged.InvokeAsync(FileData);
             }
 
