@@ -91,7 +91,7 @@ public class WarehouseTests : AppTestContext
         Assert.Equal(1, rows[1].QuerySelectorAll("button").Length);
 
         list.FindComponents<UpdateButton>().Single().Find("button").Click();
-        Assert.Equal("http://localhost/single-rfm/2", Navigation.Uri);
+        Navigation.WaitFor(() => Navigation.Uri == "http://localhost/single-rfm/2");
 
         list.Find("input.mud-input-root").Change("mango");
         list.WaitForAssertion(() => Assert.Single(list.FindAll("tbody tr")));
@@ -232,7 +232,7 @@ public class WarehouseTests : AppTestContext
         page.WaitForElement("form");
 
         AddLine(page, null, "4");
-        Assert.Contains("Please select a Product.", Messages);
+        page.WaitForAssertion(() => Assert.Contains("Please select a Product.", Messages));
         AddLine(page, "Mango Pulp Pack", "0");
         Assert.Contains("Please enter a valid qty.", Messages);
         Assert.Empty(page.FindComponent<ProductSelection>().FindAll("tbody tr.mud-table-row"));
