@@ -37,7 +37,7 @@ namespace PelriRa.Client.Components.Dialog
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            POItemList = await ClientMasterPOService.GetPOItems1(poId);
+            POItemList = await ClientMasterPOService.GetSinglePOItems(poId);
             // Only an item whose MasterPOId equals poId supplies the image; if none matches,
             // PaymentImage stays empty rather than null.
             POitem POMasterPaymentImage = POItemList.FirstOrDefault(x => x.MasterPOId == poId);

@@ -43,7 +43,7 @@ namespace PelriRa.Client.Pages.MasterPO
         {
             loadingProgress = true;
             orderDTO = await ClientMasterPOService.GetPOItems(Id);
-            POItemList = await ClientMasterPOService.GetPOItems1(Id);
+            POItemList = await ClientMasterPOService.GetSinglePOItems(Id);
             // Must follow loading POItemList; TotalAmount is computed once here and not after
             // approve or reject.
             CalculateTotalAmount();

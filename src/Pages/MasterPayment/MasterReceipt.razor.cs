@@ -307,7 +307,7 @@ namespace PelriRa.Client.Pages.MasterPayment
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            POItemList = await ClientMasterPOService.GetPOItems1(Id);
+            POItemList = await ClientMasterPOService.GetSinglePOItems(Id);
             var item = POItemList.FirstOrDefault(x => x.MasterPOId == Id);
             // When the order has no matching item, the image, poitem and paymentItem keep their
             // empty defaults, and render shows nothing.

@@ -88,7 +88,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             }
         }
 
-        public async Task<List<POitem>> GetPOItems1(int id)
+        public async Task<List<POitem>> GetSinglePOItems(int id)
         {
             var result = await _http.GetFromJsonAsync<List<POitem>>($"api/masterpo/single-po-items/{id}");
 

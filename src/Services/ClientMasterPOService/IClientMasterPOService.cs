@@ -41,7 +41,7 @@ public interface IClientMasterPOService
     /// <summary>
     /// Returns the raw POitem list by id, while GetPOItems returns the order DTO for an order id.
     /// </summary>
-    Task<List<POitem>> GetPOItems1(int id);
+    Task<List<POitem>> GetSinglePOItems(int id);
 
     Task<GetOrderDTO> GetPOItems(int orderId);
 }
