@@ -17,7 +17,7 @@ public class ModifiedSnackBar
     {
         // Always uses the fixed timings, 200 ms in, 2.5 s shown and 400 ms out; the configuration
         // argument is never read.
-        var conf = Snackbar.Add(message,severity,config=>
+        Snackbar.Add(message,severity,config=>
         {
             config.ShowTransitionDuration = 200;
             config.HideTransitionDuration = 400;
