@@ -6,7 +6,6 @@ using PelriRa.Shared.Response;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using System;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace PelriRa.Client.Services.ClientMasterPOService
 {
