@@ -136,7 +136,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             {
                 // A zero in a success body counts as no change: it returns 0 with no notice and no
                 // navigation, unlike the failure path below.
-                var result = await response.Content.ReadFromJsonAsync<int>(); ;
+                var result = await response.Content.ReadFromJsonAsync<int>();
 
                 if (result == 0)
                 {
@@ -161,7 +161,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             {
                 // A zero here is handled as in ApprovedPO: no notice and no navigation, so the
                 // caller must react to a 0 result itself.
-                var result = await response.Content.ReadFromJsonAsync<int>(); ;
+                var result = await response.Content.ReadFromJsonAsync<int>();
 
                 if (result == 0)
                 {
