@@ -194,14 +194,14 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             var allCount = await GetAllPOPaginated(allRequest);
             var pendingCount = await GetAllPOPaginated(pendingRequest);
             var approvedCount = await GetAllPOPaginated(approvedRequest);
-            var RejectedCount = await GetAllPOPaginated(rejectedRequest);
+            var rejectedCount = await GetAllPOPaginated(rejectedRequest);
 
             return new PaginatedCountsResponse
             {
                 AllCount = allCount.Count,
                 PendingCount = pendingCount.Count,
                 ApprovedCount = approvedCount.Count,
-                RejectedCount = RejectedCount.Count,
+                RejectedCount = rejectedCount.Count,
             };
         }
 
