@@ -54,9 +54,9 @@ public class ClientMasterUserService : IClientMasterUserService
 
     public async Task<PaginatedTableResponse<UserDetails>> SearchUser(string SearchText, UserRoles? roles)
     {
-        var response =
+        var url =
             $"api/masteruser/search-users?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}&Roles={roles}";
-        var result = await _http.GetFromJsonAsync<PaginatedTableResponse<UserDetails>>(response);
+        var result = await _http.GetFromJsonAsync<PaginatedTableResponse<UserDetails>>(url);
         return result ?? new PaginatedTableResponse<UserDetails>();
     }
 

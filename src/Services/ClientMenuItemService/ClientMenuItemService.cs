@@ -142,8 +142,8 @@ public class ClientMenuItemService : IClientMenuItemService
     public async Task<PaginatedTableResponse<MenuItem>> SearchMenu(string SearchText)
     {
         // Search text is escaped before it is placed in the query.
-        var response = $"api/menuitem/search-menu?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}";
-        var result = await _http.GetFromJsonAsync<PaginatedTableResponse<MenuItem>>(response);
+        var url = $"api/menuitem/search-menu?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}";
+        var result = await _http.GetFromJsonAsync<PaginatedTableResponse<MenuItem>>(url);
         return result ?? new PaginatedTableResponse<MenuItem>();
     }
 

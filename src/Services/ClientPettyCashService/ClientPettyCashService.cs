@@ -81,8 +81,8 @@ public class ClientPettyCashService : IClientPettyCashService
     public async Task<PaginatedTableResponse<PettyCash>> SearchPettyCash(string SearchText)
     {
         // The search text is escaped, so characters such as & or # stay part of the search.
-        var response = $"api/pettycash/search-petty-cash?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}";
-        var result = await _http.GetFromJsonAsync<PaginatedTableResponse<PettyCash>>(response);
+        var url = $"api/pettycash/search-petty-cash?Search={Uri.EscapeDataString(SearchText ?? string.Empty)}";
+        var result = await _http.GetFromJsonAsync<PaginatedTableResponse<PettyCash>>(url);
         return result ?? new PaginatedTableResponse<PettyCash>();
     }
 }
