@@ -29,7 +29,7 @@ namespace PelriRa.Client.Response
 
             var jwt = _clientAuthService.Token.value;
 
-            var claim = new ClaimsIdentity();
+            var identity = new ClaimsIdentity();
 
 
             // The header is cleared first so a removed token does not leave the previous Bearer
@@ -40,7 +40,7 @@ namespace PelriRa.Client.Response
             {
                 // The "jwt" authentication type makes IsAuthenticated true; the empty identity
                 // above stays anonymous.
-                claim = new ClaimsIdentity(ParseClaimsFromJwt(jwt), "jwt");
+                identity = new ClaimsIdentity(ParseClaimsFromJwt(jwt), "jwt");
 
                 // Quotes are stripped because the token may be stored as a JSON string literal.
                 // Claims are still parsed from the unstripped value.
@@ -48,7 +48,7 @@ namespace PelriRa.Client.Response
 
             }
 
-            var state = new AuthenticationState(new ClaimsPrincipal(claim));
+            var state = new AuthenticationState(new ClaimsPrincipal(identity));
 
             NotifyAuthenticationStateChanged(Task.FromResult(state));
 
