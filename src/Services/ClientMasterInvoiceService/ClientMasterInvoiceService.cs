@@ -45,10 +45,10 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
                 return;
             }
 
-            var finance = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
-            if (finance != null)
+            var invoices = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
+            if (invoices != null)
             {
-                MasterPOs = finance;
+                MasterPOs = invoices;
             }
         }
 
@@ -64,10 +64,10 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
                 return;
             }
 
-            var finance = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
-            if (finance != null)
+            var invoices = await response.Content.ReadFromJsonAsync<List<MasterPO>>();
+            if (invoices != null)
             {
-                MasterPOs = finance;
+                MasterPOs = invoices;
             }
         }
         /// <summary>

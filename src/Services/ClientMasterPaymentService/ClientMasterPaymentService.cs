@@ -46,10 +46,10 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
                 return;
             }
 
-            var finance = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
-            if (finance != null)
+            var payments = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
+            if (payments != null)
             {
-                MasterPayments = finance;
+                MasterPayments = payments;
             }
         }
 
@@ -66,10 +66,10 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
                 return;
             }
 
-            var finance = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
-            if (finance != null)
+            var payments = await response.Content.ReadFromJsonAsync<List<MasterPayment>>();
+            if (payments != null)
             {
-                MasterPayments = finance;
+                MasterPayments = payments;
             }
         }
         /// <summary>
