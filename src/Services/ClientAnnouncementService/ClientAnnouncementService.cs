@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 namespace PelriRa.Client.Services.ClientAnnouncementService
 {
     /// <summary>
-    /// Keeps the last fetched announcement list in getAnnouncements, so pages sharing this service
+    /// Keeps the last fetched announcement list in Announcements, so pages sharing this service
     /// see the same data.
     /// </summary>
     public class ClientAnnouncementService : IClientAnnouncementService
@@ -23,7 +23,7 @@ namespace PelriRa.Client.Services.ClientAnnouncementService
         /// <summary>
         /// Starts as an empty list, so it is never null before the first fetch.
         /// </summary>
-        public List<GetAnnouncementDTO> getAnnouncements { get; set; } = new List<GetAnnouncementDTO>();
+        public List<GetAnnouncementDTO> Announcements { get; set; } = new List<GetAnnouncementDTO>();
 
 
 
@@ -72,7 +72,7 @@ namespace PelriRa.Client.Services.ClientAnnouncementService
 
         /// <summary>
         /// Returns the server's list after deletion. It is null for 404, a null body, or any
-        /// failure, and the cached getAnnouncements is not updated here.
+        /// failure, and the cached Announcements is not updated here.
         /// </summary>
         public async Task<List<GetAnnouncementDTO>> DeleteAnnouncement(int id)
         {
@@ -114,10 +114,10 @@ namespace PelriRa.Client.Services.ClientAnnouncementService
             // A null response keeps the previous cache instead of clearing it.
             if (result != null)
             {
-                getAnnouncements = result;
+                Announcements = result;
             }
 
-            return getAnnouncements;
+            return Announcements;
         }
 
 

@@ -3,13 +3,13 @@ using PelriRa.Shared.DTOs.AnnouncementDTO;
 namespace PelriRa.Client.Services.ClientAnnouncementService
 {
     /// <summary>
-    /// getAnnouncements is part of the contract so components can read the cached list without
+    /// Announcements is part of the contract so components can read the cached list without
     /// refetching.
     /// </summary>
     public interface IClientAnnouncementService
     {
 
-        public List<GetAnnouncementDTO> getAnnouncements { get; set; }
+        public List<GetAnnouncementDTO> Announcements { get; set; }
 
         Task<List<GetAnnouncementDTO>> DeleteAnnouncement(int id);
 
