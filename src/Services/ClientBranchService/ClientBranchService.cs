@@ -48,8 +48,7 @@ namespace PelriRa.Client.Services.ClientBranchService
             {
                 return null;
             }
-            var conversion = await response.Content.ReadFromJsonAsync<UserDetails>();
-            return conversion;
+            return await response.Content.ReadFromJsonAsync<UserDetails>();
         }
 
         /// <summary>

@@ -18,8 +18,7 @@ namespace PelriRa.Client.Services.ClientBranchSessionService
         public async Task<GetBranchSessionDTO?> GetSessionDetails(string branch, DateStatus? dateStatus)
         {
             var respond = await _http.GetAsync($"api/branchsession/get-session-details?branch={branch}&dateStatus={dateStatus}");
-            var conversion = await respond.Content.ReadFromJsonAsync<GetBranchSessionDTO>();
-            return conversion;
+            return await respond.Content.ReadFromJsonAsync<GetBranchSessionDTO>();
         }
     }
 }

@@ -23,27 +23,19 @@ namespace PelriRa.Client.Services.ClientDashboardService
             // The sales endpoints return raw strings, unparsed. GetStringAsync throws on a
             // non-success status, unlike the expense and PO totals below, which fall back to an
             // empty response.
-            var response = await _http.GetStringAsync("api/dashboard/sales-today");
-          
-            return response;
+            return await _http.GetStringAsync("api/dashboard/sales-today");
         }
         public async Task<string> GetWeeklySales()
         {
-            var response = await _http.GetStringAsync("api/dashboard/sales-weekly");
-           
-            return response;
+            return await _http.GetStringAsync("api/dashboard/sales-weekly");
         }
         public async Task<string> GetMonthlySales()
         {
-            var response = await _http.GetStringAsync("api/dashboard/sales-monthly");
-
-            return response;
+            return await _http.GetStringAsync("api/dashboard/sales-monthly");
         }
         public async Task<string> GetYearlySales()
         {
-            var response = await _http.GetStringAsync("api/dashboard/sales-yearly");
-       
-            return response;
+            return await _http.GetStringAsync("api/dashboard/sales-yearly");
         }
 
         /// <summary>

@@ -146,8 +146,7 @@ namespace PelriRa.Client.Services.ClientMasterDeliveryService
                 return null;
             }
 
-            var result = await response.Content.ReadFromJsonAsync<GetDeliveryDTO>();
-            return result;
+            return await response.Content.ReadFromJsonAsync<GetDeliveryDTO>();
         }
     }
 }

@@ -162,8 +162,7 @@ namespace PelriRa.Client.Services.ClientMasterExpenseService
                 return null;
             }
 
-            var result = await response.Content.ReadFromJsonAsync<MasterExpense>();
-            return result;
+            return await response.Content.ReadFromJsonAsync<MasterExpense>();
         }
 
         public async Task<int> ApprovedExpense(int id)

@@ -58,9 +58,7 @@ public class ClientPOSDiscountService : IClientPOSDiscountService
             return null;
         }
 
-        var result = await response.Content.ReadFromJsonAsync<SODiscount>();
-
-        return result;
+        return await response.Content.ReadFromJsonAsync<SODiscount>();
     }
 
     //Update

@@ -87,9 +87,7 @@ public class ClientWarehouseService : IClientWarehouseService
             return null;
         }
 
-        var result = await response.Content.ReadFromJsonAsync<GetRFMDTO>();
-
-        return result;
+        return await response.Content.ReadFromJsonAsync<GetRFMDTO>();
     }
 
     //Paginated
@@ -153,9 +151,7 @@ public class ClientWarehouseService : IClientWarehouseService
             return null;
         }
 
-        var result = await response.Content.ReadFromJsonAsync<WarehouseDeliveryItem>();
-
-        return result;
+        return await response.Content.ReadFromJsonAsync<WarehouseDeliveryItem>();
     }
 
 
