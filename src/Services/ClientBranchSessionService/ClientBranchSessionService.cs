@@ -17,8 +17,8 @@ namespace PelriRa.Client.Services.ClientBranchSessionService
         /// </summary>
         public async Task<GetBranchSessionDTO?> GetSessionDetails(string branch, DateStatus? dateStatus)
         {
-            var respond = await _http.GetAsync($"api/branchsession/get-session-details?branch={branch}&dateStatus={dateStatus}");
-            return await respond.Content.ReadFromJsonAsync<GetBranchSessionDTO>();
+            var response = await _http.GetAsync($"api/branchsession/get-session-details?branch={branch}&dateStatus={dateStatus}");
+            return await response.Content.ReadFromJsonAsync<GetBranchSessionDTO>();
         }
     }
 }
