@@ -191,17 +191,17 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
             // These calls run one after another, so the counts take four round trips. Each count
             // is the Count of its paged response.
-            var allCount = await GetAllPOPaginated(allRequest);
-            var pendingCount = await GetAllPOPaginated(pendingRequest);
-            var approvedCount = await GetAllPOPaginated(approvedRequest);
-            var rejectedCount = await GetAllPOPaginated(rejectedRequest);
+            var allPage = await GetAllPOPaginated(allRequest);
+            var pendingPage = await GetAllPOPaginated(pendingRequest);
+            var approvedPage = await GetAllPOPaginated(approvedRequest);
+            var rejectedPage = await GetAllPOPaginated(rejectedRequest);
 
             return new PaginatedCountsResponse
             {
-                AllCount = allCount.Count,
-                PendingCount = pendingCount.Count,
-                ApprovedCount = approvedCount.Count,
-                RejectedCount = rejectedCount.Count,
+                AllCount = allPage.Count,
+                PendingCount = pendingPage.Count,
+                ApprovedCount = approvedPage.Count,
+                RejectedCount = rejectedPage.Count,
             };
         }
 
