@@ -83,7 +83,7 @@ namespace PelriRa.Client.Services.ClientAnnouncementService
                 return null;
             }
 
-            if (response.IsSuccessStatusCode == true)
+            if (response.IsSuccessStatusCode)
             {
                 var result = await response.Content.ReadFromJsonAsync<List<GetAnnouncementDTO>>();
 
