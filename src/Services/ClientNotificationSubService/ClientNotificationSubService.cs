@@ -23,9 +23,7 @@ namespace PelriRa.Client.Services.ClientNotificationSubService
             var response = await _http.PostAsJsonAsync("api/NotificationSub/create-subscription", subscription);
             if (response.IsSuccessStatusCode)
             {
-               var result = await response.Content.ReadFromJsonAsync<NotificationSubscriptionDTO>();
-               if(result == null) return null;
-               return result;
+               return await response.Content.ReadFromJsonAsync<NotificationSubscriptionDTO>();
 
             }
 
