@@ -150,12 +150,12 @@ namespace PelriRa.Client.Services.ClientAttendanceService
 
             // EnsureSuccessStatusCode throws HttpRequestException on a non-success status, so
             // failures surface as exceptions here, not as an empty DTO.
-            var result = await _http.PostAsJsonAsync("api/attendance/credential-validation", new WarehouseAttendanceDTO { Email = email, Pin = pin });
-            var response = await result.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<CredValidationDTO>();
+            var response = await _http.PostAsJsonAsync("api/attendance/credential-validation", new WarehouseAttendanceDTO { Email = email, Pin = pin });
+            var result = await response.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<CredValidationDTO>();
 
-            if(response != null)
+            if(result != null)
             {
-                return response;
+                return result;
             }
 
             // A fresh DTO stands in for a null body so callers never see null from this method.
