@@ -153,13 +153,13 @@ public class ClientMenuItemService : IClientMenuItemService
         var response = await _http.PutAsync($"api/menuitem/enable-item/{id}", null);
         if (response.IsSuccessStatusCode)
         {
-            var item = await response.Content.ReadFromJsonAsync<int>();
+            var result = await response.Content.ReadFromJsonAsync<int>();
             // Zero means the server changed nothing; no message is shown in that case.
-            if (item == 0) return 0;
+            if (result == 0) return 0;
 
             _modifiedSnackBar.ShowMessage("Item Successfully Enabled", Severity.Success);
 
-            return item;
+            return result;
         }
 
         _modifiedSnackBar.ShowMessage("Failed to Enable Item", Severity.Error);
@@ -171,12 +171,12 @@ public class ClientMenuItemService : IClientMenuItemService
         var response = await _http.PutAsync($"api/menuitem/disable-item/{id}", null);
         if (response.IsSuccessStatusCode)
         {
-            var item = await response.Content.ReadFromJsonAsync<int>();
-            if (item == 0) return 0;
+            var result = await response.Content.ReadFromJsonAsync<int>();
+            if (result == 0) return 0;
 
             _modifiedSnackBar.ShowMessage("Item Successfully Disabled", Severity.Success);
 
-            return item;
+            return result;
         }
 
         _modifiedSnackBar.ShowMessage("Failed to Disable Item", Severity.Error);
