@@ -76,10 +76,10 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
         /// </summary>
         public async Task<int> ApprovedInvoice(int id)
         {
-            var result = await _http.PutAsync($"api/masterinvoice/approve-invoice/{id}", null);
-            if (result.IsSuccessStatusCode)
+            var response = await _http.PutAsync($"api/masterinvoice/approve-invoice/{id}", null);
+            if (response.IsSuccessStatusCode)
             {
-                var approvedInvoice = await result.Content.ReadFromJsonAsync<int>();
+                var approvedInvoice = await response.Content.ReadFromJsonAsync<int>();
                 // A zero result returns with no snackbar or navigation, leaving the user on the
                 // current page.
                 if (approvedInvoice == 0)
@@ -110,10 +110,10 @@ namespace PelriRa.Client.Services.ClientMasterInvoiceService
         /// </summary>
         public async Task<int> RejectInvoice(int id, MasterPO payload)
         {
-            var result = await _http.PutAsJsonAsync($"api/masterinvoice/reject-invoice/{id}", payload);
-            if (result.IsSuccessStatusCode)
+            var response = await _http.PutAsJsonAsync($"api/masterinvoice/reject-invoice/{id}", payload);
+            if (response.IsSuccessStatusCode)
             {
-                var rejectedInvoice = await result.Content.ReadFromJsonAsync<int>();
+                var rejectedInvoice = await response.Content.ReadFromJsonAsync<int>();
                 if (rejectedInvoice == 0)
                 {
                     return 0;

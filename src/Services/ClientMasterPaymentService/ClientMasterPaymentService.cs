@@ -78,10 +78,10 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
         /// </summary>
         public async Task<int> ApprovedPayment(int id)
         {
-            var result = await _http.PutAsync($"api/masterpayment/approve-payment/{id}", null);
-            if (result.IsSuccessStatusCode)
+            var response = await _http.PutAsync($"api/masterpayment/approve-payment/{id}", null);
+            if (response.IsSuccessStatusCode)
             {
-                var approvedPayment = await result.Content.ReadFromJsonAsync<int>();
+                var approvedPayment = await response.Content.ReadFromJsonAsync<int>();
                 // A zero result returns quietly, with no snackbar and no navigation, unlike the
                 // non-success branch.
                 if (approvedPayment == 0)
@@ -113,10 +113,10 @@ namespace PelriRa.Client.Services.ClientMasterPaymentService
         /// </summary>
         public async Task<int> RejectPayment(int id, MasterPayment payload)
         {
-            var result = await _http.PutAsJsonAsync($"api/masterpayment/reject-payment/{id}", payload);
-            if (result.IsSuccessStatusCode)
+            var response = await _http.PutAsJsonAsync($"api/masterpayment/reject-payment/{id}", payload);
+            if (response.IsSuccessStatusCode)
             {
-                var rejectedPayment = await result.Content.ReadFromJsonAsync<int>();
+                var rejectedPayment = await response.Content.ReadFromJsonAsync<int>();
                 if (rejectedPayment == 0)
                 {
                     return 0;
