@@ -6,7 +6,6 @@ using PelriRa.Shared.Response;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using System;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace PelriRa.Client.Services.ClientMasterPOService
 {
@@ -88,7 +87,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             }
         }
 
-        public async Task<List<POitem>> GetPOItems1(int id)
+        public async Task<List<POitem>> GetSinglePOItems(int id)
         {
             var result = await _http.GetFromJsonAsync<List<POitem>>($"api/masterpo/single-po-items/{id}");
 
@@ -137,7 +136,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             {
                 // A zero in a success body counts as no change: it returns 0 with no notice and no
                 // navigation, unlike the failure path below.
-                var result = await response.Content.ReadFromJsonAsync<int>(); ;
+                var result = await response.Content.ReadFromJsonAsync<int>();
 
                 if (result == 0)
                 {
@@ -162,7 +161,7 @@ namespace PelriRa.Client.Services.ClientMasterPOService
             {
                 // A zero here is handled as in ApprovedPO: no notice and no navigation, so the
                 // caller must react to a 0 result itself.
-                var result = await response.Content.ReadFromJsonAsync<int>(); ;
+                var result = await response.Content.ReadFromJsonAsync<int>();
 
                 if (result == 0)
                 {
@@ -192,17 +191,17 @@ namespace PelriRa.Client.Services.ClientMasterPOService
 
             // These calls run one after another, so the counts take four round trips. Each count
             // is the Count of its paged response.
-            var allCount = await GetAllPOPaginated(allRequest);
-            var pendingCount = await GetAllPOPaginated(pendingRequest);
-            var approvedCount = await GetAllPOPaginated(approvedRequest);
-            var RejectedCount = await GetAllPOPaginated(rejectedRequest);
+            var allPage = await GetAllPOPaginated(allRequest);
+            var pendingPage = await GetAllPOPaginated(pendingRequest);
+            var approvedPage = await GetAllPOPaginated(approvedRequest);
+            var rejectedPage = await GetAllPOPaginated(rejectedRequest);
 
             return new PaginatedCountsResponse
             {
-                AllCount = allCount.Count,
-                PendingCount = pendingCount.Count,
-                ApprovedCount = approvedCount.Count,
-                RejectedCount = RejectedCount.Count,
+                AllCount = allPage.Count,
+                PendingCount = pendingPage.Count,
+                ApprovedCount = approvedPage.Count,
+                RejectedCount = rejectedPage.Count,
             };
         }
 
