@@ -10,6 +10,9 @@ using PelriRa.Client.Services.ClientBranchService;
 using PelriRa.Client.Services.ClientMasterLocationService.PerBranch;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using PelriRa.Client.Components.Dashboard.CardContainer.Franchiser;
 
 namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
 {
@@ -64,16 +67,16 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
         private DashboardCardResponse MonthlyInvoiceTotal = new DashboardCardResponse();
         private DashboardCardResponse YearlyInvoiceTotal = new DashboardCardResponse();
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
             // These style rules are emitted inside the component, so they apply page-wide to every
             // outlined dense MudBlazor input while this component is mounted.
             __builder.AddMarkupContent(0, "<style>\r\n    .mud-input.mud-input-outlined.mud-input-adorned-end {\r\n        background-color: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n\r\n    .mud-input > textarea.mud-input-root-outlined.mud-input-root-margin-dense, .mud-input > input.mud-input-root-outlined.mud-input-root-margin-dense, div.mud-input-slot.mud-input-root-outlined.mud-input-root-margin-dense {\r\n        background: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n</style>\r\n\r\n");
             __builder.OpenComponent<MudText>(1);
-            __builder.AddComponentParameter(2, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.h4));
+            __builder.AddComponentParameter(2, "Typo", Typo.h4);
             __builder.AddComponentParameter(3, "Class", "mt-7 mb-5");
             __builder.AddComponentParameter(4, "Style", "font-size: 17px!important; letter-spacing: -.2px!important");
-            __builder.AddAttribute(5, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<MudImage>(6);
                 __builder2.AddComponentParameter(7, "Style", "height:23px; width:23px;");
@@ -96,8 +99,8 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
             // Value and ValueChanged together form a two-way binding. Choosing a branch only
             // updates selectedBranch and loads nothing until the filter button is pressed.
             __builder.AddComponentParameter(20, "Value", selectedBranch);
-            __builder.AddComponentParameter(21, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedBranch = __value, selectedBranch)));
-            __builder.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            __builder.AddComponentParameter(21, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => selectedBranch = __value));
+            __builder.AddAttribute(22, "ChildContent", (RenderFragment)((__builder2) =>
                         {
                             // With no branches, a single disabled item is shown so the dropdown is
                             // never blank. Because it is disabled, it cannot become the selected
@@ -105,7 +108,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                             if (branchNames.Count == 0)
                             {
                                 __builder2.OpenComponent<MudSelectItem<string>>(23);
-                                __builder2.AddComponentParameter(24, "Value", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("YOU HAVE NO BRANCH"));
+                                __builder2.AddComponentParameter(24, "Value", "YOU HAVE NO BRANCH");
                                 __builder2.AddComponentParameter(25, "Disabled", true);
                                 __builder2.CloseComponent();
                             }
@@ -118,7 +121,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                                 {
                                     __builder2.OpenComponent<MudSelectItem<string>>(26);
                                     __builder2.AddComponentParameter(27, "Value", branches);
-                                    __builder2.AddAttribute(28, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                                    __builder2.AddAttribute(28, "ChildContent", (RenderFragment)((__builder3) =>
                                     {
                                         __builder3.AddContent(29, branches);
                                     }
@@ -132,18 +135,18 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
             __builder.AddMarkupContent(30, "\r\n    ");
             __builder.OpenComponent<MudTooltip>(31);
             __builder.AddComponentParameter(32, "Text", "Filter");
-            __builder.AddComponentParameter(33, "Arrow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-            __builder.AddAttribute(34, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            __builder.AddComponentParameter(33, "Arrow", true);
+            __builder.AddAttribute(34, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<MudFab>(35);
-                __builder2.AddComponentParameter(36, "Style", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>($"color:{Colors.Green.Lighten5}; background:{Colors.Green.Darken1}; margin-top: 4px"));
-                __builder2.AddComponentParameter(37, "StartIcon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Material.Filled.Search));
-                __builder2.AddComponentParameter(38, "Size", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(Size.Small));
+                __builder2.AddComponentParameter(36, "Style", $"color:{Colors.Green.Lighten5}; background:{Colors.Green.Darken1}; margin-top: 4px");
+                __builder2.AddComponentParameter(37, "StartIcon", Material.Filled.Search);
+                __builder2.AddComponentParameter(38, "Size", Size.Small);
                 __builder2.AddComponentParameter(39, "Class", "custom-button rounded ml-2");
-                __builder2.AddComponentParameter(40, "DropShadow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                __builder2.AddComponentParameter(40, "DropShadow", false);
                 // The lambda reads selectedBranch when clicked, not when rendered, so it always
                 // filters on the current selection.
-                __builder2.AddComponentParameter(41, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => FilterBranch(selectedBranch))));
+                __builder2.AddComponentParameter(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => FilterBranch(selectedBranch)));
                 __builder2.CloseComponent();
             }
             ));
@@ -156,21 +159,21 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder.OpenElement(42, "div");
                 __builder.AddAttribute(43, "class", "position-relative mt-16 scroll-class");
                 __builder.AddMarkupContent(44, "<div class=\"mt-4 mb-10\"></div>\r\n\r\n        ");
-                __builder.OpenComponent<PelriRa.Client.Components.Dashboard.CardContainer.Franchiser.FSalesContainer>(45);
-                __builder.AddComponentParameter(46, "TodaySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.TodaySalesTotal));
-                __builder.AddComponentParameter(47, "WeeklySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.WeeklySalesTotal));
-                __builder.AddComponentParameter(48, "MonthlySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.MonthlySalesTotal));
-                __builder.AddComponentParameter(49, "YearlySalesTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.YearlySalesTotal));
+                __builder.OpenComponent<FSalesContainer>(45);
+                __builder.AddComponentParameter(46, "TodaySalesTotal", this.TodaySalesTotal);
+                __builder.AddComponentParameter(47, "WeeklySalesTotal", this.WeeklySalesTotal);
+                __builder.AddComponentParameter(48, "MonthlySalesTotal", this.MonthlySalesTotal);
+                __builder.AddComponentParameter(49, "YearlySalesTotal", this.YearlySalesTotal);
                 // The card header receives displayBranch rather than selectedBranch, so changing
                 // the dropdown alone does not relabel totals that are already loaded.
-                __builder.AddComponentParameter(50, "branchName", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.displayBranch));
+                __builder.AddComponentParameter(50, "branchName", this.displayBranch);
                 __builder.CloseComponent();
                 __builder.AddMarkupContent(51, "\r\n\r\n        <div class=\"mt-4 mb-8\" style=\"border-bottom: 1px solid #DAE4F3\"></div>\r\n\r\n        ");
-                __builder.OpenComponent<PelriRa.Client.Components.Dashboard.CardContainer.Franchiser.FInvoiceContainer>(52);
-                __builder.AddComponentParameter(53, "TodayInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.TodayInvoiceTotal));
-                __builder.AddComponentParameter(54, "WeeklyInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.WeeklyInvoiceTotal));
-                __builder.AddComponentParameter(55, "MonthlyInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.MonthlyInvoiceTotal));
-                __builder.AddComponentParameter(56, "YearlyInvoiceTotal", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<PelriRa.Shared.Response.DashboardCardResponse>(this.YearlyInvoiceTotal));
+                __builder.OpenComponent<FInvoiceContainer>(52);
+                __builder.AddComponentParameter(53, "TodayInvoiceTotal", this.TodayInvoiceTotal);
+                __builder.AddComponentParameter(54, "WeeklyInvoiceTotal", this.WeeklyInvoiceTotal);
+                __builder.AddComponentParameter(55, "MonthlyInvoiceTotal", this.MonthlyInvoiceTotal);
+                __builder.AddComponentParameter(56, "YearlyInvoiceTotal", this.YearlyInvoiceTotal);
                 __builder.CloseComponent();
                 __builder.AddMarkupContent(57, "\r\n\r\n        <div class=\"mt-4 mb-8\"></div>\r\n        ");
                 __builder.OpenElement(58, "div");
@@ -179,10 +182,10 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 // results block, overlapping the space reserved by mt-16 on the parent.
                 __builder.AddAttribute(60, "style", "top: -73px; left: 0;");
                 __builder.OpenComponent<MudText>(61);
-                __builder.AddComponentParameter(62, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.h4));
+                __builder.AddComponentParameter(62, "Typo", Typo.h4);
                 __builder.AddComponentParameter(63, "Class", "mt-7 mb-5 text-uppercase");
                 __builder.AddComponentParameter(64, "Style", "font-size: 15px!important; letter-spacing: -.2px!important");
-                __builder.AddAttribute(65, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+                __builder.AddAttribute(65, "ChildContent", (RenderFragment)((__builder2) =>
                 {
                     __builder2.OpenComponent<MudImage>(66);
                     __builder2.AddComponentParameter(67, "Style", "height:23px; width:23px;");
@@ -200,12 +203,12 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder.AddAttribute(74, "class", "position-absolute");
                 __builder.AddAttribute(75, "style", "top: -48px; right: 0;");
                 __builder.OpenComponent<MudButton>(76);
-                __builder.AddComponentParameter(77, "Variant", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(Variant.Filled));
-                __builder.AddComponentParameter(78, "Size", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(Size.Small));
-                __builder.AddComponentParameter(79, "Color", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Color>(Color.Error));
-                __builder.AddComponentParameter(80, "DropShadow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
-                __builder.AddComponentParameter(81, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, CloseBranch)));
-                __builder.AddAttribute(82, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+                __builder.AddComponentParameter(77, "Variant", Variant.Filled);
+                __builder.AddComponentParameter(78, "Size", Size.Small);
+                __builder.AddComponentParameter(79, "Color", Color.Error);
+                __builder.AddComponentParameter(80, "DropShadow", false);
+                __builder.AddComponentParameter(81, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, CloseBranch));
+                __builder.AddAttribute(82, "ChildContent", (RenderFragment)((__builder2) =>
                 {
                     __builder2.AddContent(83, "Close");
                 }
