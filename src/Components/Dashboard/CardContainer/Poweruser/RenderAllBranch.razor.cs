@@ -67,50 +67,50 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
         private DashboardCardResponse MonthlyInvoiceTotal = new DashboardCardResponse();
         private DashboardCardResponse YearlyInvoiceTotal = new DashboardCardResponse();
 
-        protected override void BuildRenderTree(RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // These style rules are emitted inside the component, so they apply page-wide to every
             // outlined dense MudBlazor input while this component is mounted.
-            __builder.AddMarkupContent(0, "<style>\r\n    .mud-input.mud-input-outlined.mud-input-adorned-end {\r\n        background-color: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n\r\n    .mud-input > textarea.mud-input-root-outlined.mud-input-root-margin-dense, .mud-input > input.mud-input-root-outlined.mud-input-root-margin-dense, div.mud-input-slot.mud-input-root-outlined.mud-input-root-margin-dense {\r\n        background: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n</style>\r\n\r\n");
-            __builder.OpenComponent<MudText>(1);
-            __builder.AddComponentParameter(2, "Typo", Typo.h4);
-            __builder.AddComponentParameter(3, "Class", "mt-7 mb-5");
-            __builder.AddComponentParameter(4, "Style", "font-size: 17px!important; letter-spacing: -.2px!important");
-            __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
+            builder.AddMarkupContent(0, "<style>\r\n    .mud-input.mud-input-outlined.mud-input-adorned-end {\r\n        background-color: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n\r\n    .mud-input > textarea.mud-input-root-outlined.mud-input-root-margin-dense, .mud-input > input.mud-input-root-outlined.mud-input-root-margin-dense, div.mud-input-slot.mud-input-root-outlined.mud-input-root-margin-dense {\r\n        background: #fff !important;\r\n        border-radius: 12px !important;\r\n    }\r\n</style>\r\n\r\n");
+            builder.OpenComponent<MudText>(1);
+            builder.AddComponentParameter(2, "Typo", Typo.h4);
+            builder.AddComponentParameter(3, "Class", "mt-7 mb-5");
+            builder.AddComponentParameter(4, "Style", "font-size: 17px!important; letter-spacing: -.2px!important");
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(heading =>
             {
-                __builder2.OpenComponent<MudImage>(6);
-                __builder2.AddComponentParameter(7, "Style", "height:23px; width:23px;");
-                __builder2.AddComponentParameter(8, "Class", "mb-1 mr-1");
-                __builder2.AddComponentParameter(9, "Src", "images/form_tables_imgs/filter1.png");
-                __builder2.CloseComponent();
-                __builder2.AddMarkupContent(10, "\r\n    BRANCH FILTER\r\n");
+                heading.OpenComponent<MudImage>(6);
+                heading.AddComponentParameter(7, "Style", "height:23px; width:23px;");
+                heading.AddComponentParameter(8, "Class", "mb-1 mr-1");
+                heading.AddComponentParameter(9, "Src", "images/form_tables_imgs/filter1.png");
+                heading.CloseComponent();
+                heading.AddMarkupContent(10, "\r\n    BRANCH FILTER\r\n");
             }
             ));
-            __builder.CloseComponent();
-            __builder.AddMarkupContent(11, "\r\n\r\n");
-            __builder.OpenElement(12, "div");
-            __builder.AddAttribute(13, "class", "d-flex mb-4");
-            __builder.OpenComponent<MudSelect<string>>(14);
-            __builder.AddComponentParameter(15, "Class", "mb-5");
-            __builder.AddComponentParameter(16, "AnchorOrigin", Origin.BottomCenter);
-            __builder.AddComponentParameter(17, "Margin", Margin.Dense);
-            __builder.AddComponentParameter(18, "Label", "Branches");
-            __builder.AddComponentParameter(19, "Variant", Variant.Outlined);
+            builder.CloseComponent();
+            builder.AddMarkupContent(11, "\r\n\r\n");
+            builder.OpenElement(12, "div");
+            builder.AddAttribute(13, "class", "d-flex mb-4");
+            builder.OpenComponent<MudSelect<string>>(14);
+            builder.AddComponentParameter(15, "Class", "mb-5");
+            builder.AddComponentParameter(16, "AnchorOrigin", Origin.BottomCenter);
+            builder.AddComponentParameter(17, "Margin", Margin.Dense);
+            builder.AddComponentParameter(18, "Label", "Branches");
+            builder.AddComponentParameter(19, "Variant", Variant.Outlined);
             // Value and ValueChanged together form a two-way binding. Choosing a branch only
             // updates selectedBranch and loads nothing until the filter button is pressed.
-            __builder.AddComponentParameter(20, "Value", selectedBranch);
-            __builder.AddComponentParameter(21, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => selectedBranch = __value));
-            __builder.AddAttribute(22, "ChildContent", (RenderFragment)((__builder2) =>
+            builder.AddComponentParameter(20, "Value", selectedBranch);
+            builder.AddComponentParameter(21, "ValueChanged", EventCallback.Factory.Create<string>(this, value => selectedBranch = value));
+            builder.AddAttribute(22, "ChildContent", (RenderFragment)(items =>
                         {
                             // With no branches, a single disabled item is shown so the dropdown is
                             // never blank. Because it is disabled, it cannot become the selected
                             // value.
                             if (branchNames.Count == 0)
                             {
-                                __builder2.OpenComponent<MudSelectItem<string>>(23);
-                                __builder2.AddComponentParameter(24, "Value", "YOU HAVE NO BRANCH");
-                                __builder2.AddComponentParameter(25, "Disabled", true);
-                                __builder2.CloseComponent();
+                                items.OpenComponent<MudSelectItem<string>>(23);
+                                items.AddComponentParameter(24, "Value", "YOU HAVE NO BRANCH");
+                                items.AddComponentParameter(25, "Disabled", true);
+                                items.CloseComponent();
                             }
                             else
                             {
@@ -119,103 +119,103 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                                 // would query the same data.
                                 foreach (var branches in branchNames)
                                 {
-                                    __builder2.OpenComponent<MudSelectItem<string>>(26);
-                                    __builder2.AddComponentParameter(27, "Value", branches);
-                                    __builder2.AddAttribute(28, "ChildContent", (RenderFragment)((__builder3) =>
+                                    items.OpenComponent<MudSelectItem<string>>(26);
+                                    items.AddComponentParameter(27, "Value", branches);
+                                    items.AddAttribute(28, "ChildContent", (RenderFragment)(text =>
                                     {
-                                        __builder3.AddContent(29, branches);
+                                        text.AddContent(29, branches);
                                     }
                                     ));
-                                    __builder2.CloseComponent();
+                                    items.CloseComponent();
                                 }
                             }
                         }
                         ));
-            __builder.CloseComponent();
-            __builder.AddMarkupContent(30, "\r\n    ");
-            __builder.OpenComponent<MudTooltip>(31);
-            __builder.AddComponentParameter(32, "Text", "Filter");
-            __builder.AddComponentParameter(33, "Arrow", true);
-            __builder.AddAttribute(34, "ChildContent", (RenderFragment)((__builder2) =>
+            builder.CloseComponent();
+            builder.AddMarkupContent(30, "\r\n    ");
+            builder.OpenComponent<MudTooltip>(31);
+            builder.AddComponentParameter(32, "Text", "Filter");
+            builder.AddComponentParameter(33, "Arrow", true);
+            builder.AddAttribute(34, "ChildContent", (RenderFragment)(tooltip =>
             {
-                __builder2.OpenComponent<MudFab>(35);
-                __builder2.AddComponentParameter(36, "Style", $"color:{Colors.Green.Lighten5}; background:{Colors.Green.Darken1}; margin-top: 4px");
-                __builder2.AddComponentParameter(37, "StartIcon", Material.Filled.Search);
-                __builder2.AddComponentParameter(38, "Size", Size.Small);
-                __builder2.AddComponentParameter(39, "Class", "custom-button rounded ml-2");
-                __builder2.AddComponentParameter(40, "DropShadow", false);
+                tooltip.OpenComponent<MudFab>(35);
+                tooltip.AddComponentParameter(36, "Style", $"color:{Colors.Green.Lighten5}; background:{Colors.Green.Darken1}; margin-top: 4px");
+                tooltip.AddComponentParameter(37, "StartIcon", Material.Filled.Search);
+                tooltip.AddComponentParameter(38, "Size", Size.Small);
+                tooltip.AddComponentParameter(39, "Class", "custom-button rounded ml-2");
+                tooltip.AddComponentParameter(40, "DropShadow", false);
                 // The lambda reads selectedBranch when clicked, not when rendered, so it always
                 // filters on the current selection.
-                __builder2.AddComponentParameter(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => FilterBranch(selectedBranch)));
-                __builder2.CloseComponent();
+                tooltip.AddComponentParameter(41, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => FilterBranch(selectedBranch)));
+                tooltip.CloseComponent();
             }
             ));
-            __builder.CloseComponent();
-            __builder.CloseElement();
+            builder.CloseComponent();
+            builder.CloseElement();
             // The whole results block is left out of the tree while RenderBranch is false.
             // Reopening it recreates the child containers.
             if (RenderBranch == true)
             {
-                __builder.OpenElement(42, "div");
-                __builder.AddAttribute(43, "class", "position-relative mt-16 scroll-class");
-                __builder.AddMarkupContent(44, "<div class=\"mt-4 mb-10\"></div>\r\n\r\n        ");
-                __builder.OpenComponent<FSalesContainer>(45);
-                __builder.AddComponentParameter(46, "TodaySalesTotal", this.TodaySalesTotal);
-                __builder.AddComponentParameter(47, "WeeklySalesTotal", this.WeeklySalesTotal);
-                __builder.AddComponentParameter(48, "MonthlySalesTotal", this.MonthlySalesTotal);
-                __builder.AddComponentParameter(49, "YearlySalesTotal", this.YearlySalesTotal);
+                builder.OpenElement(42, "div");
+                builder.AddAttribute(43, "class", "position-relative mt-16 scroll-class");
+                builder.AddMarkupContent(44, "<div class=\"mt-4 mb-10\"></div>\r\n\r\n        ");
+                builder.OpenComponent<FSalesContainer>(45);
+                builder.AddComponentParameter(46, "TodaySalesTotal", this.TodaySalesTotal);
+                builder.AddComponentParameter(47, "WeeklySalesTotal", this.WeeklySalesTotal);
+                builder.AddComponentParameter(48, "MonthlySalesTotal", this.MonthlySalesTotal);
+                builder.AddComponentParameter(49, "YearlySalesTotal", this.YearlySalesTotal);
                 // The card header receives displayBranch rather than selectedBranch, so changing
                 // the dropdown alone does not relabel totals that are already loaded.
-                __builder.AddComponentParameter(50, "branchName", this.displayBranch);
-                __builder.CloseComponent();
-                __builder.AddMarkupContent(51, "\r\n\r\n        <div class=\"mt-4 mb-8\" style=\"border-bottom: 1px solid #DAE4F3\"></div>\r\n\r\n        ");
-                __builder.OpenComponent<FInvoiceContainer>(52);
-                __builder.AddComponentParameter(53, "TodayInvoiceTotal", this.TodayInvoiceTotal);
-                __builder.AddComponentParameter(54, "WeeklyInvoiceTotal", this.WeeklyInvoiceTotal);
-                __builder.AddComponentParameter(55, "MonthlyInvoiceTotal", this.MonthlyInvoiceTotal);
-                __builder.AddComponentParameter(56, "YearlyInvoiceTotal", this.YearlyInvoiceTotal);
-                __builder.CloseComponent();
-                __builder.AddMarkupContent(57, "\r\n\r\n        <div class=\"mt-4 mb-8\"></div>\r\n        ");
-                __builder.OpenElement(58, "div");
-                __builder.AddAttribute(59, "class", "position-absolute");
+                builder.AddComponentParameter(50, "branchName", this.displayBranch);
+                builder.CloseComponent();
+                builder.AddMarkupContent(51, "\r\n\r\n        <div class=\"mt-4 mb-8\" style=\"border-bottom: 1px solid #DAE4F3\"></div>\r\n\r\n        ");
+                builder.OpenComponent<FInvoiceContainer>(52);
+                builder.AddComponentParameter(53, "TodayInvoiceTotal", this.TodayInvoiceTotal);
+                builder.AddComponentParameter(54, "WeeklyInvoiceTotal", this.WeeklyInvoiceTotal);
+                builder.AddComponentParameter(55, "MonthlyInvoiceTotal", this.MonthlyInvoiceTotal);
+                builder.AddComponentParameter(56, "YearlyInvoiceTotal", this.YearlyInvoiceTotal);
+                builder.CloseComponent();
+                builder.AddMarkupContent(57, "\r\n\r\n        <div class=\"mt-4 mb-8\"></div>\r\n        ");
+                builder.OpenElement(58, "div");
+                builder.AddAttribute(59, "class", "position-absolute");
                 // These negative offsets place the branch title and the close button above the
                 // results block, overlapping the space reserved by mt-16 on the parent.
-                __builder.AddAttribute(60, "style", "top: -73px; left: 0;");
-                __builder.OpenComponent<MudText>(61);
-                __builder.AddComponentParameter(62, "Typo", Typo.h4);
-                __builder.AddComponentParameter(63, "Class", "mt-7 mb-5 text-uppercase");
-                __builder.AddComponentParameter(64, "Style", "font-size: 15px!important; letter-spacing: -.2px!important");
-                __builder.AddAttribute(65, "ChildContent", (RenderFragment)((__builder2) =>
+                builder.AddAttribute(60, "style", "top: -73px; left: 0;");
+                builder.OpenComponent<MudText>(61);
+                builder.AddComponentParameter(62, "Typo", Typo.h4);
+                builder.AddComponentParameter(63, "Class", "mt-7 mb-5 text-uppercase");
+                builder.AddComponentParameter(64, "Style", "font-size: 15px!important; letter-spacing: -.2px!important");
+                builder.AddAttribute(65, "ChildContent", (RenderFragment)(heading =>
                 {
-                    __builder2.OpenComponent<MudImage>(66);
-                    __builder2.AddComponentParameter(67, "Style", "height:23px; width:23px;");
-                    __builder2.AddComponentParameter(68, "Class", "mb-1 mr-2 ml-1");
-                    __builder2.AddComponentParameter(69, "Src", "images/form_tables_imgs/shops.png");
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(70, "\r\n                ");
-                    __builder2.AddContent(71, displayBranch);
+                    heading.OpenComponent<MudImage>(66);
+                    heading.AddComponentParameter(67, "Style", "height:23px; width:23px;");
+                    heading.AddComponentParameter(68, "Class", "mb-1 mr-2 ml-1");
+                    heading.AddComponentParameter(69, "Src", "images/form_tables_imgs/shops.png");
+                    heading.CloseComponent();
+                    heading.AddMarkupContent(70, "\r\n                ");
+                    heading.AddContent(71, displayBranch);
                 }
                 ));
-                __builder.CloseComponent();
-                __builder.CloseElement();
-                __builder.AddMarkupContent(72, "\r\n        ");
-                __builder.OpenElement(73, "div");
-                __builder.AddAttribute(74, "class", "position-absolute");
-                __builder.AddAttribute(75, "style", "top: -48px; right: 0;");
-                __builder.OpenComponent<MudButton>(76);
-                __builder.AddComponentParameter(77, "Variant", Variant.Filled);
-                __builder.AddComponentParameter(78, "Size", Size.Small);
-                __builder.AddComponentParameter(79, "Color", Color.Error);
-                __builder.AddComponentParameter(80, "DropShadow", false);
-                __builder.AddComponentParameter(81, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, CloseBranch));
-                __builder.AddAttribute(82, "ChildContent", (RenderFragment)((__builder2) =>
+                builder.CloseComponent();
+                builder.CloseElement();
+                builder.AddMarkupContent(72, "\r\n        ");
+                builder.OpenElement(73, "div");
+                builder.AddAttribute(74, "class", "position-absolute");
+                builder.AddAttribute(75, "style", "top: -48px; right: 0;");
+                builder.OpenComponent<MudButton>(76);
+                builder.AddComponentParameter(77, "Variant", Variant.Filled);
+                builder.AddComponentParameter(78, "Size", Size.Small);
+                builder.AddComponentParameter(79, "Color", Color.Error);
+                builder.AddComponentParameter(80, "DropShadow", false);
+                builder.AddComponentParameter(81, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, CloseBranch));
+                builder.AddAttribute(82, "ChildContent", (RenderFragment)(button =>
                 {
-                    __builder2.AddContent(83, "Close");
+                    button.AddContent(83, "Close");
                 }
                 ));
-                __builder.CloseComponent();
-                __builder.CloseElement();
-                __builder.CloseElement();
+                builder.CloseComponent();
+                builder.CloseElement();
+                builder.CloseElement();
             }
         }
 
