@@ -117,13 +117,13 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                                 // Branch names serve as both the value and the visible text. Two
                                 // branches with the same name would be indistinguishable here and
                                 // would query the same data.
-                                foreach (var branches in branchNames)
+                                foreach (var branch in branchNames)
                                 {
                                     items.OpenComponent<MudSelectItem<string>>(26);
-                                    items.AddComponentParameter(27, "Value", branches);
+                                    items.AddComponentParameter(27, "Value", branch);
                                     items.AddAttribute(28, "ChildContent", (RenderFragment)(text =>
                                     {
-                                        text.AddContent(29, branches);
+                                        text.AddContent(29, branch);
                                     }
                                     ));
                                     items.CloseComponent();
