@@ -1,4 +1,6 @@
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 
 namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
@@ -27,7 +29,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
         /// </summary>
         [Parameter] public EventCallback OnClick { get; set; }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
             // These styles target the global MudBlazor subtitle classes, so while any SalesCard is
             // rendered they restyle every subtitle1 and subtitle2 text on the page.
@@ -35,10 +37,10 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
             __builder.OpenComponent<MudItem>(1);
             // The card spans 12 of 12 columns on extra-small screens, 6 on small and 3 on large,
             // which fits one, two or four cards per row.
-            __builder.AddComponentParameter(2, "xs", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
-            __builder.AddComponentParameter(3, "sm", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(6));
-            __builder.AddComponentParameter(4, "lg", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(3));
-            __builder.AddAttribute(5, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            __builder.AddComponentParameter(2, "xs", 12);
+            __builder.AddComponentParameter(3, "sm", 6);
+            __builder.AddComponentParameter(4, "lg", 3);
+            __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenElement(6, "div");
                 __builder2.AddAttribute(7, "class", "mud-width-full container-parent");
@@ -48,16 +50,16 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder2.OpenElement(9, "div");
                 __builder2.AddAttribute(10, "class", "d-block pt-7 px-7");
                 __builder2.OpenComponent<MudIcon>(11);
-                __builder2.AddComponentParameter(12, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Icon));
+                __builder2.AddComponentParameter(12, "Icon", Icon);
                 __builder2.AddComponentParameter(13, "Class", "icon-class");
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(14, "\r\n            ");
                 __builder2.OpenElement(15, "div");
                 __builder2.AddAttribute(16, "class", "mt-6 mb-2");
                 __builder2.OpenComponent<MudText>(17);
-                __builder2.AddComponentParameter(18, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.subtitle2));
-                __builder2.AddComponentParameter(19, "Style", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("color:" + Colors.BlueGray.Darken1 + "; font-size: 13px !important;"));
-                __builder2.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                __builder2.AddComponentParameter(18, "Typo", Typo.subtitle2);
+                __builder2.AddComponentParameter(19, "Style", "color:" + Colors.BlueGray.Darken1 + "; font-size: 13px !important;");
+                __builder2.AddAttribute(20, "ChildContent", (RenderFragment)((__builder3) =>
                 {
                     // Date and title are joined with one space. If Date is empty, the title is
                     // shown with a leading space.
@@ -69,9 +71,9 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(24, "\r\n                ");
                 __builder2.OpenComponent<MudText>(25);
-                __builder2.AddComponentParameter(26, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(Typo.subtitle1));
+                __builder2.AddComponentParameter(26, "Typo", Typo.subtitle1);
                 __builder2.AddComponentParameter(27, "Style", "font-size: 16px !important;");
-                __builder2.AddAttribute(28, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                __builder2.AddAttribute(28, "ChildContent", (RenderFragment)((__builder3) =>
                 {
                     __builder3.AddContent(29, "P ");
                     __builder3.AddContent(30, decimal.TryParse(Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var amount) ? string.Format("{0:N2}", amount) : Value);
@@ -82,20 +84,20 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
                 __builder2.AddMarkupContent(31, "\r\n             ");
                 __builder2.OpenComponent<MudTooltip>(32);
                 __builder2.AddComponentParameter(33, "Text", "View Report");
-                __builder2.AddComponentParameter(34, "Arrow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
-                __builder2.AddAttribute(35, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                __builder2.AddComponentParameter(34, "Arrow", true);
+                __builder2.AddAttribute(35, "ChildContent", (RenderFragment)((__builder3) =>
                 {
                     __builder3.OpenComponent<MudButton>(36);
-                    __builder3.AddComponentParameter(37, "Variant", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Variant>(Variant.Filled));
-                    __builder3.AddComponentParameter(38, "Size", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(Size.Small));
-                    __builder3.AddComponentParameter(39, "Color", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Color>(Color.Primary));
+                    __builder3.AddComponentParameter(37, "Variant", Variant.Filled);
+                    __builder3.AddComponentParameter(38, "Size", Size.Small);
+                    __builder3.AddComponentParameter(39, "Color", Color.Primary);
                     __builder3.AddComponentParameter(40, "Style", "background: #5AC0FF !important; width: 70px!important; font-family: 'Poppins'!important; font-weight: 500!important; letter-spacing: .5px!important; border-radius: 6px;");
                     __builder3.AddComponentParameter(41, "Class", "custom-button mt-2 mr-2");
-                    __builder3.AddComponentParameter(42, "DropShadow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                    __builder3.AddComponentParameter(42, "DropShadow", false);
                     // The callback is wrapped so the MouseEventArgs from the button is dropped,
                     // because the parent's OnClick takes no arguments.
-                    __builder3.AddComponentParameter(43, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OnClick.InvokeAsync())));
-                    __builder3.AddAttribute(44, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    __builder3.AddComponentParameter(43, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync()));
+                    __builder3.AddAttribute(44, "ChildContent", (RenderFragment)((__builder4) =>
                     {
                         __builder4.AddContent(45, "VIEW");
                     }
