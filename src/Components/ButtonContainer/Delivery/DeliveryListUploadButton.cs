@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using System;
 using System.Collections.Generic;
@@ -33,37 +34,37 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         /// </summary>
         private int numberOfInputFiles = 1;
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             // The newest input sits at index numberOfInputFiles - 1. With three inputs, indexes 0
             // and 1 are hidden and index 2 is shown.
             for (var i = 0; i < numberOfInputFiles; i++)
             {
-                __builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(0);
+                builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(0);
                 // The lambda captures the loop variable i. Because i is declared in the for
                 // statement, one variable is shared by all handlers and holds numberOfInputFiles
                 // by the time any of them runs.
-                __builder.AddComponentParameter(1, "OnFilesChanged",
+                builder.AddComponentParameter(1, "OnFilesChanged",
                     EventCallback.Factory.Create<InputFileChangeEventArgs>(this, files => OnFileChanged(files, i)));
-                __builder.AddComponentParameter(2, "Style", GetInputFileStyle(i));
-                __builder.AddComponentParameter(3, "AppendMultipleFiles", true);
-                __builder.AddComponentParameter(4, "Hidden", false);
-                __builder.AddComponentParameter(5, "Class", "flex-1");
-                __builder.AddComponentParameter(6, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
-                __builder.AddComponentParameter(7, "InputStyle", "opacity:0");
-                __builder.AddComponentParameter(8, "ActivatorContent",
+                builder.AddComponentParameter(2, "Style", GetInputFileStyle(i));
+                builder.AddComponentParameter(3, "AppendMultipleFiles", true);
+                builder.AddComponentParameter(4, "Hidden", false);
+                builder.AddComponentParameter(5, "Class", "flex-1");
+                builder.AddComponentParameter(6, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
+                builder.AddComponentParameter(7, "InputStyle", "opacity:0");
+                builder.AddComponentParameter(8, "ActivatorContent",
                     (RenderFragment)BuildButtonTemplate);
                 // The input passes on any number of files; OnFileChanged takes at most 10 and
                 // tells the user when more were picked.
-                __builder.AddComponentParameter(9, "MaximumFileCount", int.MaxValue);
+                builder.AddComponentParameter(9, "MaximumFileCount", int.MaxValue);
                 // Keying each input by its index lets the renderer keep existing inputs in place
                 // when a new one is appended.
-                __builder.SetKey(i);
-                __builder.CloseComponent();
+                builder.SetKey(i);
+                builder.CloseComponent();
             }
         }
 
-        private void BuildButtonTemplate(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
+        private void BuildButtonTemplate(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudPaper>(0);
             builder.AddComponentParameter(1, "Outlined", true);

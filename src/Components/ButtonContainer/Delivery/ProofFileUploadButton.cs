@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Color = MudBlazor.Color;
 
@@ -66,22 +67,22 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             return Convert.ToBase64String(imgBytes);
         }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(0);
-            __builder.AddComponentParameter(1, "OnFilesChanged",
+            builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(0);
+            builder.AddComponentParameter(1, "OnFilesChanged",
                 EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnInputFileChangedProof));
-            __builder.AddComponentParameter(2, "AppendMultipleFiles", true);
-            __builder.AddComponentParameter(3, "Hidden", false);
-            __builder.AddComponentParameter(4, "Class", "flex-1");
-            __builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
-            __builder.AddComponentParameter(6, "InputStyle", "opacity:0");
-            __builder.AddComponentParameter(7, "ActivatorContent",
+            builder.AddComponentParameter(2, "AppendMultipleFiles", true);
+            builder.AddComponentParameter(3, "Hidden", false);
+            builder.AddComponentParameter(4, "Class", "flex-1");
+            builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
+            builder.AddComponentParameter(6, "InputStyle", "opacity:0");
+            builder.AddComponentParameter(7, "ActivatorContent",
                 (RenderFragment)BuildButtonTemplate);
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
 
-        private void BuildButtonTemplate(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
+        private void BuildButtonTemplate(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudPaper>(0);
             builder.AddComponentParameter(1, "Outlined", true);
