@@ -56,10 +56,10 @@ namespace PelriRa.Client.Components.Auth
             {
                 // An upload that returns null or empty keeps the current Avatar, and the profile
                 // is saved anyway.
-                var line = await ClientBlobStorageService.UploadAvatar(FileData);
-                if (!string.IsNullOrEmpty(line))
+                var avatarUrl = await ClientBlobStorageService.UploadAvatar(FileData);
+                if (!string.IsNullOrEmpty(avatarUrl))
                 {
-                    editProfileDTO.Avatar = line;
+                    editProfileDTO.Avatar = avatarUrl;
                 }
             }
 
