@@ -175,12 +175,12 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             // FileData end up as the last file of this loop.
             IEnumerable<IBrowserFile> multipleFiles = e.GetMultipleFiles(10);
             // 4 KiB scratch buffer reused for each file; the bytes are read and thrown away.
-            byte[] strdata = new byte[1024 * 4];
+            byte[] buffer = new byte[1024 * 4];
             foreach (var files in multipleFiles)
             {
                 using (var stream = files.OpenReadStream(long.MaxValue))
                 {
-                    while (await stream.ReadAsync(strdata, 0, strdata.Length) != 0)
+                    while (await stream.ReadAsync(buffer, 0, buffer.Length) != 0)
                     {
                     }
                     displayFileNames = files.Name;
