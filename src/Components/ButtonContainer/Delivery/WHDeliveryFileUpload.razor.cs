@@ -176,15 +176,15 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             IEnumerable<IBrowserFile> multipleFiles = e.GetMultipleFiles(10);
             // 4 KiB scratch buffer reused for each file; the bytes are read and thrown away.
             byte[] buffer = new byte[1024 * 4];
-            foreach (var files in multipleFiles)
+            foreach (var selectedFile in multipleFiles)
             {
-                using (var stream = files.OpenReadStream(long.MaxValue))
+                using (var stream = selectedFile.OpenReadStream(long.MaxValue))
                 {
                     while (await stream.ReadAsync(buffer, 0, buffer.Length) != 0)
                     {
                     }
-                    displayFileNames = files.Name;
-                    FileData = files;
+                    displayFileNames = selectedFile.Name;
+                    FileData = selectedFile;
                     // Re-renders after each file so the name chip updates during a multi-file
                     // pick.
                     await InvokeAsync(StateHasChanged);
