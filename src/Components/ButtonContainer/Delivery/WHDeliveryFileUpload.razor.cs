@@ -18,7 +18,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         public EventCallback<IBrowserFile> OnFilesSelected { get; set; }
         private IBrowserFile FileData;
         public string ImgString;
-        private string displayFileNames;
+        private string displayFileName;
         public string ImageData = string.Empty;
 
         [Inject]
@@ -77,9 +77,9 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 text.AddMarkupContent(24, "<br>images here.");
             }));
             builder.CloseComponent();
-            // The preview and chip show only after a file has been read, since displayFileNames is
+            // The preview and chip show only after a file has been read, since displayFileName is
             // set only in OnFileChanged.
-            if (!string.IsNullOrEmpty(displayFileNames))
+            if (!string.IsNullOrEmpty(displayFileName))
             {
                 builder.OpenElement(25, "div");
                 builder.AddAttribute(26, "class", "d-flex flex-column justify-content-start align-items-center");
@@ -94,7 +94,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 builder.AddMarkupContent(34, "\n                    ");
                 builder.OpenComponent<MudChip<string>>(35);
                 builder.AddComponentParameter(36, "Color", Color.Dark);
-                builder.AddComponentParameter(37, "Text", displayFileNames);
+                builder.AddComponentParameter(37, "Text", displayFileName);
                 builder.CloseComponent();
                 builder.CloseElement();
             }
@@ -183,7 +183,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                     while (await stream.ReadAsync(buffer, 0, buffer.Length) != 0)
                     {
                     }
-                    displayFileNames = selectedFile.Name;
+                    displayFileName = selectedFile.Name;
                     FileData = selectedFile;
                     // Re-renders after each file so the name chip updates during a multi-file
                     // pick.
