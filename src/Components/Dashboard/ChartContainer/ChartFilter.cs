@@ -22,7 +22,7 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
         private IClientChartService ClientChartService { get; set; }
         public string[] ChartLabels { get; set; }
         public List<string> ChartSalesBackgroundColors = new List<string>();
-        public List<string> ChartSalesbBorderColors = new List<string>();
+        public List<string> ChartSalesBorderColors = new List<string>();
 
         /// <summary>
         /// These start as empty responses so the first render, before OnInitializedAsync finishes,
@@ -66,7 +66,7 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
                     chart.AddComponentParameter(4, "BackgroundColors", ChartSalesBackgroundColors);
                     chart.AddComponentParameter(5, "Labels", ChartLabels);
                     chart.AddComponentParameter(6, "DataLabels", QuarterlyNetResponse.XAxisLabel);
-                    chart.AddComponentParameter(7, "BorderColors", ChartSalesbBorderColors);
+                    chart.AddComponentParameter(7, "BorderColors", ChartSalesBorderColors);
                     chart.CloseComponent();
                 }));
 
@@ -78,7 +78,7 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
                     chart.AddComponentParameter(3, "Data", YearlyNetResponse);
                     chart.AddComponentParameter(4, "Labels", GenerateMonths());
                     chart.AddComponentParameter(5, "DataLabels", YearlyNetResponse.XAxisLabel);
-                    chart.AddComponentParameter(6, "BorderColors", ChartSalesbBorderColors);
+                    chart.AddComponentParameter(6, "BorderColors", ChartSalesBorderColors);
                     chart.AddComponentParameter(7, "BackgroundColors", ChartSalesBackgroundColors);
                     chart.CloseComponent();
                 }));
@@ -124,7 +124,7 @@ namespace PelriRa.Client.Components.Dashboard.ChartContainer
                 "RGB(64, 215, 64, 0.61)",
             };
 
-            ChartSalesbBorderColors = new List<string>
+            ChartSalesBorderColors = new List<string>
             {
                  "RGB(64, 224, 102)",
                  "RGB(64, 255, 191)",
