@@ -51,7 +51,7 @@ public class FileUploadButton : ComponentBase
             {
                 content.OpenComponent<MudImage>(13);
                 content.AddComponentParameter(14, "Src", "images/form_tables_imgs/upload.png");
-                content.AddComponentParameter(15, "Width", (int?)70);
+                content.AddComponentParameter(15, "Width", 70);
                 content.AddComponentParameter(16, "Class", "mt-4 mb-2");
                 content.CloseComponent();
                 content.AddMarkupContent(17, "\n            ");

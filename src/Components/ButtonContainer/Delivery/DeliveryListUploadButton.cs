@@ -74,7 +74,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             {
                 content.OpenComponent<MudImage>(5);
                 content.AddComponentParameter(6, "Src", "images/form_tables_imgs/upload.png");
-                content.AddComponentParameter(7, "Width", (int?)70);
+                content.AddComponentParameter(7, "Width", 70);
                 content.AddComponentParameter(8, "Class", "mt-4 mb-2");
                 content.CloseComponent();
                 content.AddMarkupContent(9, "\n");

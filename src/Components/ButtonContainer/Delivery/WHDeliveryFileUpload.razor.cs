@@ -63,7 +63,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         {
             builder.OpenComponent<MudImage>(13);
             builder.AddComponentParameter(14, "Src", "images/form_tables_imgs/upload.png");
-            builder.AddComponentParameter(15, "Width", (int?)70);
+            builder.AddComponentParameter(15, "Width", 70);
             builder.AddComponentParameter(16, "Class", "mt-4 mb-2");
             builder.CloseComponent();
             builder.AddMarkupContent(17, "\n                 ");
@@ -88,7 +88,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 builder.AddComponentParameter(29, "ObjectFit", ObjectFit.Cover);
                 builder.AddComponentParameter(30, "Fluid", true);
                 builder.AddComponentParameter(31, "Alt", "Image preview");
-                builder.AddComponentParameter(32, "Width", (int?)150);
+                builder.AddComponentParameter(32, "Width", 150);
                 builder.AddComponentParameter(33, "Class", "mt-3 text-center");
                 builder.CloseComponent();
                 builder.AddMarkupContent(34, "\n                    ");
