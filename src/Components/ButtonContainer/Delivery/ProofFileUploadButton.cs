@@ -179,8 +179,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                     ObjectImg = ImageData;
                     imgName = FileDataProof.Name;
                     // 1,048,576 bytes is 1 MB. For example, 2,621,440 bytes becomes 2.5.
-                    double fileSizeInMb = Math.Round(file.Size / 1048576.0, 2);
-                    imgSize = fileSizeInMb;
+                    imgSize = Math.Round(file.Size / 1048576.0, 2);
                     if (SetImageProof is not null)
                     {
                         // The callback gets the full data URL, not just the bare base64 text.

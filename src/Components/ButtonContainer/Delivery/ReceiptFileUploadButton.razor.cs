@@ -87,8 +87,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                             imgName = FileDataReceipt.Name;
                             // Shown in MiB, rounded to two places: 2,621,440 bytes / 1,048,576
                             // gives 2.5.
-                            double mbSize = Math.Round(file.Size / 1048576.0, 2);
-                            imgSize = mbSize;
+                            imgSize = Math.Round(file.Size / 1048576.0, 2);
                             if (SetImageReceipt != null)
                             {
                                 await SetImageReceipt(ImageData);
