@@ -154,7 +154,7 @@ namespace PelriRa.Client.Components.Dashboard.CardContainer.Poweruser
             builder.CloseElement();
             // The whole results block is left out of the tree while RenderBranch is false.
             // Reopening it recreates the child containers.
-            if (RenderBranch == true)
+            if (RenderBranch)
             {
                 builder.OpenElement(42, "div");
                 builder.AddAttribute(43, "class", "position-relative mt-16 scroll-class");
