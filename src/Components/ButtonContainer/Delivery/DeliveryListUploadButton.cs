@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using System;
 using System.Collections.Generic;
-using System.Net.Http.Json;
 using System.Threading.Tasks;
 
 namespace PelriRa.Client.Components.ButtonContainer.Delivery

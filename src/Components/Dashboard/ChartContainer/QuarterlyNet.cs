@@ -1,4 +1,3 @@
-using PelriRa.Client.Components.Dashboard.ChartContainer;
 using PelriRa.Client.Services.ClientChartService;
 using PelriRa.Shared.Enums;
 using PelriRa.Shared.Response;
@@ -9,7 +8,6 @@ using MudBlazor;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Timers;
 
 namespace PelriRa.Client.Components.Dashboard.ChartContainer
 {

@@ -1,9 +1,7 @@
 using MudBlazor;
-using MudBlazor.Interfaces;
 using PelriRa.Shared.Response;
 using System;
 using System.Collections.Generic;
-using System.Security.Claims;
 using System.Threading.Tasks;
 using static MudBlazor.Icons;
 using PelriRa.Client.Services.ClientBranchService;
