@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Color = MudBlazor.Color;
 
@@ -66,22 +66,22 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             return Convert.ToBase64String(imgBytes);
         }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(0);
-            __builder.AddComponentParameter(1, "OnFilesChanged",
+            builder.OpenComponent<MudFileUpload<IReadOnlyList<IBrowserFile>>>(0);
+            builder.AddComponentParameter(1, "OnFilesChanged",
                 EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnInputFileChangedProof));
-            __builder.AddComponentParameter(2, "AppendMultipleFiles", true);
-            __builder.AddComponentParameter(3, "Hidden", false);
-            __builder.AddComponentParameter(4, "Class", "flex-1");
-            __builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
-            __builder.AddComponentParameter(6, "InputStyle", "opacity:0");
-            __builder.AddComponentParameter(7, "ActivatorContent",
+            builder.AddComponentParameter(2, "AppendMultipleFiles", true);
+            builder.AddComponentParameter(3, "Hidden", false);
+            builder.AddComponentParameter(4, "Class", "flex-1");
+            builder.AddComponentParameter(5, "InputClass", "absolute mud-width-full mud-height-full overflow-hidden z-20");
+            builder.AddComponentParameter(6, "InputStyle", "opacity:0");
+            builder.AddComponentParameter(7, "ActivatorContent",
                 (RenderFragment)BuildButtonTemplate);
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
 
-        private void BuildButtonTemplate(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
+        private void BuildButtonTemplate(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudPaper>(0);
             builder.AddComponentParameter(1, "Outlined", true);
@@ -91,7 +91,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             {
                 content.OpenComponent<MudImage>(5);
                 content.AddComponentParameter(6, "Src", "images/form_tables_imgs/upload.png");
-                content.AddComponentParameter(7, "Width", (int?)70);
+                content.AddComponentParameter(7, "Width", 70);
                 content.AddComponentParameter(8, "Class", "mt-4 mb-2");
                 content.CloseComponent();
                 content.AddMarkupContent(9, "\n");
@@ -178,8 +178,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                     ObjectImg = ImageData;
                     imgName = FileDataProof.Name;
                     // 1,048,576 bytes is 1 MB. For example, 2,621,440 bytes becomes 2.5.
-                    double fileSizeInMb = Math.Round(file.Size / 1048576.0, 2);
-                    imgSize = fileSizeInMb;
+                    imgSize = Math.Round(file.Size / 1048576.0, 2);
                     if (SetImageProof is not null)
                     {
                         // The callback gets the full data URL, not just the bare base64 text.

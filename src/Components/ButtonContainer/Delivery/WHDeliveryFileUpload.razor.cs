@@ -18,7 +18,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         public EventCallback<IBrowserFile> OnFilesSelected { get; set; }
         private IBrowserFile FileData;
         public string ImgString;
-        private string displayFileNames;
+        private string displayFileName;
         public string ImageData = string.Empty;
 
         [Inject]
@@ -63,7 +63,7 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
         {
             builder.OpenComponent<MudImage>(13);
             builder.AddComponentParameter(14, "Src", "images/form_tables_imgs/upload.png");
-            builder.AddComponentParameter(15, "Width", (int?)70);
+            builder.AddComponentParameter(15, "Width", 70);
             builder.AddComponentParameter(16, "Class", "mt-4 mb-2");
             builder.CloseComponent();
             builder.AddMarkupContent(17, "\n                 ");
@@ -77,9 +77,9 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 text.AddMarkupContent(24, "<br>images here.");
             }));
             builder.CloseComponent();
-            // The preview and chip show only after a file has been read, since displayFileNames is
+            // The preview and chip show only after a file has been read, since displayFileName is
             // set only in OnFileChanged.
-            if (!string.IsNullOrEmpty(displayFileNames))
+            if (!string.IsNullOrEmpty(displayFileName))
             {
                 builder.OpenElement(25, "div");
                 builder.AddAttribute(26, "class", "d-flex flex-column justify-content-start align-items-center");
@@ -88,13 +88,13 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
                 builder.AddComponentParameter(29, "ObjectFit", ObjectFit.Cover);
                 builder.AddComponentParameter(30, "Fluid", true);
                 builder.AddComponentParameter(31, "Alt", "Image preview");
-                builder.AddComponentParameter(32, "Width", (int?)150);
+                builder.AddComponentParameter(32, "Width", 150);
                 builder.AddComponentParameter(33, "Class", "mt-3 text-center");
                 builder.CloseComponent();
                 builder.AddMarkupContent(34, "\n                    ");
                 builder.OpenComponent<MudChip<string>>(35);
                 builder.AddComponentParameter(36, "Color", Color.Dark);
-                builder.AddComponentParameter(37, "Text", displayFileNames);
+                builder.AddComponentParameter(37, "Text", displayFileName);
                 builder.CloseComponent();
                 builder.CloseElement();
             }
@@ -175,16 +175,16 @@ namespace PelriRa.Client.Components.ButtonContainer.Delivery
             // FileData end up as the last file of this loop.
             IEnumerable<IBrowserFile> multipleFiles = e.GetMultipleFiles(10);
             // 4 KiB scratch buffer reused for each file; the bytes are read and thrown away.
-            byte[] strdata = new byte[1024 * 4];
-            foreach (var files in multipleFiles)
+            byte[] buffer = new byte[1024 * 4];
+            foreach (var selectedFile in multipleFiles)
             {
-                using (var stream = files.OpenReadStream(long.MaxValue))
+                using (var stream = selectedFile.OpenReadStream(long.MaxValue))
                 {
-                    while (await stream.ReadAsync(strdata, 0, strdata.Length) != 0)
+                    while (await stream.ReadAsync(buffer, 0, buffer.Length) != 0)
                     {
                     }
-                    displayFileNames = files.Name;
-                    FileData = files;
+                    displayFileName = selectedFile.Name;
+                    FileData = selectedFile;
                     // Re-renders after each file so the name chip updates during a multi-file
                     // pick.
                     await InvokeAsync(StateHasChanged);
