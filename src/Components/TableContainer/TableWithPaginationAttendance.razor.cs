@@ -368,9 +368,9 @@ namespace PelriRa.Client.Components.TableContainer
         /// </summary>
         protected override void OnParametersSet()
         {
-            decimal totalPages = (decimal)TotalItems;
-            decimal newPageSize = (decimal)PageSize;
-            PaginationCount = (int)Math.Ceiling(totalPages / newPageSize);
+            decimal totalCount = (decimal)TotalItems;
+            decimal pageSize = (decimal)PageSize;
+            PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
         }
 
         /// <summary>
@@ -380,10 +380,10 @@ namespace PelriRa.Client.Components.TableContainer
         /// </summary>
         private async Task HandleRowsPerPageChanged(int newValue)
         {
-            decimal totalPages = (decimal)TotalItems;
-            decimal newPageSize = (decimal)newValue;
+            decimal totalCount = (decimal)TotalItems;
+            decimal pageSize = (decimal)newValue;
             PageSize = newValue;
-            PaginationCount = (int)Math.Ceiling(totalPages / newPageSize);
+            PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
             // CurrPage is zero-based; a larger size can leave fewer pages, so it is kept within
             // the new last page.
             CurrPage = Math.Min(CurrPage, Math.Max(PaginationCount - 1, 0));
