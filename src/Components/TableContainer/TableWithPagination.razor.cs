@@ -65,9 +65,9 @@ namespace PelriRa.Client.Components.TableContainer
 
         protected override void OnParametersSet()
         {
-            decimal totalCount = (decimal)TotalItems;
+            decimal totalCount = TotalItems;
 
-            decimal pageSize = (decimal)PageSize;
+            decimal pageSize = PageSize;
 
             // Decimal division keeps the remainder so the last partial page counts: 45 items at 10
             // per page gives 5 pages, and 0 items gives 0. A PageSize of 0 would throw.
@@ -76,9 +76,9 @@ namespace PelriRa.Client.Components.TableContainer
 
         private async Task HandleRowsPerPageChanged(int newValue)
         {
-            decimal totalCount = (decimal)TotalItems;
+            decimal totalCount = TotalItems;
 
-            decimal pageSize = (decimal)newValue;
+            decimal pageSize = newValue;
 
             // PageSize is set first so the reported state carries the new size.
             PageSize = newValue;

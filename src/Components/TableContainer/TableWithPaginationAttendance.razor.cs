@@ -368,8 +368,8 @@ namespace PelriRa.Client.Components.TableContainer
         /// </summary>
         protected override void OnParametersSet()
         {
-            decimal totalCount = (decimal)TotalItems;
-            decimal pageSize = (decimal)PageSize;
+            decimal totalCount = TotalItems;
+            decimal pageSize = PageSize;
             PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
         }
 
@@ -380,8 +380,8 @@ namespace PelriRa.Client.Components.TableContainer
         /// </summary>
         private async Task HandleRowsPerPageChanged(int newValue)
         {
-            decimal totalCount = (decimal)TotalItems;
-            decimal pageSize = (decimal)newValue;
+            decimal totalCount = TotalItems;
+            decimal pageSize = newValue;
             PageSize = newValue;
             PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
             // CurrPage is zero-based; a larger size can leave fewer pages, so it is kept within
