@@ -246,8 +246,8 @@ namespace PelriRa.Client.Components.Dropdowns
                 }
                 // Each product may appear only once. To change a quantity, use Edit on the
                 // existing row.
-                var IsExit = DeliveryList.Any(s => s.MasterProductId == MasterProduct.Id);
-                if (!IsExit)
+                var isListed = DeliveryList.Any(s => s.MasterProductId == MasterProduct.Id);
+                if (!isListed)
                 {
                     WarehouseDeliveryItems.MasterProductId = MasterProduct.Id;
                     // The item object is added to the list itself, so a fresh object is created
