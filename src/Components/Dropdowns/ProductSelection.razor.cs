@@ -300,9 +300,9 @@ namespace PelriRa.Client.Components.Dropdowns
             // AddProduct.
             var existingProduct = DeliveryList.Find(c=> c.MasterProductId == id);
 
-            var productName = MasterProductList.FirstOrDefault(product => product.Id == id);
+            var product = MasterProductList.FirstOrDefault(p => p.Id == id);
 
-            var name = productName.Name;
+            var name = product.Name;
 
             if (existingProduct != null)
             {
@@ -318,8 +318,8 @@ namespace PelriRa.Client.Components.Dropdowns
         {
             var existingProduct = DeliveryList.Find(c => c.MasterProductId == id);
 
-            var productName = MasterProductList.FirstOrDefault(product => product.Id == id);
-            var name = productName.Name;
+            var product = MasterProductList.FirstOrDefault(p => p.Id == id);
+            var name = product.Name;
             if (existingProduct != null)
             {
                 // The message names the product before the row is removed from the list.
