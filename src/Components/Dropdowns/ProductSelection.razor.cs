@@ -28,7 +28,7 @@ namespace PelriRa.Client.Components.Dropdowns
         /// True means add mode (the ADD button). False means edit mode (the EDIT button).
         /// AddProduct branches on this flag.
         /// </summary>
-        bool buttonStatus = true;
+        bool isAddMode = true;
         private string selectedProductName = "";
 
         [Inject]
@@ -95,7 +95,7 @@ namespace PelriRa.Client.Components.Dropdowns
             // so typing here changes the table row immediately.
             builder.AddAttribute(25, "ValueChanged", EventCallback.Factory.Create<int>(this, value => WarehouseDeliveryItems.Qty = value));
             builder.CloseComponent();
-            if (buttonStatus)
+            if (isAddMode)
             {
                 builder.OpenComponent<MudButton>(26);
                 builder.AddAttribute(27, "Variant", Variant.Filled);
@@ -218,7 +218,7 @@ namespace PelriRa.Client.Components.Dropdowns
         {
             // In add mode the checks run in order: product chosen, then quantity above zero, then
             // not already listed. Only the first failing check shows a warning.
-            if (buttonStatus)
+            if (isAddMode)
             {
                 // 0 is treated as "no product chosen", so product ids are expected to start above
                 // 0.
@@ -287,7 +287,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 // Leaves edit mode. A new item object detaches the Qty field from the edited row,
                 // so the row keeps its current quantity.
                 productSelect = true;
-                buttonStatus = true;
+                isAddMode = true;
                 WarehouseDeliveryItems = new WarehouseDeliveryItemDTO();
             }
 
@@ -310,7 +310,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 // Shares the reference instead of copying it. This is what lets the Qty field edit
                 // the row in place, with no separate save step.
                 WarehouseDeliveryItems = existingProduct;
-                buttonStatus = false;
+                isAddMode = false;
             }
 
         }
