@@ -38,7 +38,7 @@ namespace PelriRa.Client.Components.Dropdowns
         public List<MasterProduct> MasterProductList { get; set; } = new List<MasterProduct>();
 
         [Parameter]
-        public WarehouseDeliveryItemDTO WarehouseDeliveryItems { get; set; } = new WarehouseDeliveryItemDTO();
+        public WarehouseDeliveryItemDTO WarehouseDeliveryItem { get; set; } = new WarehouseDeliveryItemDTO();
 
         [Parameter]
         public List<WarehouseDeliveryItemDTO> DeliveryList { get; set; } = new List<WarehouseDeliveryItemDTO>();
@@ -85,15 +85,15 @@ namespace PelriRa.Client.Components.Dropdowns
             builder.AddAttribute(18, "Label", "Qty");
             // Binds validation to the Qty property of whichever item object is current. That is
             // the new item in add mode and the table row itself in edit mode.
-            builder.AddAttribute(19, "For", (Expression<Func<int>>)(() => WarehouseDeliveryItems.Qty));
+            builder.AddAttribute(19, "For", (Expression<Func<int>>)(() => WarehouseDeliveryItem.Qty));
             builder.AddAttribute(20, "InputType", InputType.Number);
             builder.AddAttribute(21, "Variant", Variant.Outlined);
             builder.AddAttribute(22, "Margin", Margin.Dense);
             builder.AddAttribute(23, "Immediate", true);
-            builder.AddAttribute(24, "Value", WarehouseDeliveryItems.Qty);
-            // In edit mode WarehouseDeliveryItems is the same object as the row in DeliveryList,
+            builder.AddAttribute(24, "Value", WarehouseDeliveryItem.Qty);
+            // In edit mode WarehouseDeliveryItem is the same object as the row in DeliveryList,
             // so typing here changes the table row immediately.
-            builder.AddAttribute(25, "ValueChanged", EventCallback.Factory.Create<int>(this, value => WarehouseDeliveryItems.Qty = value));
+            builder.AddAttribute(25, "ValueChanged", EventCallback.Factory.Create<int>(this, value => WarehouseDeliveryItem.Qty = value));
             builder.CloseComponent();
             if (isAddMode)
             {
@@ -234,7 +234,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 }
                 // Zero and negative quantities are rejected. Since Qty is an int, fractions never
                 // reach here.
-                if (WarehouseDeliveryItems.Qty <= 0)
+                if (WarehouseDeliveryItem.Qty <= 0)
                 {
                     Snackbar.Add($"Please enter a valid qty.", Severity.Warning, config =>
                     {
@@ -249,11 +249,11 @@ namespace PelriRa.Client.Components.Dropdowns
                 var isListed = DeliveryList.Any(s => s.MasterProductId == MasterProduct.Id);
                 if (!isListed)
                 {
-                    WarehouseDeliveryItems.MasterProductId = MasterProduct.Id;
+                    WarehouseDeliveryItem.MasterProductId = MasterProduct.Id;
                     // The item object is added to the list itself, so a fresh object is created
                     // right after. Otherwise later typing in Qty would change the row just added.
-                    DeliveryList.Add(WarehouseDeliveryItems);
-                    WarehouseDeliveryItems = new WarehouseDeliveryItemDTO();
+                    DeliveryList.Add(WarehouseDeliveryItem);
+                    WarehouseDeliveryItem = new WarehouseDeliveryItemDTO();
                     // Clears the autocomplete text. MasterProduct.Id keeps its value until the
                     // next selection resolves.
                     selectedProductName = "";
@@ -273,7 +273,7 @@ namespace PelriRa.Client.Components.Dropdowns
             }
             // The row is edited in place, so a quantity of zero or less keeps edit mode open with
             // the same warning as in add mode.
-            else if (WarehouseDeliveryItems.Qty <= 0)
+            else if (WarehouseDeliveryItem.Qty <= 0)
             {
                 Snackbar.Add($"Please enter a valid qty.", Severity.Warning, config =>
                 {
@@ -288,7 +288,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 // so the row keeps its current quantity.
                 productSelect = true;
                 isAddMode = true;
-                WarehouseDeliveryItems = new WarehouseDeliveryItemDTO();
+                WarehouseDeliveryItem = new WarehouseDeliveryItemDTO();
             }
 
         }
@@ -309,7 +309,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 productSelect = false;
                 // Shares the reference instead of copying it. This is what lets the Qty field edit
                 // the row in place, with no separate save step.
-                WarehouseDeliveryItems = existingProduct;
+                WarehouseDeliveryItem = existingProduct;
                 isAddMode = false;
             }
 
