@@ -40,8 +40,8 @@ namespace PelriRa.Client.Components.Dialog
             POItemList = await ClientMasterPOService.GetPOItems1(poId);
             // Only an item whose MasterPOId equals poId supplies the image; if none matches,
             // PaymentImage stays empty rather than null.
-            POitem POMasterPaymentImage = POItemList.FirstOrDefault(x => x.MasterPOId == poId);
-            PaymentImage = POMasterPaymentImage?.MasterPO?.MasterPayment?.PaymentImage ?? string.Empty;
+            POitem paymentItem = POItemList.FirstOrDefault(x => x.MasterPOId == poId);
+            PaymentImage = paymentItem?.MasterPO?.MasterPayment?.PaymentImage ?? string.Empty;
         }
 
         /// <summary>
