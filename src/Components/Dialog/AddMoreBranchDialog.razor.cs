@@ -117,11 +117,11 @@ namespace PelriRa.Client.Components.Dialog
             parameters.Add("Color", Color.Success);
 
             // Awaiting Result suspends this handler until the confirmation dialog closes.
-            var dialog = await DialogService.Show<ApprovalDialog>("Confirmation", parameters).Result;
+            var result = await DialogService.Show<ApprovalDialog>("Confirmation", parameters).Result;
 
             // A cancelled ApprovalDialog carries no bool in Data, so cancelling skips the save
             // just as a false answer would.
-            if (dialog.Data is bool isAproved && isAproved is true)
+            if (result.Data is bool isApproved && isApproved is true)
             {
                 await ClientBranchService.AddMoreFranchiseBranch(userId, branchDTO);
 
