@@ -306,10 +306,7 @@ public class SetDeliveryDialog : ComponentBase
                     // they were.
                     if (imgs.Count == 0)
                     {
-                        var response = await ClientBlobStorageService.UploadCarouselImgs(content);
-
-                        var imgList = response;
-                        MasterDelivery.ImageURLs = imgList;
+                        MasterDelivery.ImageURLs = await ClientBlobStorageService.UploadCarouselImgs(content);
                     }
 
                     var orders = await ClientMasterDeliveryService.SetDelivery(Id, MasterDelivery);
