@@ -309,11 +309,11 @@ public class SetDeliveryDialog : ComponentBase
                         MasterDelivery.ImageURLs = await ClientBlobStorageService.UploadCarouselImgs(content);
                     }
 
-                    var orders = await ClientMasterDeliveryService.SetDelivery(Id, MasterDelivery);
+                    var response = await ClientMasterDeliveryService.SetDelivery(Id, MasterDelivery);
 
                     // A failed result keeps the dialog open. A positive ProductId is read as an
                     // out-of-stock signal; without one the service has already shown its error.
-                    if (!orders.IsSuccess)
+                    if (!response.IsSuccess)
                     {
                         // isLoading is cleared and a render is forced before returning, so the
                         // submit button is enabled again and the user can retry without
@@ -322,9 +322,9 @@ public class SetDeliveryDialog : ComponentBase
                         StateHasChanged();
                         // The product name comes from the list loaded in OnInitializedAsync; a
                         // product not in that list is named by its id.
-                        if (orders.ProductId > 0)
+                        if (response.ProductId > 0)
                         {
-                            Snackbar.Add($"{ClientMasterProductService.masterProducts.FirstOrDefault(p => p.Id == orders.ProductId)?.Name ?? $"Product {orders.ProductId}"} is out of stock.", Severity.Error, config =>
+                            Snackbar.Add($"{ClientMasterProductService.masterProducts.FirstOrDefault(p => p.Id == response.ProductId)?.Name ?? $"Product {response.ProductId}"} is out of stock.", Severity.Error, config =>
                             {
                                 config.ShowTransitionDuration = 200;
                                 config.HideTransitionDuration = 400;
