@@ -22,7 +22,7 @@ public partial class OrderDialog
 	/// <summary>
 	/// Placeholder shown in the Remarks box only when OrderDescription is null or empty.
 	/// </summary>
-	private string none = "NONE";
+	private string remarksPlaceholder = "NONE";
     [Parameter] public int poId { get; set; }
     [Inject] private IJSRuntime JavaScript { get; set; } = null!;
     [Inject] private IClientMasterPOService ClientMasterPOService { get; set; } = null!;
