@@ -7,7 +7,6 @@ using MudBlazor;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
 using System.Net;
-using static System.Net.WebRequestMethods;
 using System.IO;
 using Microsoft.AspNetCore.SignalR.Client;
 
