@@ -236,21 +236,21 @@ public class SetDeliveryDialog : ComponentBase
         // back to the approval list instead of being left with an empty form.
         if (Id > 0)
         {
-            var get_delivery = await ClientMasterDeliveryService.GetDeliveryById(Id);
-            if (get_delivery != null)
+            var loadedDelivery = await ClientMasterDeliveryService.GetDeliveryById(Id);
+            if (loadedDelivery != null)
             {
-                Delivery = get_delivery;
+                Delivery = loadedDelivery;
                 // MasterDelivery is replaced with a fresh object holding only ETA and notes, which
                 // discards any value passed in through the parameter of the same name.
                 MasterDelivery = new MasterDeliveryDTO
                 {
-                    ETA = get_delivery.ETA,
-                    DeliveryNotes = get_delivery.DeliveryNotes,
+                    ETA = loadedDelivery.ETA,
+                    DeliveryNotes = loadedDelivery.DeliveryNotes,
                 };
 
                 // imgs is filled afresh, so parameters set again do not add the URLs twice.
                 imgs.Clear();
-                foreach (var carousel in get_delivery.Carousels)
+                foreach (var carousel in loadedDelivery.Carousels)
                 {
                     imgs.Add(carousel.ImageURL);
                 }
