@@ -23,7 +23,7 @@ namespace PelriRa.Client.Components.Dropdowns
         /// While true, the product autocomplete is shown. Edit mode sets it to false so the product
         /// of the row being edited can't be changed.
         /// </summary>
-        bool productSelect = true;
+        bool showProductSelect = true;
         /// <summary>
         /// True means add mode (the ADD button). False means edit mode (the EDIT button).
         /// AddProduct branches on this flag.
@@ -59,7 +59,7 @@ namespace PelriRa.Client.Components.Dropdowns
             builder.OpenElement(1, "div");
             builder.AddAttribute(2, "Class", "d-sm-flex justify-space-between align-stretch gap-2 mb-6");
             // The autocomplete is hidden in edit mode and also when the product list is null.
-            if (MasterProductList != null && productSelect)
+            if (MasterProductList != null && showProductSelect)
             {
                 builder.OpenComponent<MudAutocomplete<string>>(3);
                 builder.AddAttribute(4, "Label", "Products");
@@ -286,7 +286,7 @@ namespace PelriRa.Client.Components.Dropdowns
             {
                 // Leaves edit mode. A new item object detaches the Qty field from the edited row,
                 // so the row keeps its current quantity.
-                productSelect = true;
+                showProductSelect = true;
                 isAddMode = true;
                 WarehouseDeliveryItem = new WarehouseDeliveryItemDTO();
             }
@@ -306,7 +306,7 @@ namespace PelriRa.Client.Components.Dropdowns
 
             if (existingProduct != null)
             {
-                productSelect = false;
+                showProductSelect = false;
                 // Shares the reference instead of copying it. This is what lets the Qty field edit
                 // the row in place, with no separate save step.
                 WarehouseDeliveryItem = existingProduct;
