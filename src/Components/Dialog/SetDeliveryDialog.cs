@@ -291,7 +291,7 @@ public class SetDeliveryDialog : ComponentBase
 
             // Only an explicit true from ApprovalDialog proceeds. A cancelled confirmation or a
             // non-bool result skips straight to clearing isLoading.
-            if (result!.Data is not null && result!.Data is bool boolean && boolean is true)
+            if (result!.Data is not null && result!.Data is bool confirmed && confirmed is true)
             {
                 if (Id != 0)
                 {
