@@ -236,21 +236,21 @@ public class SetDeliveryDialog : ComponentBase
         // back to the approval list instead of being left with an empty form.
         if (Id > 0)
         {
-            var get_delivery = await ClientMasterDeliveryService.GetDeliveryById(Id);
-            if (get_delivery != null)
+            var loadedDelivery = await ClientMasterDeliveryService.GetDeliveryById(Id);
+            if (loadedDelivery != null)
             {
-                Delivery = get_delivery;
+                Delivery = loadedDelivery;
                 // MasterDelivery is replaced with a fresh object holding only ETA and notes, which
                 // discards any value passed in through the parameter of the same name.
                 MasterDelivery = new MasterDeliveryDTO
                 {
-                    ETA = get_delivery.ETA,
-                    DeliveryNotes = get_delivery.DeliveryNotes,
+                    ETA = loadedDelivery.ETA,
+                    DeliveryNotes = loadedDelivery.DeliveryNotes,
                 };
 
                 // imgs is filled afresh, so parameters set again do not add the URLs twice.
                 imgs.Clear();
-                foreach (var carousel in get_delivery.Carousels)
+                foreach (var carousel in loadedDelivery.Carousels)
                 {
                     imgs.Add(carousel.ImageURL);
                 }
@@ -291,7 +291,7 @@ public class SetDeliveryDialog : ComponentBase
 
             // Only an explicit true from ApprovalDialog proceeds. A cancelled confirmation or a
             // non-bool result skips straight to clearing isLoading.
-            if (result!.Data is not null && result!.Data is bool boolean && boolean is true)
+            if (result!.Data is not null && result!.Data is bool confirmed && confirmed is true)
             {
                 if (Id != 0)
                 {
@@ -306,17 +306,14 @@ public class SetDeliveryDialog : ComponentBase
                     // they were.
                     if (imgs.Count == 0)
                     {
-                        var response = await ClientBlobStorageService.UploadCarouselImgs(content);
-
-                        var imgList = response;
-                        MasterDelivery.ImageURLs = imgList;
+                        MasterDelivery.ImageURLs = await ClientBlobStorageService.UploadCarouselImgs(content);
                     }
 
-                    var orders = await ClientMasterDeliveryService.SetDelivery(Id, MasterDelivery);
+                    var response = await ClientMasterDeliveryService.SetDelivery(Id, MasterDelivery);
 
                     // A failed result keeps the dialog open. A positive ProductId is read as an
                     // out-of-stock signal; without one the service has already shown its error.
-                    if (!orders.IsSuccess)
+                    if (!response.IsSuccess)
                     {
                         // isLoading is cleared and a render is forced before returning, so the
                         // submit button is enabled again and the user can retry without
@@ -325,9 +322,9 @@ public class SetDeliveryDialog : ComponentBase
                         StateHasChanged();
                         // The product name comes from the list loaded in OnInitializedAsync; a
                         // product not in that list is named by its id.
-                        if (orders.ProductId > 0)
+                        if (response.ProductId > 0)
                         {
-                            Snackbar.Add($"{ClientMasterProductService.masterProducts.FirstOrDefault(p => p.Id == orders.ProductId)?.Name ?? $"Product {orders.ProductId}"} is out of stock.", Severity.Error, config =>
+                            Snackbar.Add($"{ClientMasterProductService.masterProducts.FirstOrDefault(p => p.Id == response.ProductId)?.Name ?? $"Product {response.ProductId}"} is out of stock.", Severity.Error, config =>
                             {
                                 config.ShowTransitionDuration = 200;
                                 config.HideTransitionDuration = 400;

@@ -23,12 +23,12 @@ namespace PelriRa.Client.Components.Dropdowns
         /// While true, the product autocomplete is shown. Edit mode sets it to false so the product
         /// of the row being edited can't be changed.
         /// </summary>
-        bool productSelect = true;
+        bool showProductSelect = true;
         /// <summary>
         /// True means add mode (the ADD button). False means edit mode (the EDIT button).
         /// AddProduct branches on this flag.
         /// </summary>
-        bool buttonStatus = true;
+        bool isAddMode = true;
         private string selectedProductName = "";
 
         [Inject]
@@ -38,7 +38,7 @@ namespace PelriRa.Client.Components.Dropdowns
         public List<MasterProduct> MasterProductList { get; set; } = new List<MasterProduct>();
 
         [Parameter]
-        public WarehouseDeliveryItemDTO WarehouseDeliveryItems { get; set; } = new WarehouseDeliveryItemDTO();
+        public WarehouseDeliveryItemDTO WarehouseDeliveryItem { get; set; } = new WarehouseDeliveryItemDTO();
 
         [Parameter]
         public List<WarehouseDeliveryItemDTO> DeliveryList { get; set; } = new List<WarehouseDeliveryItemDTO>();
@@ -59,7 +59,7 @@ namespace PelriRa.Client.Components.Dropdowns
             builder.OpenElement(1, "div");
             builder.AddAttribute(2, "Class", "d-sm-flex justify-space-between align-stretch gap-2 mb-6");
             // The autocomplete is hidden in edit mode and also when the product list is null.
-            if (MasterProductList != null && productSelect)
+            if (MasterProductList != null && showProductSelect)
             {
                 builder.OpenComponent<MudAutocomplete<string>>(3);
                 builder.AddAttribute(4, "Label", "Products");
@@ -85,17 +85,17 @@ namespace PelriRa.Client.Components.Dropdowns
             builder.AddAttribute(18, "Label", "Qty");
             // Binds validation to the Qty property of whichever item object is current. That is
             // the new item in add mode and the table row itself in edit mode.
-            builder.AddAttribute(19, "For", (Expression<Func<int>>)(() => WarehouseDeliveryItems.Qty));
+            builder.AddAttribute(19, "For", (Expression<Func<int>>)(() => WarehouseDeliveryItem.Qty));
             builder.AddAttribute(20, "InputType", InputType.Number);
             builder.AddAttribute(21, "Variant", Variant.Outlined);
             builder.AddAttribute(22, "Margin", Margin.Dense);
             builder.AddAttribute(23, "Immediate", true);
-            builder.AddAttribute(24, "Value", WarehouseDeliveryItems.Qty);
-            // In edit mode WarehouseDeliveryItems is the same object as the row in DeliveryList,
+            builder.AddAttribute(24, "Value", WarehouseDeliveryItem.Qty);
+            // In edit mode WarehouseDeliveryItem is the same object as the row in DeliveryList,
             // so typing here changes the table row immediately.
-            builder.AddAttribute(25, "ValueChanged", EventCallback.Factory.Create<int>(this, value => WarehouseDeliveryItems.Qty = value));
+            builder.AddAttribute(25, "ValueChanged", EventCallback.Factory.Create<int>(this, value => WarehouseDeliveryItem.Qty = value));
             builder.CloseComponent();
-            if (buttonStatus)
+            if (isAddMode)
             {
                 builder.OpenComponent<MudButton>(26);
                 builder.AddAttribute(27, "Variant", Variant.Filled);
@@ -218,7 +218,7 @@ namespace PelriRa.Client.Components.Dropdowns
         {
             // In add mode the checks run in order: product chosen, then quantity above zero, then
             // not already listed. Only the first failing check shows a warning.
-            if (buttonStatus)
+            if (isAddMode)
             {
                 // 0 is treated as "no product chosen", so product ids are expected to start above
                 // 0.
@@ -234,7 +234,7 @@ namespace PelriRa.Client.Components.Dropdowns
                 }
                 // Zero and negative quantities are rejected. Since Qty is an int, fractions never
                 // reach here.
-                if (WarehouseDeliveryItems.Qty <= 0)
+                if (WarehouseDeliveryItem.Qty <= 0)
                 {
                     Snackbar.Add($"Please enter a valid qty.", Severity.Warning, config =>
                     {
@@ -246,14 +246,14 @@ namespace PelriRa.Client.Components.Dropdowns
                 }
                 // Each product may appear only once. To change a quantity, use Edit on the
                 // existing row.
-                var IsExit = DeliveryList.Any(s => s.MasterProductId == MasterProduct.Id);
-                if (!IsExit)
+                var isListed = DeliveryList.Any(s => s.MasterProductId == MasterProduct.Id);
+                if (!isListed)
                 {
-                    WarehouseDeliveryItems.MasterProductId = MasterProduct.Id;
+                    WarehouseDeliveryItem.MasterProductId = MasterProduct.Id;
                     // The item object is added to the list itself, so a fresh object is created
                     // right after. Otherwise later typing in Qty would change the row just added.
-                    DeliveryList.Add(WarehouseDeliveryItems);
-                    WarehouseDeliveryItems = new WarehouseDeliveryItemDTO();
+                    DeliveryList.Add(WarehouseDeliveryItem);
+                    WarehouseDeliveryItem = new WarehouseDeliveryItemDTO();
                     // Clears the autocomplete text. MasterProduct.Id keeps its value until the
                     // next selection resolves.
                     selectedProductName = "";
@@ -273,7 +273,7 @@ namespace PelriRa.Client.Components.Dropdowns
             }
             // The row is edited in place, so a quantity of zero or less keeps edit mode open with
             // the same warning as in add mode.
-            else if (WarehouseDeliveryItems.Qty <= 0)
+            else if (WarehouseDeliveryItem.Qty <= 0)
             {
                 Snackbar.Add($"Please enter a valid qty.", Severity.Warning, config =>
                 {
@@ -286,9 +286,9 @@ namespace PelriRa.Client.Components.Dropdowns
             {
                 // Leaves edit mode. A new item object detaches the Qty field from the edited row,
                 // so the row keeps its current quantity.
-                productSelect = true;
-                buttonStatus = true;
-                WarehouseDeliveryItems = new WarehouseDeliveryItemDTO();
+                showProductSelect = true;
+                isAddMode = true;
+                WarehouseDeliveryItem = new WarehouseDeliveryItemDTO();
             }
 
         }
@@ -300,17 +300,17 @@ namespace PelriRa.Client.Components.Dropdowns
             // AddProduct.
             var existingProduct = DeliveryList.Find(c=> c.MasterProductId == id);
 
-            var productName = MasterProductList.FirstOrDefault(product => product.Id == id);
+            var product = MasterProductList.FirstOrDefault(p => p.Id == id);
 
-            var name = productName.Name;
+            var name = product.Name;
 
             if (existingProduct != null)
             {
-                productSelect = false;
+                showProductSelect = false;
                 // Shares the reference instead of copying it. This is what lets the Qty field edit
                 // the row in place, with no separate save step.
-                WarehouseDeliveryItems = existingProduct;
-                buttonStatus = false;
+                WarehouseDeliveryItem = existingProduct;
+                isAddMode = false;
             }
 
         }
@@ -318,8 +318,8 @@ namespace PelriRa.Client.Components.Dropdowns
         {
             var existingProduct = DeliveryList.Find(c => c.MasterProductId == id);
 
-            var productName = MasterProductList.FirstOrDefault(product => product.Id == id);
-            var name = productName.Name;
+            var product = MasterProductList.FirstOrDefault(p => p.Id == id);
+            var name = product.Name;
             if (existingProduct != null)
             {
                 // The message names the product before the row is removed from the list.

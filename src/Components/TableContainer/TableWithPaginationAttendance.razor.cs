@@ -7,7 +7,6 @@ using MudBlazor;
 using System.Linq.Expressions;
 using System.Net.Http.Json;
 using System.Net;
-using static System.Net.WebRequestMethods;
 using System.IO;
 using Microsoft.AspNetCore.SignalR.Client;
 
@@ -368,9 +367,9 @@ namespace PelriRa.Client.Components.TableContainer
         /// </summary>
         protected override void OnParametersSet()
         {
-            decimal totalPages = (decimal)TotalItems;
-            decimal newPageSize = (decimal)PageSize;
-            PaginationCount = (int)Math.Ceiling(totalPages / newPageSize);
+            decimal totalCount = TotalItems;
+            decimal pageSize = PageSize;
+            PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
         }
 
         /// <summary>
@@ -380,10 +379,10 @@ namespace PelriRa.Client.Components.TableContainer
         /// </summary>
         private async Task HandleRowsPerPageChanged(int newValue)
         {
-            decimal totalPages = (decimal)TotalItems;
-            decimal newPageSize = (decimal)newValue;
+            decimal totalCount = TotalItems;
+            decimal pageSize = newValue;
             PageSize = newValue;
-            PaginationCount = (int)Math.Ceiling(totalPages / newPageSize);
+            PaginationCount = (int)Math.Ceiling(totalCount / pageSize);
             // CurrPage is zero-based; a larger size can leave fewer pages, so it is kept within
             // the new last page.
             CurrPage = Math.Min(CurrPage, Math.Max(PaginationCount - 1, 0));
