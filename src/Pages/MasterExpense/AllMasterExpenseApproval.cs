@@ -47,7 +47,7 @@ namespace PelriRa.Client.Pages.MasterExpense
         /// between requests.
         /// </summary>
         private GetPaginatedDTO Paginated = new GetPaginatedDTO();
-        private List<GetMasterExpenseDTO> MasterExpensess = [];
+        private List<GetMasterExpenseDTO> MasterExpenses = [];
         MasterExpense singleMasterExpenses = new MasterExpense();
         private bool loadingProgress = true;
         private bool tableLoading = true;
@@ -93,7 +93,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             builder.AddComponentParameter(16, "TotalItems", TotalItems);
             builder.AddComponentParameter(17, "tableLoading", tableLoading);
             builder.AddComponentParameter(18, "Title", "EXPENSE");
-            builder.AddComponentParameter(19, "Items", MasterExpensess);
+            builder.AddComponentParameter(19, "Items", MasterExpenses);
             builder.AddComponentParameter(20, "ID", "table");
             builder.AddComponentParameter(21, "TableHeader", (RenderFragment)(header =>
             {
@@ -183,7 +183,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             tableLoading = true;
             var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
             TotalItems = response.Count;
-            MasterExpensess = response.ResponseData;
+            MasterExpenses = response.ResponseData;
             loadingProgress = false;
             tableLoading = false;
             // The table is drawn first, so the TablePaginate script finds it.
@@ -223,7 +223,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                     var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
 
                     TotalItems = response.Count;
-                    MasterExpensess = response.ResponseData;
+                    MasterExpenses = response.ResponseData;
 
                     StateHasChanged();
 
@@ -252,7 +252,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                     var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
 
                     TotalItems = response.Count;
-                    MasterExpensess = response.ResponseData;
+                    MasterExpenses = response.ResponseData;
 
                     StateHasChanged();
 
@@ -275,7 +275,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
-            MasterExpensess = response.ResponseData;
+            MasterExpenses = response.ResponseData;
             this.tableLoading = false;
             // This handler is async void, so the callback's automatic render fires at the first
             // await, before the data arrives. This call redraws once the new rows are in place.
@@ -296,7 +296,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 var response = await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
                 TotalItems = response.Count;
-                MasterExpensess = response.ResponseData;
+                MasterExpenses = response.ResponseData;
                 this.tableLoading = false;
                 StateHasChanged();
             }
@@ -311,7 +311,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
 
                 TotalItems = response.Count;
-                MasterExpensess = response.ResponseData;
+                MasterExpenses = response.ResponseData;
                 this.tableLoading = false;
                 StateHasChanged();
             }
@@ -329,7 +329,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
-            MasterExpensess = response.ResponseData;
+            MasterExpenses = response.ResponseData;
 
             this.tableLoading = false;
             StateHasChanged();
