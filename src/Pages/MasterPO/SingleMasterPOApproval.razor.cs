@@ -37,7 +37,7 @@ namespace PelriRa.Client.Pages.MasterPO
         private Shared.Models.PaymentCycle.MasterPO singleMasterPOs = new Shared.Models.PaymentCycle.MasterPO();
         private GetOrderDTO orderDTO = new GetOrderDTO();
         List<POitem> POItemList = new List<POitem>();
-        Shared.Models.PaymentCycle.MasterPO poitem = new Shared.Models.PaymentCycle.MasterPO();
+        Shared.Models.PaymentCycle.MasterPO masterPO = new Shared.Models.PaymentCycle.MasterPO();
 
         protected override async Task OnInitializedAsync()
         {
@@ -48,10 +48,10 @@ namespace PelriRa.Client.Pages.MasterPO
             // approve or reject.
             CalculateTotalAmount();
             loadingProgress = false;
-            // Runs after loadingProgress is cleared, so poitem is set before the page first
-            // renders the approval buttons. An order with no item of its own leaves poitem null,
+            // Runs after loadingProgress is cleared, so masterPO is set before the page first
+            // renders the approval buttons. An order with no item of its own leaves masterPO null,
             // and the page then shows no order details and no approval buttons.
-            poitem = POItemList.FirstOrDefault(x => x.MasterPOId == Id)?.MasterPO;
+            masterPO = POItemList.FirstOrDefault(x => x.MasterPOId == Id)?.MasterPO;
         }
 
         private decimal TotalAmount;
@@ -86,19 +86,19 @@ namespace PelriRa.Client.Pages.MasterPO
             parameters.Add("ContentText", "Are you sure you want reject this order?");
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", MudBlazor.Color.Error);
-            // The reject dialog receives poitem itself, and the same object is then passed to
+            // The reject dialog receives masterPO itself, and the same object is then passed to
             // RejectPO.
-            parameters.Add("MasterPO", poitem);
+            parameters.Add("MasterPO", masterPO);
 
             var dialog = await DialogService.Show<RejectWithReasonDialog>("Reject Order", parameters).Result;
 
             if (dialog.Data is bool updateData && updateData)
             {
-                // poitem reaches here only when the first item matching Id has a null MasterPO;
+                // masterPO reaches here only when the first item matching Id has a null MasterPO;
                 // then no reject call is made.
-                if (poitem != null)
+                if (masterPO != null)
                 {
-                    singleMasterPOs = poitem;
+                    singleMasterPOs = masterPO;
                     var result = await ClientMasterPOService.RejectPO(Id, singleMasterPOs);
                 }
                 else
