@@ -29,7 +29,7 @@ public partial class AllMasterInvoiceApproval
     public string TextValue { get; set; } = string.Empty;
     private GetPaginatedDTO Paginated = new GetPaginatedDTO();
     private List<MasterPO> MasterPOs = new List<MasterPO>();
-    private MasterPO singleMasterPOs = new MasterPO();
+    private MasterPO singleMasterPO = new MasterPO();
     private bool loadingProgress = true;
     private bool tableLoading = true;
     private int TotalItems { get; set; }
@@ -129,7 +129,7 @@ public partial class AllMasterInvoiceApproval
     {
         // This looks the order up in ClientMasterInvoiceService.MasterPOs, not in this page's
         // MasterPOs, and the local name hides the field of the same name.
-        var singleMasterPOs = ClientMasterInvoiceService.MasterPOs.Find(x => x.Id == Id);
+        var singleMasterPO = ClientMasterInvoiceService.MasterPOs.Find(x => x.Id == Id);
 
         DialogParameters Parameters = new DialogParameters();
         Parameters.Add("ContentText", "Are you sure you want reject this invoice?");
@@ -137,7 +137,7 @@ public partial class AllMasterInvoiceApproval
         Parameters.Add("Color", Color.Error);
         // The dialog receives the same MasterPO instance that is later sent to RejectInvoice, so
         // the reason entered in the dialog can travel with it.
-        Parameters.Add("MasterPO", singleMasterPOs);
+        Parameters.Add("MasterPO", singleMasterPO);
 
         var formDialog = DialogService.Show<RejectWithReasonDialog>("Reject Invoice", Parameters);
 
@@ -147,10 +147,10 @@ public partial class AllMasterInvoiceApproval
         {
             // The lookup result is checked only after the user confirms, so a missing order still
             // shows the dialog and then ends in the error message.
-            if (singleMasterPOs is not null)
+            if (singleMasterPO is not null)
             {
-                this.singleMasterPOs = singleMasterPOs;
-                int responseScalar = await ClientMasterInvoiceService.RejectInvoice(Id, this.singleMasterPOs);
+                this.singleMasterPO = singleMasterPO;
+                int responseScalar = await ClientMasterInvoiceService.RejectInvoice(Id, this.singleMasterPO);
 
                 if (responseScalar > 0)
                 {

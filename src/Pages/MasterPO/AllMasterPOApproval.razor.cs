@@ -123,9 +123,9 @@ namespace PelriRa.Client.Pages.MasterPO
 
                 if (MasterPO is not null)
                 {
-                    singleMasterPOs = MasterPO;
+                    singleMasterPO = MasterPO;
 
-                    var result2 = await ClientMasterPOService.RejectPO(Id,singleMasterPOs);
+                    var result2 = await ClientMasterPOService.RejectPO(Id,singleMasterPO);
                     if (result2 > 0)
                     {
                         var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
@@ -247,7 +247,7 @@ namespace PelriRa.Client.Pages.MasterPO
         private GetPaginatedDTO Paginated = new GetPaginatedDTO();
         private List<GetOrderDTO> MasterPOs = new List<GetOrderDTO>();
 
-        private PelriRa.Shared.Models.PaymentCycle.MasterPO singleMasterPOs = new PelriRa.Shared.Models.PaymentCycle.MasterPO();
+        private PelriRa.Shared.Models.PaymentCycle.MasterPO singleMasterPO = new PelriRa.Shared.Models.PaymentCycle.MasterPO();
 
         private bool loadingProgress = true;
         private bool tableLoading = true;

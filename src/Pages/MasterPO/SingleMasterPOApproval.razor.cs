@@ -34,7 +34,7 @@ namespace PelriRa.Client.Pages.MasterPO
         private bool loadingProgress = true;
 
         List<Shared.Models.PaymentCycle.MasterPO> MasterPOs = new List<Shared.Models.PaymentCycle.MasterPO>();
-        private Shared.Models.PaymentCycle.MasterPO singleMasterPOs = new Shared.Models.PaymentCycle.MasterPO();
+        private Shared.Models.PaymentCycle.MasterPO singleMasterPO = new Shared.Models.PaymentCycle.MasterPO();
         private GetOrderDTO orderDTO = new GetOrderDTO();
         List<POitem> POItemList = new List<POitem>();
         Shared.Models.PaymentCycle.MasterPO masterPO = new Shared.Models.PaymentCycle.MasterPO();
@@ -98,8 +98,8 @@ namespace PelriRa.Client.Pages.MasterPO
                 // then no reject call is made.
                 if (masterPO != null)
                 {
-                    singleMasterPOs = masterPO;
-                    var result = await ClientMasterPOService.RejectPO(Id, singleMasterPOs);
+                    singleMasterPO = masterPO;
+                    var result = await ClientMasterPOService.RejectPO(Id, singleMasterPO);
                 }
                 else
                 {
