@@ -84,10 +84,10 @@ namespace PelriRa.Client.Pages.MasterPO
             if (result.Data is bool booleanResult && booleanResult)
             {
 
-                var result2 = await ClientMasterPOService.ApprovedPO(Id);
+                var approveResult = await ClientMasterPOService.ApprovedPO(Id);
                 // Only a positive result counts as success; zero or negative leaves the list and
                 // counter unchanged.
-                if (result2 > 0)
+                if (approveResult > 0)
                 {
                     var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
                     // Pushes the new pending total to whoever shares the counter, such as a badge;
@@ -125,8 +125,8 @@ namespace PelriRa.Client.Pages.MasterPO
                 {
                     singleMasterPO = MasterPO;
 
-                    var result2 = await ClientMasterPOService.RejectPO(Id,singleMasterPO);
-                    if (result2 > 0)
+                    var rejectResult = await ClientMasterPOService.RejectPO(Id,singleMasterPO);
+                    if (rejectResult > 0)
                     {
                         var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
                         ValueCallBackContainer.POCallBack?.Invoke(pOPaginated.Count.ToString());
