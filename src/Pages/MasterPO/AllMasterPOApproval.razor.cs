@@ -108,12 +108,12 @@ namespace PelriRa.Client.Pages.MasterPO
             // Looked up in the service's cached list filled by GetAllPendingPOs at startup; an
             // order missing from that list comes back null and the reject is refused after the
             // dialog.
-            var MasterPO = ClientMasterPOService.MasterPOs.Find(x => x.Id == Id);
+            var masterPO = ClientMasterPOService.MasterPOs.Find(x => x.Id == Id);
             var parameters = new DialogParameters();
             parameters.Add("ContentText", "Are you sure you want reject this order?");
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", global::MudBlazor.Color.Error);
-            parameters.Add("MasterPO", MasterPO);
+            parameters.Add("MasterPO", masterPO);
             var dialog = DialogService.Show<RejectWithReasonDialog>("Reject Order", parameters);
             var result = await dialog.Result;
 
@@ -121,9 +121,9 @@ namespace PelriRa.Client.Pages.MasterPO
             if (result.Data is bool booleanResult && booleanResult)
             {
 
-                if (MasterPO is not null)
+                if (masterPO is not null)
                 {
-                    singleMasterPO = MasterPO;
+                    singleMasterPO = masterPO;
 
                     var rejectResult = await ClientMasterPOService.RejectPO(Id,singleMasterPO);
                     if (rejectResult > 0)
