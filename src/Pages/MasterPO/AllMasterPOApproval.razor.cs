@@ -52,10 +52,10 @@ namespace PelriRa.Client.Pages.MasterPO
             // fetched.
             await ClientMasterPOService.GetAllPendingPOs();
 
-            var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+            var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
             // Count is the total matching rows for the pager, not the size of this page.
-            TotalItems = pOPaginated.Count;
-            MasterPOs = pOPaginated.ResponseData;
+            TotalItems = poPaginated.Count;
+            MasterPOs = poPaginated.ResponseData;
 
             loadingProgress = false;
             tableLoading = false;
@@ -89,12 +89,12 @@ namespace PelriRa.Client.Pages.MasterPO
                 // counter unchanged.
                 if (approveResult > 0)
                 {
-                    var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+                    var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
                     // Pushes the new pending total to whoever shares the counter, such as a badge;
                     // skipped when nobody has subscribed.
-                    ValueCallBackContainer.POCallBack?.Invoke(pOPaginated.Count.ToString());
-                    TotalItems = pOPaginated.Count;
-                    MasterPOs = pOPaginated.ResponseData;
+                    ValueCallBackContainer.POCallBack?.Invoke(poPaginated.Count.ToString());
+                    TotalItems = poPaginated.Count;
+                    MasterPOs = poPaginated.ResponseData;
 
                     StateHasChanged();
                 }
@@ -128,10 +128,10 @@ namespace PelriRa.Client.Pages.MasterPO
                     var rejectResult = await ClientMasterPOService.RejectPO(Id,singleMasterPO);
                     if (rejectResult > 0)
                     {
-                        var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
-                        ValueCallBackContainer.POCallBack?.Invoke(pOPaginated.Count.ToString());
-                        TotalItems = pOPaginated.Count;
-                        MasterPOs = pOPaginated.ResponseData;
+                        var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+                        ValueCallBackContainer.POCallBack?.Invoke(poPaginated.Count.ToString());
+                        TotalItems = poPaginated.Count;
+                        MasterPOs = poPaginated.ResponseData;
                         StateHasChanged();
                     }
                 }
@@ -159,9 +159,9 @@ namespace PelriRa.Client.Pages.MasterPO
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var pOPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
-            TotalItems = pOPaginated.Count;
-            MasterPOs = pOPaginated.ResponseData;
+            var poPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
+            TotalItems = poPaginated.Count;
+            MasterPOs = poPaginated.ResponseData;
             tableLoading = false;
             StateHasChanged();
         }
@@ -177,9 +177,9 @@ namespace PelriRa.Client.Pages.MasterPO
                 // The search text is kept on the shared Paginated object, so later page and
                 // row-count requests carry it until the search box is cleared.
                 Paginated.SearchValue = textValue;         //IMPORTANT
-                var pOPaginated = await ClientMasterPOService.SearchPendingPO(Paginated);
-                TotalItems = pOPaginated.Count;
-                MasterPOs = pOPaginated.ResponseData;
+                var poPaginated = await ClientMasterPOService.SearchPendingPO(Paginated);
+                TotalItems = poPaginated.Count;
+                MasterPOs = poPaginated.ResponseData;
 
                 tableLoading = false;
                 StateHasChanged();
@@ -191,9 +191,9 @@ namespace PelriRa.Client.Pages.MasterPO
                 // SearchValue itself is left as it was.
                 Paginated.Skip = 0;
                 Paginated.Take = RowsPerPage;
-                var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
-                TotalItems = pOPaginated.Count;
-                MasterPOs = pOPaginated.ResponseData;
+                var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+                TotalItems = poPaginated.Count;
+                MasterPOs = poPaginated.ResponseData;
                 tableLoading = false;
                 StateHasChanged();
             }
@@ -208,9 +208,9 @@ namespace PelriRa.Client.Pages.MasterPO
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var pOPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
-            TotalItems = pOPaginated.Count;
-            MasterPOs = pOPaginated.ResponseData;
+            var poPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
+            TotalItems = poPaginated.Count;
+            MasterPOs = poPaginated.ResponseData;
 
             tableLoading = false;
             StateHasChanged();
