@@ -73,7 +73,7 @@ namespace PelriRa.Client.Pages.MasterDelivery
             var parameters = new DialogParameters();
             parameters.Add("Id", Id);
             parameters.Add("ButtonText", "SUBMIT");
-            parameters.Add("Color", global::MudBlazor.Color.Success);
+            parameters.Add("Color", Color.Success);
             var options = new DialogOptions() { MaxWidth = MaxWidth.Small, FullWidth = true, Position = DialogPosition.TopCenter, CloseButton = true };
             var dialog = DialogService.Show<SetDeliveryDialog>("Set Delivery", parameters, options);
 

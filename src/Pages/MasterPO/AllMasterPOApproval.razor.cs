@@ -76,7 +76,7 @@ namespace PelriRa.Client.Pages.MasterPO
             var parameters = new DialogParameters();
             parameters.Add("ContentText", "Are you sure you want approve this order?");
             parameters.Add("ButtonText", "Yes");
-            parameters.Add("Color", global::MudBlazor.Color.Success);
+            parameters.Add("Color", Color.Success);
             var dialog = DialogService.Show<ApprovalDialog>("Approve Order", parameters);
             var result = await dialog.Result;
 
@@ -112,7 +112,7 @@ namespace PelriRa.Client.Pages.MasterPO
             var parameters = new DialogParameters();
             parameters.Add("ContentText", "Are you sure you want reject this order?");
             parameters.Add("ButtonText", "Yes");
-            parameters.Add("Color", global::MudBlazor.Color.Error);
+            parameters.Add("Color", Color.Error);
             parameters.Add("MasterPO", masterPO);
             var dialog = DialogService.Show<RejectWithReasonDialog>("Reject Order", parameters);
             var result = await dialog.Result;
