@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
 using System.Net.Http.Json;
-using static MudBlazor.CategoryTypes;
 
 namespace PelriRa.Client.Pages.MasterPO
 {
