@@ -76,7 +76,7 @@ namespace PelriRa.Client.Pages.MasterPO
             // order as is.
             if (dialog.Data is bool updateData && updateData)
             {
-                var result = await ClientMasterPOService.ApprovedPO(Id);
+                await ClientMasterPOService.ApprovedPO(Id);
             }
         }
 
@@ -99,7 +99,7 @@ namespace PelriRa.Client.Pages.MasterPO
                 if (masterPO != null)
                 {
                     singleMasterPO = masterPO;
-                    var result = await ClientMasterPOService.RejectPO(Id, singleMasterPO);
+                    await ClientMasterPOService.RejectPO(Id, singleMasterPO);
                 }
                 else
                 {
