@@ -387,8 +387,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                         mudFileName = "RE-UPLOAD IMAGE";
                         // The loaded object becomes the EditForm model as-is, so the read-only
                         // fields show exactly what the service returned.
-                        MasterExpense temp = await ClientMasterExpenseService.GetSingleExpense(Id.Value);
-                        masterExpense = temp;
+                        masterExpense = await ClientMasterExpenseService.GetSingleExpense(Id.Value);
                     }
                     break;
             }

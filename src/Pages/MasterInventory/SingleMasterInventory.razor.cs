@@ -53,8 +53,7 @@ namespace PelriRa.Client.Pages.MasterInventory
             loadingProgress = true;
             if (Id.HasValue)
             {
-                PelriRa.Shared.Models.MasterProduct.MasterProduct response = await ClientMasterProductService.GetSingleMasterProduct(Id.Value);
-                singleProduct = response;
+                singleProduct = await ClientMasterProductService.GetSingleMasterProduct(Id.Value);
                 // The form binds to this instance, so edits change it in place and HandleSubmit sends
                 // this same object.
                 singleInventory = singleProduct.MasterInventory;
