@@ -105,7 +105,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 row.OpenElement(62, "td");
                 row.AddAttribute(63, "data-title", "Date");
                 row.AddAttribute(64, "class", "py-sm-5 py-3 text-end text-sm-center");
-                row.AddContent(65, (object)expense.ExpenseDate);
+                row.AddContent(65, expense.ExpenseDate);
                 row.CloseElement();
 
                 row.OpenElement(66, "td");

@@ -115,7 +115,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 row.OpenElement(33, "td");
                 row.AddAttribute(34, "data-title", "Date");
                 row.AddAttribute(35, "class", "py-sm-5 py-3 text-end text-sm-center");
-                row.AddContent(36, (object)expense.ExpenseDate);
+                row.AddContent(36, expense.ExpenseDate);
                 row.CloseElement();
                 row.AddMarkupContent(37, "\n                ");
 

@@ -121,7 +121,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                             {
                                 imageItem.OpenComponent<MudImage>(28);
                                 imageItem.AddAttribute(29, "Src", masterExpense.ReceiptImage);
-                                imageItem.AddAttribute(30, "Width", (int?)300);
+                                imageItem.AddAttribute(30, "Width", 300);
                                 imageItem.AddAttribute(31, "Fluid", true);
                                 imageItem.AddAttribute(32, "Elevation", 25);
                                 imageItem.AddAttribute(33, "Class", "rounded-lg mt-3 mb-0");
