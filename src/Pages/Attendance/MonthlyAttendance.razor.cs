@@ -13,7 +13,7 @@ using System.Text.Json;
 
 namespace PelriRa.Client.Pages.Attendance
 {
-    [RouteAttribute("/all-monthly-attendance")]
+    [Route("/all-monthly-attendance")]
     [Authorize(Roles = "POWERUSER, WAREHOUSE_ADMIN, WAREHOUSE_EMPLOYEE")]
     public partial class MonthlyAttendance : ComponentBase
     {
