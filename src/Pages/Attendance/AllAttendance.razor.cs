@@ -54,7 +54,7 @@ namespace PelriRa.Client.Pages.Attendance
         private bool loadingProgress = true;
         private bool tableLoading = true;
 
-        private List<string> employeeName = new();
+        private List<string> employeeNames = new();
 
         /// <summary>
         /// These two fields decide which attendance record and which photo the proof dialog shows.
@@ -87,7 +87,7 @@ namespace PelriRa.Client.Pages.Attendance
             tableLoading = true;
             // Employee names are loaded before the first table fetch so the selector is filled
             // when the page first renders.
-            employeeName = await ClientMasterUserService.GetAllEmployeeNames();
+            employeeNames = await ClientMasterUserService.GetAllEmployeeNames();
 
             var response = await ClientAttendanceService.GetAllAttendancePaginated(Paginated);
             TotalItems = response.Count;
