@@ -236,7 +236,7 @@ namespace PelriRa.Client.Pages.Attendance
             // through and clears the name filter.
             if(!string.IsNullOrEmpty(employeeName))
             {
-                ModifiedSnackBar.ShowMessage(employeeName! + " has been selected."!, Severity.Success);
+                ModifiedSnackBar.ShowMessage(employeeName + " has been selected.", Severity.Success);
             }
 
 
