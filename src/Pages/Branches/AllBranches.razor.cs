@@ -56,7 +56,7 @@ namespace PelriRa.Client.Pages.Branches
         private bool visibleViewOwner;
 
 
-        private void OpenDialogEditProfile()
+        private void OpenDialogViewOwner()
         {
             visibleViewOwner = true;
         }
