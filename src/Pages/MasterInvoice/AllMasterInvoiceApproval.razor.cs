@@ -51,9 +51,9 @@ public partial class AllMasterInvoiceApproval
     {
         // Screens 600 pixels wide or narrower get a full-screen order dialog, and wider ones get a
         // large top-centred dialog.
-        var getScreenWidth = await JavaScript.InvokeAsync<int>("screenResolution.getWidth");
+        var screenWidth = await JavaScript.InvokeAsync<int>("screenResolution.getWidth");
 
-        if (getScreenWidth <= 600)
+        if (screenWidth <= 600)
         {
             dialogOptions = new DialogOptions() { FullScreen = true, CloseButton = true };
         }
