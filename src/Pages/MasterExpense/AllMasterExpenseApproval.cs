@@ -207,11 +207,11 @@ namespace PelriRa.Client.Pages.MasterExpense
             };
 
             // Awaiting Result waits until the user closes the dialog.
-            var dialog = await DialogService!.Show<ApprovalDialog>("Approve Expense", parameters).Result;
+            var dialogResult = await DialogService!.Show<ApprovalDialog>("Approve Expense", parameters).Result;
 
             // The list is reloaded only when the dialog returns exactly true. Cancelling or
             // closing the dialog leaves the list as it is.
-            if (dialog!.Data is bool result && result == true)
+            if (dialogResult!.Data is bool confirmed && confirmed)
             {
                 var request = await ClientMasterExpenseService!.ApprovedExpense(Id);
                 // A result of zero or less is treated as no change. The list is not reloaded and
@@ -240,9 +240,9 @@ namespace PelriRa.Client.Pages.MasterExpense
                 { "Color", Color.Error }
             };
 
-            var dialog = await DialogService!.Show<RejectDialog>("Reject Expense", parameters).Result;
+            var dialogResult = await DialogService!.Show<RejectDialog>("Reject Expense", parameters).Result;
 
-            if (dialog!.Data is bool result && result == true)
+            if (dialogResult!.Data is bool confirmed && confirmed)
             {
                 var request = await ClientMasterExpenseService!.RejectedExpense(Id);
                 if (request > 0)

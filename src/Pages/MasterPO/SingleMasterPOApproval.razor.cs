@@ -70,11 +70,11 @@ namespace PelriRa.Client.Pages.MasterPO
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", MudBlazor.Color.Success);
 
-            var dialog = await DialogService.Show<ApprovalDialog>("Approve Order", parameters).Result;
+            var dialogResult = await DialogService.Show<ApprovalDialog>("Approve Order", parameters).Result;
 
             // Only an explicit true from the dialog proceeds; cancel or any other data leaves the
             // order as is.
-            if (dialog.Data is bool updateData && updateData)
+            if (dialogResult.Data is bool confirmed && confirmed)
             {
                 await ClientMasterPOService.ApprovedPO(Id);
             }
@@ -90,9 +90,9 @@ namespace PelriRa.Client.Pages.MasterPO
             // RejectPO.
             parameters.Add("MasterPO", masterPO);
 
-            var dialog = await DialogService.Show<RejectWithReasonDialog>("Reject Order", parameters).Result;
+            var dialogResult = await DialogService.Show<RejectWithReasonDialog>("Reject Order", parameters).Result;
 
-            if (dialog.Data is bool updateData && updateData)
+            if (dialogResult.Data is bool confirmed && confirmed)
             {
                 // masterPO reaches here only when the first item matching Id has a null MasterPO;
                 // then no reject call is made.
