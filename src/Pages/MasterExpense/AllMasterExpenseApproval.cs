@@ -213,10 +213,10 @@ namespace PelriRa.Client.Pages.MasterExpense
             // closing the dialog leaves the list as it is.
             if (dialogResult!.Data is bool confirmed && confirmed)
             {
-                var request = await ClientMasterExpenseService!.ApprovedExpense(Id);
+                var approveResult = await ClientMasterExpenseService!.ApprovedExpense(Id);
                 // A result of zero or less is treated as no change. The list is not reloaded and
                 // no message is shown.
-                if (request > 0)
+                if (approveResult > 0)
                 {
                     // The reload uses the same Paginated state, so the user stays on the current
                     // page. The approved expense no longer appears in the pending list.
@@ -244,8 +244,8 @@ namespace PelriRa.Client.Pages.MasterExpense
 
             if (dialogResult!.Data is bool confirmed && confirmed)
             {
-                var request = await ClientMasterExpenseService!.RejectedExpense(Id);
-                if (request > 0)
+                var rejectResult = await ClientMasterExpenseService!.RejectedExpense(Id);
+                if (rejectResult > 0)
                 {
                     // The reload uses the same Paginated state, so the user stays on the current
                     // page. The rejected expense no longer appears in the pending list.
