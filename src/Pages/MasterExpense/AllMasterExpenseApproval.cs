@@ -48,7 +48,7 @@ namespace PelriRa.Client.Pages.MasterExpense
         /// </summary>
         private GetPaginatedDTO Paginated = new GetPaginatedDTO();
         private List<GetMasterExpenseDTO> MasterExpenses = [];
-        MasterExpense singleMasterExpenses = new MasterExpense();
+        MasterExpense singleMasterExpense = new MasterExpense();
         private bool loadingProgress = true;
         private bool tableLoading = true;
 
