@@ -59,8 +59,8 @@ namespace PelriRa.Client.Pages.Attendance
         /// <summary>
         /// These two fields decide which attendance record and which photo the proof dialog shows.
         /// </summary>
-        private int attendanceID = new();
-        private AttendanceState attendanceState = new();
+        private int attendanceID;
+        private AttendanceState attendanceState;
 
         DialogOptions dialogOptionsProof = new DialogOptions()
         {
