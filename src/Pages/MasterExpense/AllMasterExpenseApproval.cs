@@ -47,8 +47,8 @@ namespace PelriRa.Client.Pages.MasterExpense
         /// between requests.
         /// </summary>
         private GetPaginatedDTO Paginated = new GetPaginatedDTO();
-        private List<GetMasterExpenseDTO> MasterExpensess = [];
-        MasterExpense singleMasterExpenses = new MasterExpense();
+        private List<GetMasterExpenseDTO> MasterExpenses = [];
+        MasterExpense singleMasterExpense = new MasterExpense();
         private bool loadingProgress = true;
         private bool tableLoading = true;
 
@@ -93,7 +93,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             builder.AddComponentParameter(16, "TotalItems", TotalItems);
             builder.AddComponentParameter(17, "tableLoading", tableLoading);
             builder.AddComponentParameter(18, "Title", "EXPENSE");
-            builder.AddComponentParameter(19, "Items", MasterExpensess);
+            builder.AddComponentParameter(19, "Items", MasterExpenses);
             builder.AddComponentParameter(20, "ID", "table");
             builder.AddComponentParameter(21, "TableHeader", (RenderFragment)(header =>
             {
@@ -115,7 +115,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 row.OpenElement(33, "td");
                 row.AddAttribute(34, "data-title", "Date");
                 row.AddAttribute(35, "class", "py-sm-5 py-3 text-end text-sm-center");
-                row.AddContent(36, (object)expense.ExpenseDate);
+                row.AddContent(36, expense.ExpenseDate);
                 row.CloseElement();
                 row.AddMarkupContent(37, "\n                ");
 
@@ -183,7 +183,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             tableLoading = true;
             var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
             TotalItems = response.Count;
-            MasterExpensess = response.ResponseData;
+            MasterExpenses = response.ResponseData;
             loadingProgress = false;
             tableLoading = false;
             // The table is drawn first, so the TablePaginate script finds it.
@@ -207,23 +207,23 @@ namespace PelriRa.Client.Pages.MasterExpense
             };
 
             // Awaiting Result waits until the user closes the dialog.
-            var dialog = await DialogService!.Show<ApprovalDialog>("Approve Expense", parameters).Result;
+            var dialogResult = await DialogService!.Show<ApprovalDialog>("Approve Expense", parameters).Result;
 
             // The list is reloaded only when the dialog returns exactly true. Cancelling or
             // closing the dialog leaves the list as it is.
-            if (dialog!.Data is bool result && result == true)
+            if (dialogResult!.Data is bool confirmed && confirmed)
             {
-                var request = await ClientMasterExpenseService!.ApprovedExpense(Id);
+                var approveResult = await ClientMasterExpenseService!.ApprovedExpense(Id);
                 // A result of zero or less is treated as no change. The list is not reloaded and
                 // no message is shown.
-                if (request > 0)
+                if (approveResult > 0)
                 {
                     // The reload uses the same Paginated state, so the user stays on the current
                     // page. The approved expense no longer appears in the pending list.
                     var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
 
                     TotalItems = response.Count;
-                    MasterExpensess = response.ResponseData;
+                    MasterExpenses = response.ResponseData;
 
                     StateHasChanged();
 
@@ -240,19 +240,19 @@ namespace PelriRa.Client.Pages.MasterExpense
                 { "Color", Color.Error }
             };
 
-            var dialog = await DialogService!.Show<RejectDialog>("Reject Expense", parameters).Result;
+            var dialogResult = await DialogService!.Show<RejectDialog>("Reject Expense", parameters).Result;
 
-            if (dialog!.Data is bool result && result == true)
+            if (dialogResult!.Data is bool confirmed && confirmed)
             {
-                var request = await ClientMasterExpenseService!.RejectedExpense(Id);
-                if (request > 0)
+                var rejectResult = await ClientMasterExpenseService!.RejectedExpense(Id);
+                if (rejectResult > 0)
                 {
                     // The reload uses the same Paginated state, so the user stays on the current
                     // page. The rejected expense no longer appears in the pending list.
                     var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
 
                     TotalItems = response.Count;
-                    MasterExpensess = response.ResponseData;
+                    MasterExpenses = response.ResponseData;
 
                     StateHasChanged();
 
@@ -275,7 +275,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
-            MasterExpensess = response.ResponseData;
+            MasterExpenses = response.ResponseData;
             this.tableLoading = false;
             // This handler is async void, so the callback's automatic render fires at the first
             // await, before the data arrives. This call redraws once the new rows are in place.
@@ -296,7 +296,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 var response = await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
                 TotalItems = response.Count;
-                MasterExpensess = response.ResponseData;
+                MasterExpenses = response.ResponseData;
                 this.tableLoading = false;
                 StateHasChanged();
             }
@@ -311,7 +311,7 @@ namespace PelriRa.Client.Pages.MasterExpense
                 var response = await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated);
 
                 TotalItems = response.Count;
-                MasterExpensess = response.ResponseData;
+                MasterExpenses = response.ResponseData;
                 this.tableLoading = false;
                 StateHasChanged();
             }
@@ -329,7 +329,7 @@ namespace PelriRa.Client.Pages.MasterExpense
             var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterExpenseService!.GetAllPendingExpensesPaginated(Paginated) : await ClientMasterExpenseService!.SearchPendingExpenses(Paginated);
 
             TotalItems = response.Count;
-            MasterExpensess = response.ResponseData;
+            MasterExpenses = response.ResponseData;
 
             this.tableLoading = false;
             StateHasChanged();

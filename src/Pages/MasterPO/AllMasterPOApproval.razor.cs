@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
 using System.Net.Http.Json;
-using static MudBlazor.CategoryTypes;
 
 namespace PelriRa.Client.Pages.MasterPO
 {
@@ -52,10 +51,10 @@ namespace PelriRa.Client.Pages.MasterPO
             // fetched.
             await ClientMasterPOService.GetAllPendingPOs();
 
-            var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+            var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
             // Count is the total matching rows for the pager, not the size of this page.
-            TotalItems = pOPaginated.Count;
-            MasterPOs = pOPaginated.ResponseData;
+            TotalItems = poPaginated.Count;
+            MasterPOs = poPaginated.ResponseData;
 
             loadingProgress = false;
             tableLoading = false;
@@ -76,7 +75,7 @@ namespace PelriRa.Client.Pages.MasterPO
             var parameters = new DialogParameters();
             parameters.Add("ContentText", "Are you sure you want approve this order?");
             parameters.Add("ButtonText", "Yes");
-            parameters.Add("Color", global::MudBlazor.Color.Success);
+            parameters.Add("Color", Color.Success);
             var dialog = DialogService.Show<ApprovalDialog>("Approve Order", parameters);
             var result = await dialog.Result;
 
@@ -84,17 +83,17 @@ namespace PelriRa.Client.Pages.MasterPO
             if (result.Data is bool booleanResult && booleanResult)
             {
 
-                var result2 = await ClientMasterPOService.ApprovedPO(Id);
+                var approveResult = await ClientMasterPOService.ApprovedPO(Id);
                 // Only a positive result counts as success; zero or negative leaves the list and
                 // counter unchanged.
-                if (result2 > 0)
+                if (approveResult > 0)
                 {
-                    var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+                    var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
                     // Pushes the new pending total to whoever shares the counter, such as a badge;
                     // skipped when nobody has subscribed.
-                    ValueCallBackContainer.POCallBack?.Invoke(pOPaginated.Count.ToString());
-                    TotalItems = pOPaginated.Count;
-                    MasterPOs = pOPaginated.ResponseData;
+                    ValueCallBackContainer.POCallBack?.Invoke(poPaginated.Count.ToString());
+                    TotalItems = poPaginated.Count;
+                    MasterPOs = poPaginated.ResponseData;
 
                     StateHasChanged();
                 }
@@ -108,12 +107,12 @@ namespace PelriRa.Client.Pages.MasterPO
             // Looked up in the service's cached list filled by GetAllPendingPOs at startup; an
             // order missing from that list comes back null and the reject is refused after the
             // dialog.
-            var MasterPO = ClientMasterPOService.MasterPOs.Find(x => x.Id == Id);
+            var masterPO = ClientMasterPOService.MasterPOs.Find(x => x.Id == Id);
             var parameters = new DialogParameters();
             parameters.Add("ContentText", "Are you sure you want reject this order?");
             parameters.Add("ButtonText", "Yes");
-            parameters.Add("Color", global::MudBlazor.Color.Error);
-            parameters.Add("MasterPO", MasterPO);
+            parameters.Add("Color", Color.Error);
+            parameters.Add("MasterPO", masterPO);
             var dialog = DialogService.Show<RejectWithReasonDialog>("Reject Order", parameters);
             var result = await dialog.Result;
 
@@ -121,17 +120,17 @@ namespace PelriRa.Client.Pages.MasterPO
             if (result.Data is bool booleanResult && booleanResult)
             {
 
-                if (MasterPO is not null)
+                if (masterPO is not null)
                 {
-                    singleMasterPOs = MasterPO;
+                    singleMasterPO = masterPO;
 
-                    var result2 = await ClientMasterPOService.RejectPO(Id,singleMasterPOs);
-                    if (result2 > 0)
+                    var rejectResult = await ClientMasterPOService.RejectPO(Id,singleMasterPO);
+                    if (rejectResult > 0)
                     {
-                        var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
-                        ValueCallBackContainer.POCallBack?.Invoke(pOPaginated.Count.ToString());
-                        TotalItems = pOPaginated.Count;
-                        MasterPOs = pOPaginated.ResponseData;
+                        var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+                        ValueCallBackContainer.POCallBack?.Invoke(poPaginated.Count.ToString());
+                        TotalItems = poPaginated.Count;
+                        MasterPOs = poPaginated.ResponseData;
                         StateHasChanged();
                     }
                 }
@@ -159,9 +158,9 @@ namespace PelriRa.Client.Pages.MasterPO
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var pOPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
-            TotalItems = pOPaginated.Count;
-            MasterPOs = pOPaginated.ResponseData;
+            var poPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
+            TotalItems = poPaginated.Count;
+            MasterPOs = poPaginated.ResponseData;
             tableLoading = false;
             StateHasChanged();
         }
@@ -177,9 +176,9 @@ namespace PelriRa.Client.Pages.MasterPO
                 // The search text is kept on the shared Paginated object, so later page and
                 // row-count requests carry it until the search box is cleared.
                 Paginated.SearchValue = textValue;         //IMPORTANT
-                var pOPaginated = await ClientMasterPOService.SearchPendingPO(Paginated);
-                TotalItems = pOPaginated.Count;
-                MasterPOs = pOPaginated.ResponseData;
+                var poPaginated = await ClientMasterPOService.SearchPendingPO(Paginated);
+                TotalItems = poPaginated.Count;
+                MasterPOs = poPaginated.ResponseData;
 
                 tableLoading = false;
                 StateHasChanged();
@@ -191,9 +190,9 @@ namespace PelriRa.Client.Pages.MasterPO
                 // SearchValue itself is left as it was.
                 Paginated.Skip = 0;
                 Paginated.Take = RowsPerPage;
-                var pOPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
-                TotalItems = pOPaginated.Count;
-                MasterPOs = pOPaginated.ResponseData;
+                var poPaginated = await ClientMasterPOService.GetAllPendingPOPaginated(Paginated);
+                TotalItems = poPaginated.Count;
+                MasterPOs = poPaginated.ResponseData;
                 tableLoading = false;
                 StateHasChanged();
             }
@@ -208,9 +207,9 @@ namespace PelriRa.Client.Pages.MasterPO
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            var pOPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
-            TotalItems = pOPaginated.Count;
-            MasterPOs = pOPaginated.ResponseData;
+            var poPaginated = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPOService.GetAllPendingPOPaginated(Paginated) : await ClientMasterPOService.SearchPendingPO(Paginated);
+            TotalItems = poPaginated.Count;
+            MasterPOs = poPaginated.ResponseData;
 
             tableLoading = false;
             StateHasChanged();
@@ -247,7 +246,7 @@ namespace PelriRa.Client.Pages.MasterPO
         private GetPaginatedDTO Paginated = new GetPaginatedDTO();
         private List<GetOrderDTO> MasterPOs = new List<GetOrderDTO>();
 
-        private PelriRa.Shared.Models.PaymentCycle.MasterPO singleMasterPOs = new PelriRa.Shared.Models.PaymentCycle.MasterPO();
+        private PelriRa.Shared.Models.PaymentCycle.MasterPO singleMasterPO = new PelriRa.Shared.Models.PaymentCycle.MasterPO();
 
         private bool loadingProgress = true;
         private bool tableLoading = true;
