@@ -11,10 +11,10 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using MudBlazor;
 
-namespace PelriRa . Client . Pages . WarehouseRFM
+namespace PelriRa.Client.Pages.WarehouseRFM
 {
     [Route("/all-rfms")]
-    [Authorize (Roles = "POWERUSER, WAREHOUSE_ADMIN")]
+    [Authorize(Roles = "POWERUSER, WAREHOUSE_ADMIN")]
     public class AllRFMs : ComponentBase
     {
         [Inject]
