@@ -27,17 +27,16 @@ namespace PelriRa.Client
         [Inject] private IClientAuthService ClientAuthService { get; set; }
 
         // STATES
-        private bool isVisible = true;
+        private bool isCheckingToken = true;
 
         /// <summary>
-        /// Nothing renders while isVisible is true, so no page or layout shows before the session
+        /// Nothing renders while isCheckingToken is true, so no page or layout shows before the session
         /// has been renewed or signed out.
         /// </summary>
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // isVisible works inverted: true means still checking, and the router renders only
-            // after it turns false.
-            if (!isVisible)
+            // The router renders only after isCheckingToken turns false.
+            if (!isCheckingToken)
             {
                 builder.OpenComponent<CascadingAuthenticationState>(0);
                 builder.AddAttribute(1, "ChildContent", new RenderFragment(authBuilder =>
@@ -150,7 +149,7 @@ namespace PelriRa.Client
             }
             // Set on every path, including after a redirect has begun, so the router always
             // appears once the checks end.
-            isVisible = false;
+            isCheckingToken = false;
         }
     }
 }
