@@ -27,7 +27,7 @@ namespace PelriRa.Client.Pages.POSDiscount
         [Inject]
         private IDialogService DialogService { get; set; }
         [Inject]
-        private IClientPOSDiscountService ClientSODiscountService { get; set; }
+        private IClientPOSDiscountService ClientPOSDiscountService { get; set; }
         [Inject]
         private NavigationManager NavigationManager { get; set; }
         private int RowsPerPage { get; set; } = 10;
@@ -190,7 +190,7 @@ namespace PelriRa.Client.Pages.POSDiscount
         {
             loadingProgress = true;
             tableLoading = true;
-            var response = await ClientSODiscountService.GetAllDiscountPaginated(Paginated);
+            var response = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
             TotalItems = response.Count;
             SODiscounts = response.ResponseData;
 
@@ -223,7 +223,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             // nothing.
             if (dialogResult.Data is bool confirmed && confirmed)
             {
-                var response = await ClientSODiscountService.EnableDiscount(id);
+                var response = await ClientPOSDiscountService.EnableDiscount(id);
                 // The list reloads only when the service returns a positive value. It reuses the
                 // current Paginated, so the user stays on the same page.
                 if (response > 0)
@@ -231,7 +231,7 @@ namespace PelriRa.Client.Pages.POSDiscount
                     // No StateHasChanged here: this handler is wired through
                     // EventCallback.Factory.Create with this as receiver, so the component
                     // re-renders after the awaited task completes.
-                    var response2 = await ClientSODiscountService.GetAllDiscountPaginated(Paginated);
+                    var response2 = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
                     TotalItems = response2.Count;
                     SODiscounts = response2.ResponseData;
                 }
@@ -250,12 +250,12 @@ namespace PelriRa.Client.Pages.POSDiscount
 
             if (dialogResult.Data is bool confirmed && confirmed)
             {
-                var response = await ClientSODiscountService.DisableDiscount(id);
+                var response = await ClientPOSDiscountService.DisableDiscount(id);
                 // Same rule as enabling: reload only on a positive result, keeping the current
                 // page window.
                 if (response > 0)
                 {
-                    var response2 = await ClientSODiscountService.GetAllDiscountPaginated(Paginated);
+                    var response2 = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
                     TotalItems = response2.Count;
                     SODiscounts = response2.ResponseData;
                 }
@@ -274,7 +274,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             // Skip counts whole pages. Page 2 with 10 rows per page gives Skip 20 and Take 10.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientSODiscountService.GetAllDiscountPaginated(Paginated) : await ClientSODiscountService.SearchDiscount(TextValue);
+            var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated) : await ClientPOSDiscountService.SearchDiscount(TextValue);
             TotalItems = result.Count;
             SODiscounts = result.ResponseData;
             tableLoading = false;
@@ -289,7 +289,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             if (!string.IsNullOrWhiteSpace(textValue))
             {
                 tableLoading = true;
-                var response = await ClientSODiscountService.SearchDiscount(textValue);
+                var response = await ClientPOSDiscountService.SearchDiscount(textValue);
                 TotalItems = response.Count;
                 SODiscounts = response.ResponseData;
                 tableLoading = false;
@@ -302,7 +302,7 @@ namespace PelriRa.Client.Pages.POSDiscount
                 // size rather than the table's current page.
                 Paginated.Skip = 0;
                 Paginated.Take = RowsPerPage;
-                var response = await ClientSODiscountService.GetAllDiscountPaginated(Paginated);
+                var response = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
                 TotalItems = response.Count;
                 SODiscounts = response.ResponseData;
                 tableLoading = false;
@@ -318,7 +318,7 @@ namespace PelriRa.Client.Pages.POSDiscount
             tableLoading = true;
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientSODiscountService.GetAllDiscountPaginated(Paginated) : await ClientSODiscountService.SearchDiscount(TextValue);
+            var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated) : await ClientPOSDiscountService.SearchDiscount(TextValue);
             TotalItems = result.Count;
             SODiscounts = result.ResponseData;
             tableLoading = false;
