@@ -231,9 +231,9 @@ namespace PelriRa.Client.Pages.POSDiscount
                     // No StateHasChanged here: this handler is wired through
                     // EventCallback.Factory.Create with this as receiver, so the component
                     // re-renders after the awaited task completes.
-                    var response2 = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
-                    TotalItems = response2.Count;
-                    SODiscounts = response2.ResponseData;
+                    var paginatedResponse = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
+                    TotalItems = paginatedResponse.Count;
+                    SODiscounts = paginatedResponse.ResponseData;
                 }
             }
         }
@@ -255,9 +255,9 @@ namespace PelriRa.Client.Pages.POSDiscount
                 // page window.
                 if (response > 0)
                 {
-                    var response2 = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
-                    TotalItems = response2.Count;
-                    SODiscounts = response2.ResponseData;
+                    var paginatedResponse = await ClientPOSDiscountService.GetAllDiscountPaginated(Paginated);
+                    TotalItems = paginatedResponse.Count;
+                    SODiscounts = paginatedResponse.ResponseData;
                 }
             }
         }
