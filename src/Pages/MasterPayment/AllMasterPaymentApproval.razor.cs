@@ -282,10 +282,10 @@ namespace PelriRa.Client.Pages.MasterPayment
         {
             // The JavaScript function screenResolution.getWidth must exist on the host page, or
             // initialization throws before anything loads.
-            int Size = await JavaScript.InvokeAsync<int>("screenResolution.getWidth");
+            int screenWidth = await JavaScript.InvokeAsync<int>("screenResolution.getWidth");
             // At 600 pixels wide or less, the invoice dialog opens full screen. Wider screens get
             // a large, top-centred dialog.
-            if (Size <= 600) //xxs, xs, sm
+            if (screenWidth <= 600) //xxs, xs, sm
             {
                 dialogOptions = new DialogOptions() { FullScreen = true, CloseButton = true };
             }
