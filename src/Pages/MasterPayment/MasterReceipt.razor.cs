@@ -51,7 +51,7 @@ namespace PelriRa.Client.Pages.MasterPayment
         /// These fields start as empty objects rather than null. Render and the handlers can then
         /// read them before loading finishes or when no matching item is found.
         /// </summary>
-        private MasterPO poitem = new MasterPO();
+        private MasterPO masterPO = new MasterPO();
         private string PaymentImage = string.Empty;
         private List<POitem> POItemList = new List<POitem>();
         private List<MasterPO> MasterPOs = new List<MasterPO>();
@@ -198,9 +198,9 @@ namespace PelriRa.Client.Pages.MasterPayment
                     // The approve and reject buttons appear only when both the order and the
                     // invoice are approved and the payment is still pending. Any other combination
                     // leaves just the proof-of-payment heading.
-                    if (poitem.OrderApprovalStatus == ApprovalStatus.Approved
-                        && poitem.InvoiceApprovalStatus == ApprovalStatus.Approved
-                        && poitem.MasterPayment.PaymentApproval == ApprovalStatus.Pending)
+                    if (masterPO.OrderApprovalStatus == ApprovalStatus.Approved
+                        && masterPO.InvoiceApprovalStatus == ApprovalStatus.Approved
+                        && masterPO.MasterPayment.PaymentApproval == ApprovalStatus.Pending)
                     {
                         proof.OpenComponent<ApproveButton>(85);
                         // The lambda reads Id each time it is clicked, so the current route value
@@ -309,7 +309,7 @@ namespace PelriRa.Client.Pages.MasterPayment
         {
             POItemList = await ClientMasterPOService.GetPOItems1(Id);
             var item = POItemList.FirstOrDefault(x => x.MasterPOId == Id);
-            // When the order has no matching item, the image, poitem and paymentItem keep their
+            // When the order has no matching item, the image, masterPO and paymentItem keep their
             // empty defaults, and render shows nothing.
             if (item == null)
             {
@@ -317,10 +317,10 @@ namespace PelriRa.Client.Pages.MasterPayment
             }
             // The stored value is passed straight to MudImage as its Src.
             PaymentImage = item.MasterPO.MasterPayment.PaymentImage;
-            poitem = item.MasterPO;
+            masterPO = item.MasterPO;
             // paymentItem points at the MasterPayment of the loaded order. It is the object the
             // reject dialog receives and the one sent to the service.
-            paymentItem = poitem.MasterPayment;
+            paymentItem = masterPO.MasterPayment;
         }
 
         /// <summary>
