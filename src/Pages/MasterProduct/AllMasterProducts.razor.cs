@@ -124,7 +124,7 @@ namespace PelriRa.Client.Pages.MasterProduct
             var result = await dialog.Result;
             // The list is changed only when the dialog returns a true bool. Cancel, a close with
             // no data, or any other value does nothing.
-            if (result.Data is bool delete && delete)
+            if (result.Data is bool confirmed && confirmed)
             {
                 var response = await ClientMasterProductService.EnableProduct(id);
                 // The list is reloaded only when the service returns a positive number. Zero or a
@@ -153,7 +153,7 @@ namespace PelriRa.Client.Pages.MasterProduct
 
             var dialog = DialogService.Show<ApprovalDialog>("Disable Product", parameters);
             var result = await dialog.Result;
-            if (result.Data is bool delete && delete)
+            if (result.Data is bool confirmed && confirmed)
             {
                 var response = await ClientMasterProductService.DisableProduct(id);
                 // A positive service result is the only case that refreshes the table, and the
