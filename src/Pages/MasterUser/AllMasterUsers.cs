@@ -265,11 +265,11 @@ namespace PelriRa.Client.Pages.MasterUser
             // result leaves the account unchanged.
             if (dialog.Data is bool data && data)
             {
-                var dis = await ClientMasterUserService.EnableAccount(userId);
+                var status = await ClientMasterUserService.EnableAccount(userId);
 
                 // The list is refetched only when the service reports a positive result, so a zero
                 // or negative return leaves the displayed row with its old state and button.
-                if(dis > 0)
+                if(status > 0)
                 {
                     // Reuses the current Paginated offset and size, so the refreshed table stays
                     // on the same page instead of jumping back to the start.
@@ -293,9 +293,9 @@ namespace PelriRa.Client.Pages.MasterUser
             // Same confirmation rule as enabling: anything other than a true result cancels.
             if (dialog.Data is bool data && data)
             {
-                var dis = await ClientMasterUserService.DisableAccount(userId);
+                var status = await ClientMasterUserService.DisableAccount(userId);
 
-                if (dis > 0)
+                if (status > 0)
                 {
                     var item = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
 
