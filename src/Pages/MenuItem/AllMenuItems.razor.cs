@@ -226,11 +226,11 @@ public class AllMenuItems : ComponentBase
         // dialog gives no data, so nothing happens.
         if (results.Data is bool data && data == true)
         {
-            int addResult = await ClientMenuItemService.EnableItem(id);
+            int status = await ClientMenuItemService.EnableItem(id);
 
             // A result of zero or less leaves the table as it is, with no message to the user. The
             // reload uses the current Paginated offset, so the user stays on the same page.
-            if (addResult > 0)
+            if (status > 0)
             {
                 var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
                 TotalItems = response.Count;
@@ -250,9 +250,9 @@ public class AllMenuItems : ComponentBase
 
         if (results.Data is bool data && data == true)
         {
-            int addResult = await ClientMenuItemService.DisableItem(id);
+            int status = await ClientMenuItemService.DisableItem(id);
 
-            if (addResult > 0)
+            if (status > 0)
             {
                 var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
 
