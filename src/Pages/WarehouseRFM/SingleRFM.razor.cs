@@ -53,7 +53,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         private MultipartFormDataContent content = new MultipartFormDataContent();
 
-        private MultipartFormDataContent content1 = new MultipartFormDataContent();
+        private MultipartFormDataContent rottenContent = new MultipartFormDataContent();
 
         private List<IBrowserFile> files = new List<IBrowserFile>();
 
@@ -455,7 +455,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
                         // whatever value set_rfm already holds.
                         if (rotten_files.Count > 0)
                         {
-                            var rottenUrls = await ClientBlobStorageService.UploadRottenRFM(content1);
+                            var rottenUrls = await ClientBlobStorageService.UploadRottenRFM(rottenContent);
                             set_rfm.ImageRottens = rottenUrls;
                         }
 
@@ -502,12 +502,12 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         private void TransferRottenImageToMultiContentForm()
         {
-            content1 = new MultipartFormDataContent();
+            rottenContent = new MultipartFormDataContent();
             foreach (var file in rotten_files)
             {
                 var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
                 fileContent.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
-                content1.Add(
+                rottenContent.Add(
                     content: fileContent,
                     name: "\"files\"",
                     fileName: file.Name);
