@@ -226,245 +226,245 @@ namespace PelriRa.Client.Pages.MenuItem
             }
         }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
         {
-            __builder.AddMarkupContent(0, "<style>\n    .mud-table-empty-row {\n        background: #fff !important;\n        border-radius: 12px !important;\n    }\n\n    .add-btn {\n        color: #FBFFFD !important;\n        background: #FFDC50 !important;\n        height: 40px;\n        border-radius: 9px;\n        font-weight: 400;\n    }\n\n        .add-btn:hover {\n            background: #FFD117 !important;\n        }\n\n    .update-btn {\n        color: #FBFFFD !important;\n        background: #27E485 !important;\n        height: 40px;\n        border-radius: 9px;\n        font-weight: 400;\n    }\n\n        .update-btn:hover {\n            background: #21B66B !important;\n        }\n\n    .order-list:first-child {\n        border-top-right-radius: 8px;\n        border-top-left-radius: 8px;\n    }\n\n    .order-list:last-child {\n        border-bottom-right-radius: 8px;\n        border-bottom-left-radius: 8px;\n    }\n\n    .p-table-div {\n        /* background: #E2C6A4; */\n    }\n\n    .tbl-parent {\n        box-shadow: none;\n        background-color: white;\n        border-radius: 12px;\n    }\n\n        .tbl-parent th {\n            font-family: \'Poppins\' !important;\n            font-weight: 600 !important;\n            white-space: nowrap !important;\n            padding-bottom: 18px !important;\n            padding-top: 21px !important;\n            letter-spacing: .3px !important;\n            text-transform: uppercase !important;\n            color: #43576F !important;\n            font-size: 13px !important;\n            border-bottom: 0px !important;\n            border-top: 0px !important;\n            background-color: #F6F7FB;\n            border-bottom: 1px solid #E4E7EF !important;\n        }\n\n        .tbl-parent td {\n            font-family: \'Poppins\' !important;\n            font-weight: 400 !important;\n            letter-spacing: -.2px !important;\n            color: #43576F !important;\n            border-bottom: 1px solid #E4E7EF !important;\n        }\n\n    .mud-typography-subtitle1 {\n        font-family: \'Poppins\' !important;\n        color: #43576F !important;\n        font-weight: 500 !important;\n        font-size: 13px !important;\n        margin-top: 2px !important;\n        text-transform: uppercase;\n    }\n</style>");
+            builder.AddMarkupContent(0, "<style>\n    .mud-table-empty-row {\n        background: #fff !important;\n        border-radius: 12px !important;\n    }\n\n    .add-btn {\n        color: #FBFFFD !important;\n        background: #FFDC50 !important;\n        height: 40px;\n        border-radius: 9px;\n        font-weight: 400;\n    }\n\n        .add-btn:hover {\n            background: #FFD117 !important;\n        }\n\n    .update-btn {\n        color: #FBFFFD !important;\n        background: #27E485 !important;\n        height: 40px;\n        border-radius: 9px;\n        font-weight: 400;\n    }\n\n        .update-btn:hover {\n            background: #21B66B !important;\n        }\n\n    .order-list:first-child {\n        border-top-right-radius: 8px;\n        border-top-left-radius: 8px;\n    }\n\n    .order-list:last-child {\n        border-bottom-right-radius: 8px;\n        border-bottom-left-radius: 8px;\n    }\n\n    .p-table-div {\n        /* background: #E2C6A4; */\n    }\n\n    .tbl-parent {\n        box-shadow: none;\n        background-color: white;\n        border-radius: 12px;\n    }\n\n        .tbl-parent th {\n            font-family: \'Poppins\' !important;\n            font-weight: 600 !important;\n            white-space: nowrap !important;\n            padding-bottom: 18px !important;\n            padding-top: 21px !important;\n            letter-spacing: .3px !important;\n            text-transform: uppercase !important;\n            color: #43576F !important;\n            font-size: 13px !important;\n            border-bottom: 0px !important;\n            border-top: 0px !important;\n            background-color: #F6F7FB;\n            border-bottom: 1px solid #E4E7EF !important;\n        }\n\n        .tbl-parent td {\n            font-family: \'Poppins\' !important;\n            font-weight: 400 !important;\n            letter-spacing: -.2px !important;\n            color: #43576F !important;\n            border-bottom: 1px solid #E4E7EF !important;\n        }\n\n    .mud-typography-subtitle1 {\n        font-family: \'Poppins\' !important;\n        color: #43576F !important;\n        font-weight: 500 !important;\n        font-size: 13px !important;\n        margin-top: 2px !important;\n        text-transform: uppercase;\n    }\n</style>");
             // An existing menu item (Id not 0) binds the table to MenuItemsDTO.IngredientsDTO; a
             // new one binds it to IngredientsDTOList. Both branches build the same controls, so a
             // change to the layout has to be made in both.
             if (Id !=0)
             {
-                __builder.OpenElement(1, "div");
-                __builder.AddAttribute(2, "Class", "mb-6");
-                __builder.OpenComponent<MudBlazor.MudGrid>(3);
-                __builder.AddComponentParameter(4, "Spacing", (object)RuntimeHelpers.TypeCheck<int>(2));
-                __builder.AddAttribute(5, "ChildContent", (RenderFragment)((__builder2) =>
+                builder.OpenElement(1, "div");
+                builder.AddAttribute(2, "Class", "mb-6");
+                builder.OpenComponent<MudBlazor.MudGrid>(3);
+                builder.AddComponentParameter(4, "Spacing", (object)RuntimeHelpers.TypeCheck<int>(2));
+                builder.AddAttribute(5, "ChildContent", (RenderFragment)((grid) =>
                 {
-                    __builder2.OpenComponent<MudBlazor.MudItem>(6);
-                    __builder2.AddComponentParameter(7, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
-                    __builder2.AddComponentParameter(8, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
-                    __builder2.AddAttribute(9, "ChildContent", (RenderFragment)((__builder3) =>
+                    grid.OpenComponent<MudBlazor.MudItem>(6);
+                    grid.AddComponentParameter(7, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    grid.AddComponentParameter(8, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    grid.AddAttribute(9, "ChildContent", (RenderFragment)((item) =>
                     {
                         if (MasterProductList != null)
                         {
-                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(__builder3, 10, 11, "Products", 12, 100, 13, new Func<string, System.Threading.CancellationToken, System.Threading.Tasks.Task<IEnumerable<string>>>((value, token) => SearchProduct(value)), 14, Margin.Dense, 15, false, 16, "mt-2", 17, Variant.Outlined, 18, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 19, selectedProductName, 20, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
+                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(item, 10, 11, "Products", 12, 100, 13, new Func<string, System.Threading.CancellationToken, System.Threading.Tasks.Task<IEnumerable<string>>>((value, token) => SearchProduct(value)), 14, Margin.Dense, 15, false, 16, "mt-2", 17, Variant.Outlined, 18, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 19, selectedProductName, 20, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, value => selectedProductName = value, selectedProductName)));
                         }
                     }
                     ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(21, "\n\n        ");
-                    __builder2.OpenComponent<MudBlazor.MudItem>(22);
-                    __builder2.AddComponentParameter(23, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
-                    __builder2.AddComponentParameter(24, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
-                    __builder2.AddAttribute(25, "ChildContent", (RenderFragment)((__builder3) =>
+                    grid.CloseComponent();
+                    grid.AddMarkupContent(21, "\n\n        ");
+                    grid.OpenComponent<MudBlazor.MudItem>(22);
+                    grid.AddComponentParameter(23, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    grid.AddComponentParameter(24, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    grid.AddAttribute(25, "ChildContent", (RenderFragment)((item) =>
                     {
-                        __builder3.OpenElement(26, "div");
-                        __builder3.AddAttribute(27, "class", "d-flex align-items-center");
-                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_1<int>(__builder3, 28, 29, "w-100 mt-2", 30, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 31, Adornment.End, 32, "Count", 33, InputType.Number, 34, Variant.Outlined, 35, Margin.Dense, 36, true, 37, IngredientsDTO.Count, 38, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => IngredientsDTO.Count = __value, IngredientsDTO.Count)));
-                        __builder3.AddMarkupContent(39, "\n\n                ");
-                        __builder3.OpenComponent<MudBlazor.MudButton>(40);
-                        __builder3.AddComponentParameter(41, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
-                        __builder3.AddComponentParameter(42, "Class", (object)"add-btn mt-1 ml-2");
-                        __builder3.AddComponentParameter(43, "Style", (object)"font-size: 13px!important;");
-                        __builder3.AddComponentParameter(44, "DropShadow", (object)false);
-                        __builder3.AddComponentParameter(45, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
-                        __builder3.AddAttribute(46, "ChildContent", (RenderFragment)((__builder4) =>
+                        item.OpenElement(26, "div");
+                        item.AddAttribute(27, "class", "d-flex align-items-center");
+                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_1<int>(item, 28, 29, "w-100 mt-2", 30, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 31, Adornment.End, 32, "Count", 33, InputType.Number, 34, Variant.Outlined, 35, Margin.Dense, 36, true, 37, IngredientsDTO.Count, 38, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, value => IngredientsDTO.Count = value, IngredientsDTO.Count)));
+                        item.AddMarkupContent(39, "\n\n                ");
+                        item.OpenComponent<MudBlazor.MudButton>(40);
+                        item.AddComponentParameter(41, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
+                        item.AddComponentParameter(42, "Class", (object)"add-btn mt-1 ml-2");
+                        item.AddComponentParameter(43, "Style", (object)"font-size: 13px!important;");
+                        item.AddComponentParameter(44, "DropShadow", (object)false);
+                        item.AddComponentParameter(45, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
+                        item.AddAttribute(46, "ChildContent", (RenderFragment)((label) =>
                         {
-                            __builder4.AddContent(47, "ADD");
+                            label.AddContent(47, "ADD");
                         }
                         ));
-                        __builder3.CloseComponent();
-                        __builder3.CloseElement();
+                        item.CloseComponent();
+                        item.CloseElement();
                     }
                     ));
-                    __builder2.CloseComponent();
+                    grid.CloseComponent();
                 }
                 ));
-                __builder.CloseComponent();
-                __builder.CloseElement();
+                builder.CloseComponent();
+                builder.CloseElement();
                 // The table is hidden when the list is empty, so removing the last row makes it
                 // disappear.
                 if (MenuItemsDTO.IngredientsDTO.Count > 0)
                 {
-                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_2<IngredientsDTO>(__builder, 48, 49, MenuItemsDTO.IngredientsDTO, 50, "tbl-parent", 51, true, 52, Breakpoint.Sm, 53, Color.Info, 54, 0, 55, ((__builder2) =>
+                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_2<IngredientsDTO>(builder, 48, 49, MenuItemsDTO.IngredientsDTO, 50, "tbl-parent", 51, true, 52, Breakpoint.Sm, 53, Color.Info, 54, 0, 55, ((header) =>
                     {
-                        __builder2.OpenComponent<MudBlazor.MudTh>(56);
-                        __builder2.AddComponentParameter(57, "Class", (object)"pl-sm-7");
-                        __builder2.AddAttribute(58, "ChildContent", (RenderFragment)((__builder3) =>
+                        header.OpenComponent<MudBlazor.MudTh>(56);
+                        header.AddComponentParameter(57, "Class", (object)"pl-sm-7");
+                        header.AddAttribute(58, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.AddContent(59, "Product");
+                            cell.AddContent(59, "Product");
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(60, "\n                ");
-                        __builder2.OpenComponent<MudBlazor.MudTh>(61);
-                        __builder2.AddComponentParameter(62, "Class", (object)"text-center");
-                        __builder2.AddAttribute(63, "ChildContent", (RenderFragment)((__builder3) =>
+                        header.CloseComponent();
+                        header.AddMarkupContent(60, "\n                ");
+                        header.OpenComponent<MudBlazor.MudTh>(61);
+                        header.AddComponentParameter(62, "Class", (object)"text-center");
+                        header.AddAttribute(63, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.AddContent(64, "Count");
+                            cell.AddContent(64, "Count");
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(65, "\n                ");
-                        __builder2.OpenComponent<MudBlazor.MudTh>(66);
-                        __builder2.AddComponentParameter(67, "Class", (object)"text-center");
-                        __builder2.CloseComponent();
+                        header.CloseComponent();
+                        header.AddMarkupContent(65, "\n                ");
+                        header.OpenComponent<MudBlazor.MudTh>(66);
+                        header.AddComponentParameter(67, "Class", (object)"text-center");
+                        header.CloseComponent();
                     }
-                    ), 68, ((IngredientsDTO orders) => ((__builder2) =>
+                    ), 68, ((IngredientsDTO orders) => ((row) =>
                     {
-                        __builder2.OpenComponent<MudBlazor.MudTd>(69);
-                        __builder2.AddComponentParameter(70, "DataLabel", (object)"Product");
-                        __builder2.AddComponentParameter(71, "Class", (object)"pl-sm-7");
-                        __builder2.AddAttribute(72, "ChildContent", (RenderFragment)((__builder3) =>
+                        row.OpenComponent<MudBlazor.MudTd>(69);
+                        row.AddComponentParameter(70, "DataLabel", (object)"Product");
+                        row.AddComponentParameter(71, "Class", (object)"pl-sm-7");
+                        row.AddAttribute(72, "ChildContent", (RenderFragment)((cell) =>
                         {
                             // Indexer lookup throws if a listed product id has no name in
                             // productNames.
-                            __builder3.AddContent(73, productNames[orders.MasterProductId]);
+                            cell.AddContent(73, productNames[orders.MasterProductId]);
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(74, "\n                    ");
-                        __builder2.OpenComponent<MudBlazor.MudTd>(75);
-                        __builder2.AddComponentParameter(76, "DataLabel", (object)"Count");
-                        __builder2.AddComponentParameter(77, "Class", (object)"text-center");
-                        __builder2.AddAttribute(78, "ChildContent", (RenderFragment)((__builder3) =>
+                        row.CloseComponent();
+                        row.AddMarkupContent(74, "\n                    ");
+                        row.OpenComponent<MudBlazor.MudTd>(75);
+                        row.AddComponentParameter(76, "DataLabel", (object)"Count");
+                        row.AddComponentParameter(77, "Class", (object)"text-center");
+                        row.AddAttribute(78, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.AddContent(79, orders.Count);
+                            cell.AddContent(79, orders.Count);
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(80, "\n                    ");
-                        __builder2.OpenComponent<MudBlazor.MudTd>(81);
-                        __builder2.AddComponentParameter(82, "DataLabel", (object)"Actions");
-                        __builder2.AddComponentParameter(83, "Class", (object)"text-center");
-                        __builder2.AddAttribute(84, "ChildContent", (RenderFragment)((__builder3) =>
+                        row.CloseComponent();
+                        row.AddMarkupContent(80, "\n                    ");
+                        row.OpenComponent<MudBlazor.MudTd>(81);
+                        row.AddComponentParameter(82, "DataLabel", (object)"Actions");
+                        row.AddComponentParameter(83, "Class", (object)"text-center");
+                        row.AddAttribute(84, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.OpenComponent<AddRemoveProduct>(85);
+                            cell.OpenComponent<AddRemoveProduct>(85);
                             // Captures the row's product id, not the row, so Edit and Remove act
                             // on whichever row currently has that id.
-                            __builder3.AddComponentParameter(86, "Edit", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => UpdateProduct(orders.MasterProductId)))));
-                            __builder3.AddComponentParameter(87, "Remove", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => RemoveProduct(orders.MasterProductId)))));
-                            __builder3.CloseComponent();
+                            cell.AddComponentParameter(86, "Edit", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => UpdateProduct(orders.MasterProductId)))));
+                            cell.AddComponentParameter(87, "Remove", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => RemoveProduct(orders.MasterProductId)))));
+                            cell.CloseComponent();
                         }
                         ));
-                        __builder2.CloseComponent();
+                        row.CloseComponent();
                     }
                     )));
                 }
             }
             else
             {
-                __builder.OpenElement(88, "div");
-                __builder.AddAttribute(89, "Class", "mb-6");
-                __builder.OpenComponent<MudBlazor.MudGrid>(90);
-                __builder.AddComponentParameter(91, "Spacing", (object)RuntimeHelpers.TypeCheck<int>(2));
-                __builder.AddAttribute(92, "ChildContent", (RenderFragment)((__builder2) =>
+                builder.OpenElement(88, "div");
+                builder.AddAttribute(89, "Class", "mb-6");
+                builder.OpenComponent<MudBlazor.MudGrid>(90);
+                builder.AddComponentParameter(91, "Spacing", (object)RuntimeHelpers.TypeCheck<int>(2));
+                builder.AddAttribute(92, "ChildContent", (RenderFragment)((grid) =>
                 {
-                    __builder2.OpenComponent<MudBlazor.MudItem>(93);
-                    __builder2.AddComponentParameter(94, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
-                    __builder2.AddComponentParameter(95, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
-                    __builder2.AddAttribute(96, "ChildContent", (RenderFragment)((__builder3) =>
+                    grid.OpenComponent<MudBlazor.MudItem>(93);
+                    grid.AddComponentParameter(94, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    grid.AddComponentParameter(95, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    grid.AddAttribute(96, "ChildContent", (RenderFragment)((item) =>
                     {
                         if (MasterProductList != null)
                         {
-                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(__builder3, 97, 98, "Products", 99, 100, 100, new Func<string, System.Threading.CancellationToken, System.Threading.Tasks.Task<IEnumerable<string>>>((value, token) => SearchProduct(value)), 101, Margin.Dense, 102, false, 103, "mt-2", 104, Variant.Outlined, 105, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 106, selectedProductName, 107, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => selectedProductName = __value, selectedProductName)));
+                            __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudAutocomplete_0<string>(item, 97, 98, "Products", 99, 100, 100, new Func<string, System.Threading.CancellationToken, System.Threading.Tasks.Task<IEnumerable<string>>>((value, token) => SearchProduct(value)), 101, Margin.Dense, 102, false, 103, "mt-2", 104, Variant.Outlined, 105, EventCallback.Factory.Create<bool>((object)this, new Action(GetProductId)), 106, selectedProductName, 107, EventCallback.Factory.Create<string>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, value => selectedProductName = value, selectedProductName)));
                         }
 
                     }
                     ));
-                    __builder2.CloseComponent();
-                    __builder2.AddMarkupContent(108, "\n\n         ");
-                    __builder2.OpenComponent<MudBlazor.MudItem>(109);
-                    __builder2.AddComponentParameter(110, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
-                    __builder2.AddComponentParameter(111, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
-                    __builder2.AddAttribute(112, "ChildContent", (RenderFragment)((__builder3) =>
+                    grid.CloseComponent();
+                    grid.AddMarkupContent(108, "\n\n         ");
+                    grid.OpenComponent<MudBlazor.MudItem>(109);
+                    grid.AddComponentParameter(110, "xs", (object)RuntimeHelpers.TypeCheck<int>(12));
+                    grid.AddComponentParameter(111, "sm", (object)RuntimeHelpers.TypeCheck<int>(6));
+                    grid.AddAttribute(112, "ChildContent", (RenderFragment)((item) =>
                     {
-                        __builder3.OpenElement(113, "div");
-                        __builder3.AddAttribute(114, "class", "d-flex align-items-center");
-                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_1<int>(__builder3, 115, 116, "w-100 mt-2", 117, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 118, Adornment.End, 119, "Count", 120, InputType.Number, 121, Variant.Outlined, 122, Margin.Dense, 123, true, 124, IngredientsDTO.Count, 125, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => IngredientsDTO.Count = __value, IngredientsDTO.Count)));
-                        __builder3.AddMarkupContent(126, "\n\n                    ");
-                        __builder3.OpenComponent<MudBlazor.MudButton>(127);
-                        __builder3.AddComponentParameter(128, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
-                        __builder3.AddComponentParameter(129, "Class", (object)"add-btn mt-1 ml-2");
-                        __builder3.AddComponentParameter(130, "Style", (object)"font-size: 13px!important;");
-                        __builder3.AddComponentParameter(131, "DropShadow", (object)false);
-                        __builder3.AddComponentParameter(132, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
-                        __builder3.AddAttribute(133, "ChildContent", (RenderFragment)((__builder4) =>
+                        item.OpenElement(113, "div");
+                        item.AddAttribute(114, "class", "d-flex align-items-center");
+                        __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTextField_1<int>(item, 115, 116, "w-100 mt-2", 117, (System.Linq.Expressions.Expression<Func<int>>)(() => IngredientsDTO.Count), 118, Adornment.End, 119, "Count", 120, InputType.Number, 121, Variant.Outlined, 122, Margin.Dense, 123, true, 124, IngredientsDTO.Count, 125, EventCallback.Factory.Create<int>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, value => IngredientsDTO.Count = value, IngredientsDTO.Count)));
+                        item.AddMarkupContent(126, "\n\n                    ");
+                        item.OpenComponent<MudBlazor.MudButton>(127);
+                        item.AddComponentParameter(128, "Variant", (object)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
+                        item.AddComponentParameter(129, "Class", (object)"add-btn mt-1 ml-2");
+                        item.AddComponentParameter(130, "Style", (object)"font-size: 13px!important;");
+                        item.AddComponentParameter(131, "DropShadow", (object)false);
+                        item.AddComponentParameter(132, "OnClick", (object)RuntimeHelpers.TypeCheck<EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new Action(AddProduct))));
+                        item.AddAttribute(133, "ChildContent", (RenderFragment)((label) =>
                         {
-                            __builder4.AddContent(134, "ADD");
+                            label.AddContent(134, "ADD");
                         }
                         ));
-                        __builder3.CloseComponent();
-                        __builder3.CloseElement();
+                        item.CloseComponent();
+                        item.CloseElement();
                     }
                     ));
-                    __builder2.CloseComponent();
+                    grid.CloseComponent();
                 }
                 ));
-                __builder.CloseComponent();
-                __builder.CloseElement();
+                builder.CloseComponent();
+                builder.CloseElement();
                 if (IngredientsDTOList.Count > 0)
                 {
-                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_2<IngredientsDTO>(__builder, 135, 136, IngredientsDTOList, 137, "tbl-parent", 138, true, 139, Breakpoint.Sm, 140, Color.Info, 141, 0, 142, ((__builder2) =>
+                    __Blazor.PelriRa.Client.Pages.MenuItem.IngredientSelection.TypeInference.CreateMudTable_2<IngredientsDTO>(builder, 135, 136, IngredientsDTOList, 137, "tbl-parent", 138, true, 139, Breakpoint.Sm, 140, Color.Info, 141, 0, 142, ((header) =>
                     {
-                        __builder2.OpenComponent<MudBlazor.MudTh>(143);
-                        __builder2.AddComponentParameter(144, "Class", (object)"pl-sm-7");
-                        __builder2.AddAttribute(145, "ChildContent", (RenderFragment)((__builder3) =>
+                        header.OpenComponent<MudBlazor.MudTh>(143);
+                        header.AddComponentParameter(144, "Class", (object)"pl-sm-7");
+                        header.AddAttribute(145, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.AddContent(146, "Product");
+                            cell.AddContent(146, "Product");
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(147, "\n                ");
-                        __builder2.OpenComponent<MudBlazor.MudTh>(148);
-                        __builder2.AddComponentParameter(149, "Class", (object)"text-center");
-                        __builder2.AddAttribute(150, "ChildContent", (RenderFragment)((__builder3) =>
+                        header.CloseComponent();
+                        header.AddMarkupContent(147, "\n                ");
+                        header.OpenComponent<MudBlazor.MudTh>(148);
+                        header.AddComponentParameter(149, "Class", (object)"text-center");
+                        header.AddAttribute(150, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.AddContent(151, "Count");
+                            cell.AddContent(151, "Count");
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(152, "\n                ");
-                        __builder2.OpenComponent<MudBlazor.MudTh>(153);
-                        __builder2.AddComponentParameter(154, "Class", (object)"text-center");
-                        __builder2.CloseComponent();
+                        header.CloseComponent();
+                        header.AddMarkupContent(152, "\n                ");
+                        header.OpenComponent<MudBlazor.MudTh>(153);
+                        header.AddComponentParameter(154, "Class", (object)"text-center");
+                        header.CloseComponent();
                     }
-                    ), 155, ((IngredientsDTO orders) => ((__builder2) =>
+                    ), 155, ((IngredientsDTO orders) => ((row) =>
                     {
-                        __builder2.OpenComponent<MudBlazor.MudTd>(156);
-                        __builder2.AddComponentParameter(157, "DataLabel", (object)"Product");
-                        __builder2.AddComponentParameter(158, "Class", (object)"pl-sm-7");
-                        __builder2.AddAttribute(159, "ChildContent", (RenderFragment)((__builder3) =>
+                        row.OpenComponent<MudBlazor.MudTd>(156);
+                        row.AddComponentParameter(157, "DataLabel", (object)"Product");
+                        row.AddComponentParameter(158, "Class", (object)"pl-sm-7");
+                        row.AddAttribute(159, "ChildContent", (RenderFragment)((cell) =>
                         {
                             // Same lookup as the other table branch: every listed id needs an
                             // entry in productNames.
-                            __builder3.AddContent(160, productNames[orders.MasterProductId]);
+                            cell.AddContent(160, productNames[orders.MasterProductId]);
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(161, "\n                    ");
-                        __builder2.OpenComponent<MudBlazor.MudTd>(162);
-                        __builder2.AddComponentParameter(163, "DataLabel", (object)"Count");
-                        __builder2.AddComponentParameter(164, "Class", (object)"text-center");
-                        __builder2.AddAttribute(165, "ChildContent", (RenderFragment)((__builder3) =>
+                        row.CloseComponent();
+                        row.AddMarkupContent(161, "\n                    ");
+                        row.OpenComponent<MudBlazor.MudTd>(162);
+                        row.AddComponentParameter(163, "DataLabel", (object)"Count");
+                        row.AddComponentParameter(164, "Class", (object)"text-center");
+                        row.AddAttribute(165, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.AddContent(166, orders.Count);
+                            cell.AddContent(166, orders.Count);
                         }
                         ));
-                        __builder2.CloseComponent();
-                        __builder2.AddMarkupContent(167, "\n                    ");
-                        __builder2.OpenComponent<MudBlazor.MudTd>(168);
-                        __builder2.AddComponentParameter(169, "DataLabel", (object)"Actions");
-                        __builder2.AddComponentParameter(170, "Class", (object)"text-center");
-                        __builder2.AddAttribute(171, "ChildContent", (RenderFragment)((__builder3) =>
+                        row.CloseComponent();
+                        row.AddMarkupContent(167, "\n                    ");
+                        row.OpenComponent<MudBlazor.MudTd>(168);
+                        row.AddComponentParameter(169, "DataLabel", (object)"Actions");
+                        row.AddComponentParameter(170, "Class", (object)"text-center");
+                        row.AddAttribute(171, "ChildContent", (RenderFragment)((cell) =>
                         {
-                            __builder3.OpenComponent<AddRemoveProduct>(172);
-                            __builder3.AddComponentParameter(173, "Edit", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => UpdateProduct(orders.MasterProductId)))));
-                            __builder3.AddComponentParameter(174, "Remove", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => RemoveProduct(orders.MasterProductId)))));
-                            __builder3.CloseComponent();
+                            cell.OpenComponent<AddRemoveProduct>(172);
+                            cell.AddComponentParameter(173, "Edit", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => UpdateProduct(orders.MasterProductId)))));
+                            cell.AddComponentParameter(174, "Remove", (object)RuntimeHelpers.TypeCheck<EventCallback>(EventCallback.Factory.Create(this, new Action(() => RemoveProduct(orders.MasterProductId)))));
+                            cell.CloseComponent();
                         }
                         ));
-                        __builder2.CloseComponent();
+                        row.CloseComponent();
                     }
                     )));
                 }
@@ -472,20 +472,20 @@ namespace PelriRa.Client.Pages.MenuItem
             // The dialog is rendered in both modes and receives the same IngredientsDTO instance
             // that UpdateProduct bound to the selected row. Closing it gives the add form a fresh
             // object again, so its count field no longer writes into that row.
-            __builder.OpenComponent<MudBlazor.MudDialog>(175);
-            __builder.AddComponentParameter(176, "Class", "no-dialog");
-            __builder.AddComponentParameter(177, "Options", (object)RuntimeHelpers.TypeCheck<DialogOptions>(dialogOptionsEditProduct));
-            __builder.AddComponentParameter(178, "Visible", (object)RuntimeHelpers.TypeCheck<bool>(visibleEditProduct));
-            __builder.AddComponentParameter(179, "VisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, __value => { visibleEditProduct = __value; if (!__value) IngredientsDTO = new IngredientsDTO(); }, visibleEditProduct))));
-            __builder.AddAttribute(180, "DialogContent", (RenderFragment)((__builder2) =>
+            builder.OpenComponent<MudBlazor.MudDialog>(175);
+            builder.AddComponentParameter(176, "Class", "no-dialog");
+            builder.AddComponentParameter(177, "Options", (object)RuntimeHelpers.TypeCheck<DialogOptions>(dialogOptionsEditProduct));
+            builder.AddComponentParameter(178, "Visible", (object)RuntimeHelpers.TypeCheck<bool>(visibleEditProduct));
+            builder.AddComponentParameter(179, "VisibleChanged", (object)RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, RuntimeHelpers.CreateInferredEventCallback(this, value => { visibleEditProduct = value; if (!value) IngredientsDTO = new IngredientsDTO(); }, visibleEditProduct))));
+            builder.AddAttribute(180, "DialogContent", (RenderFragment)((dialog) =>
             {
-                __builder2.OpenComponent<PelriRa.Client.Components.Dialog.CEditProduct>(181);
-                __builder2.AddComponentParameter(182, "ProductNames", (object)RuntimeHelpers.TypeCheck<Dictionary<int, string>>(productNames));
-                __builder2.AddComponentParameter(183, "IngredientsDTO", (object)RuntimeHelpers.TypeCheck<IngredientsDTO>(IngredientsDTO));
-                __builder2.CloseComponent();
+                dialog.OpenComponent<PelriRa.Client.Components.Dialog.CEditProduct>(181);
+                dialog.AddComponentParameter(182, "ProductNames", (object)RuntimeHelpers.TypeCheck<Dictionary<int, string>>(productNames));
+                dialog.AddComponentParameter(183, "IngredientsDTO", (object)RuntimeHelpers.TypeCheck<IngredientsDTO>(IngredientsDTO));
+                dialog.CloseComponent();
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
     }
 }
