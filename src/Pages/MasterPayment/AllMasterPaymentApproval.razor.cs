@@ -59,7 +59,7 @@ namespace PelriRa.Client.Pages.MasterPayment
         /// </summary>
         private GetPaginatedDTO Paginated = new GetPaginatedDTO();
 
-        private List<GetPaymentDTO> MasterPOs = new List<GetPaymentDTO>();
+        private List<GetPaymentDTO> Payments = new List<GetPaymentDTO>();
 
         private global::PelriRa.Shared.Models.PaymentCycle.MasterPayment singleMasterPayments = new global::PelriRa.Shared.Models.PaymentCycle.MasterPayment();
 
@@ -118,7 +118,7 @@ namespace PelriRa.Client.Pages.MasterPayment
             builder.AddComponentParameter(14, "TotalItems", TotalItems);
             builder.AddComponentParameter(15, "tableLoading", tableLoading);
             builder.AddComponentParameter(16, "Title", "PAYMENT");
-            builder.AddComponentParameter(17, "Items", MasterPOs);
+            builder.AddComponentParameter(17, "Items", Payments);
             builder.AddComponentParameter(18, "ID", "table");
             builder.AddComponentParameter(19, "TableHeader", (RenderFragment)RenderHeader);
             builder.AddComponentParameter(20, "RowTemplate", (RenderFragment<GetPaymentDTO>)RenderRow);
@@ -302,13 +302,13 @@ namespace PelriRa.Client.Pages.MasterPayment
             // runs before the first page is fetched.
             await ClientMasterPaymentService.GetAllPendingPayment();
 
-            PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+            PaginatedTableResponse<GetPaymentDTO> paymentResponse = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
 
             // Count is the total number of matching records, not the size of this page. The table
             // uses it to work out the page count.
-            TotalItems = MasterPO.Count;
+            TotalItems = paymentResponse.Count;
 
-            MasterPOs = MasterPO.ResponseData;
+            Payments = paymentResponse.ResponseData;
 
             loadingProgress = false;
             tableLoading = false;
@@ -358,10 +358,10 @@ namespace PelriRa.Client.Pages.MasterPayment
                 {
                     // The current page is reloaded so the approved row drops out and the pending
                     // count is recounted.
-                    PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
-                    ValueCallBackContainer.PaymentCallBack?.Invoke(MasterPO.Count.ToString());
-                    TotalItems = MasterPO.Count;
-                    MasterPOs = MasterPO.ResponseData;
+                    PaginatedTableResponse<GetPaymentDTO> paymentResponse = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+                    ValueCallBackContainer.PaymentCallBack?.Invoke(paymentResponse.Count.ToString());
+                    TotalItems = paymentResponse.Count;
+                    Payments = paymentResponse.ResponseData;
                     StateHasChanged();
                 }
             }
@@ -390,10 +390,10 @@ namespace PelriRa.Client.Pages.MasterPayment
                     var Status = await ClientMasterPaymentService.RejectPayment(Id,singleMasterPayments);
                     if (Status > 0)
                     {
-                        PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
-                        ValueCallBackContainer.PaymentCallBack?.Invoke(MasterPO.Count.ToString());
-                            TotalItems = MasterPO.Count;
-                        MasterPOs = MasterPO.ResponseData;
+                        PaginatedTableResponse<GetPaymentDTO> paymentResponse = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+                        ValueCallBackContainer.PaymentCallBack?.Invoke(paymentResponse.Count.ToString());
+                            TotalItems = paymentResponse.Count;
+                        Payments = paymentResponse.ResponseData;
                         StateHasChanged();
                     }
                 } else
@@ -420,10 +420,10 @@ namespace PelriRa.Client.Pages.MasterPayment
             // 10.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            PaginatedTableResponse<GetPaymentDTO> MasterPO = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated) : await ClientMasterPaymentService.SearchPendingPayment(Paginated);
+            PaginatedTableResponse<GetPaymentDTO> paymentResponse = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated) : await ClientMasterPaymentService.SearchPendingPayment(Paginated);
 
-            TotalItems = MasterPO.Count;
-            MasterPOs = MasterPO.ResponseData;
+            TotalItems = paymentResponse.Count;
+            Payments = paymentResponse.ResponseData;
 
             tableLoading = false;
 
@@ -445,10 +445,10 @@ namespace PelriRa.Client.Pages.MasterPayment
                 // SearchValue stays set on Paginated after this. Later paging and refreshes send
                 // it too, until it is overwritten.
                 Paginated.SearchValue = textValue;
-                PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.SearchPendingPayment(Paginated);
+                PaginatedTableResponse<GetPaymentDTO> paymentResponse = await ClientMasterPaymentService.SearchPendingPayment(Paginated);
 
-                TotalItems = MasterPO.Count;
-                MasterPOs = MasterPO.ResponseData;
+                TotalItems = paymentResponse.Count;
+                Payments = paymentResponse.ResponseData;
 
                 tableLoading = false;
 
@@ -464,10 +464,10 @@ namespace PelriRa.Client.Pages.MasterPayment
                 Paginated.Skip = 0;
                 Paginated.Take = RowsPerPage;
 
-                PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+                PaginatedTableResponse<GetPaymentDTO> paymentResponse = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
 
-                TotalItems = MasterPO.Count;
-                MasterPOs = MasterPO.ResponseData;
+                TotalItems = paymentResponse.Count;
+                Payments = paymentResponse.ResponseData;
 
                 tableLoading = false;
 
@@ -484,10 +484,10 @@ namespace PelriRa.Client.Pages.MasterPayment
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
 
-            PaginatedTableResponse<GetPaymentDTO> MasterPO = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated) : await ClientMasterPaymentService.SearchPendingPayment(Paginated);
+            PaginatedTableResponse<GetPaymentDTO> paymentResponse = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated) : await ClientMasterPaymentService.SearchPendingPayment(Paginated);
 
-            TotalItems = MasterPO.Count;
-            MasterPOs = MasterPO.ResponseData;
+            TotalItems = paymentResponse.Count;
+            Payments = paymentResponse.ResponseData;
 
             tableLoading = false;
 
@@ -502,9 +502,9 @@ namespace PelriRa.Client.Pages.MasterPayment
         {
             Paginated.ApprovalStatus = status;
 
-            PaginatedTableResponse<GetPaymentDTO> MasterPO = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
-            TotalItems = MasterPO.Count;
-            MasterPOs = MasterPO.ResponseData;
+            PaginatedTableResponse<GetPaymentDTO> paymentResponse = await ClientMasterPaymentService.GetAllPendingPaymentPaginated(Paginated);
+            TotalItems = paymentResponse.Count;
+            Payments = paymentResponse.ResponseData;
             StateHasChanged();
         }
     }
