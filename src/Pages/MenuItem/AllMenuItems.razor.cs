@@ -66,7 +66,7 @@ public class AllMenuItems : ComponentBase
         builder.AddAttribute(20, "TotalItems", TotalItems);
         builder.AddAttribute(21, "tableLoading", tableLoading);
         builder.AddAttribute(22, "Title", "MENU ITEM");
-        builder.AddAttribute(23, "Items", MenuItem);
+        builder.AddAttribute(23, "Items", MenuItems);
         builder.AddAttribute(25, "TableHeader", (RenderFragment)RenderHeader);
         // Header and row content use their own sequence numbers (26 to 29 and 31 upwards). This
         // keeps every number in the component distinct and in source order, which the render tree
@@ -190,7 +190,7 @@ public class AllMenuItems : ComponentBase
         // Count is the total the service reports, stored apart from the rows on this page so the
         // pager can compute how many pages there are.
         TotalItems = response.Count;
-        MenuItem = response.ResponseData;
+        MenuItems = response.ResponseData;
 
         // The table markup is built only once loadingProgress is false; until then BuildRenderTree
         // returns after the progress bar.
@@ -234,7 +234,7 @@ public class AllMenuItems : ComponentBase
             {
                 var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
                 TotalItems = response.Count;
-                MenuItem = response.ResponseData;
+                MenuItems = response.ResponseData;
             }
         }
     }
@@ -257,7 +257,7 @@ public class AllMenuItems : ComponentBase
                 var response = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
 
                 TotalItems = response.Count;
-                MenuItem = response.ResponseData;
+                MenuItems = response.ResponseData;
             }
         }
     }
@@ -277,7 +277,7 @@ public class AllMenuItems : ComponentBase
 
         var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMenuItemService.GetAllMenuPaginated(Paginated) : await ClientMenuItemService.SearchMenu(TextValue);
         TotalItems = response.Count;
-        MenuItem = response.ResponseData;
+        MenuItems = response.ResponseData;
 
 
         tableLoading = false;
@@ -299,7 +299,7 @@ public class AllMenuItems : ComponentBase
             // the next page or page-size event searches again with the kept TextValue.
             var response = await ClientMenuItemService.SearchMenu(textValue);
             TotalItems = response.Count;
-            MenuItem = response.ResponseData;
+            MenuItems = response.ResponseData;
 
             tableLoading = false;
             StateHasChanged();
@@ -317,7 +317,7 @@ public class AllMenuItems : ComponentBase
             var getResponse = await ClientMenuItemService.GetAllMenuPaginated(Paginated);
 
             TotalItems = getResponse.Count;
-            MenuItem = getResponse.ResponseData;
+            MenuItems = getResponse.ResponseData;
 
             tableLoading = false;
             StateHasChanged();
@@ -337,7 +337,7 @@ public class AllMenuItems : ComponentBase
 
         var response = string.IsNullOrWhiteSpace(TextValue) ? await ClientMenuItemService.GetAllMenuPaginated(Paginated) : await ClientMenuItemService.SearchMenu(TextValue);
         TotalItems = response.Count;
-        MenuItem = response.ResponseData;
+        MenuItems = response.ResponseData;
 
         tableLoading = false;
         StateHasChanged();
@@ -364,7 +364,7 @@ public class AllMenuItems : ComponentBase
     public string TextValue { get; set; } = string.Empty;
 
     private GetPaginatedDTO Paginated = new GetPaginatedDTO();
-    private List<MenuModels.MenuItem> MenuItem = new List<MenuModels.MenuItem>();
+    private List<MenuModels.MenuItem> MenuItems = new List<MenuModels.MenuItem>();
     private MenuModels.MenuItem singleMenuItem = new MenuModels.MenuItem();
     private bool loadingProgress = true;
     private bool tableLoading = true;
