@@ -181,9 +181,9 @@ namespace PelriRa.Client.Pages.MasterProduct
             // current page index is kept and the offset is rescaled to the new size.
             Paginated.Skip = state.Page * state.PageSize;
             Paginated.Take = state.PageSize;
-            var myRequest = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterProductService.GetAllProductPaginated(Paginated) : await ClientMasterProductService.SearchProduct(TextValue);
-            TotalItems = myRequest.Count;
-            MasterProducts = myRequest.ResponseData;
+            var paginatedResponse = string.IsNullOrWhiteSpace(TextValue) ? await ClientMasterProductService.GetAllProductPaginated(Paginated) : await ClientMasterProductService.SearchProduct(TextValue);
+            TotalItems = paginatedResponse.Count;
+            MasterProducts = paginatedResponse.ResponseData;
 
             tableLoading = false;
 
