@@ -66,8 +66,7 @@ public partial class SingleMasterProduct : ComponentBase
         }
         else
         {
-            var selectedData = await ClientMasterProductService.GetSingleMasterProduct(Id.Value);
-            singleProduct = selectedData;
+            singleProduct = await ClientMasterProductService.GetSingleMasterProduct(Id.Value);
         }
         loadingProgress = false;
     }
