@@ -117,7 +117,7 @@ namespace PelriRa.Client.Pages.MasterUser
 
             // The dialog result is awaited but not used; the table is not reloaded after adding a
             // branch.
-            var dialog = await DialogService.Show<AddMoreBranchDialog>("", parameters, options).Result;
+            await DialogService.Show<AddMoreBranchDialog>("", parameters, options).Result;
         }
 
 
