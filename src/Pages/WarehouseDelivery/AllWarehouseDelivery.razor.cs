@@ -45,7 +45,7 @@ public class AllWarehouseDelivery : ComponentBase
     private GetPaginatedDTO Paginated = new GetPaginatedDTO();
     private int WarehouseDeliveryID;
     private int TotalItems { get; set; }
-    private List<WarehouseDelivery> WarehouseDelivery = new();
+    private List<WarehouseDelivery> Deliveries = new();
     bool loadingProgress = true;
     bool tableLoading = true;
     bool visible;
@@ -97,7 +97,7 @@ public class AllWarehouseDelivery : ComponentBase
         builder.AddComponentParameter(18, "TotalItems", TotalItems);
         builder.AddComponentParameter(19, "tableLoading", tableLoading);
         builder.AddComponentParameter(20, "Title", "WAREHOUSE");
-        builder.AddComponentParameter(21, "Items", this.WarehouseDelivery);
+        builder.AddComponentParameter(21, "Items", Deliveries);
         builder.AddComponentParameter(23, "TableHeader", (RenderFragment)(header =>
         {
             header.AddMarkupContent(24, "<th class=\"text-center\">No.</th>");
@@ -162,7 +162,7 @@ public class AllWarehouseDelivery : ComponentBase
         await ClientWarehouseService.GetAllDelivery();
         var result = await ClientWarehouseService.GetAllDeliveryPaginated(Paginated);
         TotalItems = result.Count;
-        WarehouseDelivery = result.ResponseData!;
+        Deliveries = result.ResponseData!;
 
         loadingProgress = false;
         tableLoading = false;
@@ -204,7 +204,7 @@ public class AllWarehouseDelivery : ComponentBase
         var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllDeliveryPaginated(Paginated)
             : await ClientWarehouseService.SearchDelivery(TextValue);
         TotalItems = result.Count;
-        WarehouseDelivery = result.ResponseData;
+        Deliveries = result.ResponseData;
 
         tableLoading = false;
         this.StateHasChanged();
@@ -225,7 +225,7 @@ public class AllWarehouseDelivery : ComponentBase
             // TotalItems follows whatever the search returns, so the pager counts only the
             // matching rows while a search is active.
             TotalItems = result.Count;
-            WarehouseDelivery = result.ResponseData;
+            Deliveries = result.ResponseData;
 
             tableLoading = false;
             this.StateHasChanged();
@@ -239,7 +239,7 @@ public class AllWarehouseDelivery : ComponentBase
             Paginated.Take = this.RowsPerPage;
             var result = await ClientWarehouseService.GetAllDeliveryPaginated(Paginated);
             TotalItems = result.Count;
-            WarehouseDelivery = result.ResponseData;
+            Deliveries = result.ResponseData;
 
             tableLoading = false;
             this.StateHasChanged();
@@ -254,7 +254,7 @@ public class AllWarehouseDelivery : ComponentBase
         var result = string.IsNullOrWhiteSpace(TextValue) ? await ClientWarehouseService.GetAllDeliveryPaginated(Paginated)
             : await ClientWarehouseService.SearchDelivery(TextValue);
         TotalItems = result.Count;
-        WarehouseDelivery = result.ResponseData;
+        Deliveries = result.ResponseData;
 
         tableLoading = false;
         this.StateHasChanged();
