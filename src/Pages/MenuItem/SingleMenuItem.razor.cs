@@ -384,9 +384,9 @@ namespace PelriRa.Client.Pages.MenuItem
 
             // The lookup is keyed by product Id. If an Id appears twice in the list, the later
             // name overwrites the earlier one.
-            foreach (var s in MasterProductList)
+            foreach (var product in MasterProductList)
             {
-                productNames[s.Id] = s.Name;
+                productNames[product.Id] = product.Name;
             }
         }
 
