@@ -449,7 +449,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
                     }
                     if (files.Count > 0)
                     {
-                        var Urls = await ClientBlobStorageService.UploadPeeledRFM(content);
+                        var peeledUrls = await ClientBlobStorageService.UploadPeeledRFM(content);
 
                         // Rotten photos are optional. When none are selected, ImageRottens keeps
                         // whatever value set_rfm already holds.
@@ -460,9 +460,9 @@ namespace PelriRa.Client.Pages.WarehouseRFM
                         }
 
                         // The update is sent only when the peeled upload returned at least one URL.
-                        if (Urls.Count > 0)
+                        if (peeledUrls.Count > 0)
                         {
-                            set_rfm.ImagePeeleds = Urls;
+                            set_rfm.ImagePeeleds = peeledUrls;
                             if (Id != null)
                             {
                                 await ClientWarehouseService.UpdateRFM(set_rfm, Id.Value);
