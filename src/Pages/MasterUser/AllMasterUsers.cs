@@ -260,10 +260,10 @@ namespace PelriRa.Client.Pages.MasterUser
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", Color.Success);
 
-            var dialog = await DialogService.Show<ApprovalDialog>("Enable Account", parameters).Result;
+            var result = await DialogService.Show<ApprovalDialog>("Enable Account", parameters).Result;
             // Only an explicit true from the dialog proceeds; cancelling, closing, or any non-bool
             // result leaves the account unchanged.
-            if (dialog.Data is bool data && data)
+            if (result.Data is bool data && data)
             {
                 var status = await ClientMasterUserService.EnableAccount(userId);
 
@@ -289,9 +289,9 @@ namespace PelriRa.Client.Pages.MasterUser
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", Color.Success);
 
-            var dialog = await DialogService.Show<ApprovalDialog>("Disable Account", parameters).Result;
+            var result = await DialogService.Show<ApprovalDialog>("Disable Account", parameters).Result;
             // Same confirmation rule as enabling: anything other than a true result cancels.
-            if (dialog.Data is bool data && data)
+            if (result.Data is bool data && data)
             {
                 var status = await ClientMasterUserService.DisableAccount(userId);
 
