@@ -13,8 +13,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
-using System.Net.Http.Json;
-using System.Security.Authentication;
 using MenuModels = PelriRa.Shared.Models;
 
 namespace PelriRa.Client.Pages.MenuItem;
