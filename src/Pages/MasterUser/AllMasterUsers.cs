@@ -260,16 +260,16 @@ namespace PelriRa.Client.Pages.MasterUser
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", Color.Success);
 
-            var dialog = await DialogService.Show<ApprovalDialog>("Enable Account", parameters).Result;
+            var result = await DialogService.Show<ApprovalDialog>("Enable Account", parameters).Result;
             // Only an explicit true from the dialog proceeds; cancelling, closing, or any non-bool
             // result leaves the account unchanged.
-            if (dialog.Data is bool data && data)
+            if (result.Data is bool data && data)
             {
-                var dis = await ClientMasterUserService.EnableAccount(userId);
+                var status = await ClientMasterUserService.EnableAccount(userId);
 
                 // The list is refetched only when the service reports a positive result, so a zero
                 // or negative return leaves the displayed row with its old state and button.
-                if(dis > 0)
+                if(status > 0)
                 {
                     // Reuses the current Paginated offset and size, so the refreshed table stays
                     // on the same page instead of jumping back to the start.
@@ -289,13 +289,13 @@ namespace PelriRa.Client.Pages.MasterUser
             parameters.Add("ButtonText", "Yes");
             parameters.Add("Color", Color.Success);
 
-            var dialog = await DialogService.Show<ApprovalDialog>("Disable Account", parameters).Result;
+            var result = await DialogService.Show<ApprovalDialog>("Disable Account", parameters).Result;
             // Same confirmation rule as enabling: anything other than a true result cancels.
-            if (dialog.Data is bool data && data)
+            if (result.Data is bool data && data)
             {
-                var dis = await ClientMasterUserService.DisableAccount(userId);
+                var status = await ClientMasterUserService.DisableAccount(userId);
 
-                if (dis > 0)
+                if (status > 0)
                 {
                     var item = await ClientMasterUserService.GetAllUsersPaginated(Paginated);
 

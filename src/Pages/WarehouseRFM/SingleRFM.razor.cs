@@ -53,7 +53,7 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         private MultipartFormDataContent content = new MultipartFormDataContent();
 
-        private MultipartFormDataContent content1 = new MultipartFormDataContent();
+        private MultipartFormDataContent rottenContent = new MultipartFormDataContent();
 
         private List<IBrowserFile> files = new List<IBrowserFile>();
 
@@ -449,20 +449,20 @@ namespace PelriRa.Client.Pages.WarehouseRFM
                     }
                     if (files.Count > 0)
                     {
-                        var Urls = await ClientBlobStorageService.UploadPeeledRFM(content);
+                        var peeledUrls = await ClientBlobStorageService.UploadPeeledRFM(content);
 
                         // Rotten photos are optional. When none are selected, ImageRottens keeps
                         // whatever value set_rfm already holds.
                         if (rotten_files.Count > 0)
                         {
-                            var rottenUrls = await ClientBlobStorageService.UploadRottenRFM(content1);
+                            var rottenUrls = await ClientBlobStorageService.UploadRottenRFM(rottenContent);
                             set_rfm.ImageRottens = rottenUrls;
                         }
 
                         // The update is sent only when the peeled upload returned at least one URL.
-                        if (Urls.Count > 0)
+                        if (peeledUrls.Count > 0)
                         {
-                            set_rfm.ImagePeeleds = Urls;
+                            set_rfm.ImagePeeleds = peeledUrls;
                             if (Id != null)
                             {
                                 await ClientWarehouseService.UpdateRFM(set_rfm, Id.Value);
@@ -502,12 +502,12 @@ namespace PelriRa.Client.Pages.WarehouseRFM
 
         private void TransferRottenImageToMultiContentForm()
         {
-            content1 = new MultipartFormDataContent();
+            rottenContent = new MultipartFormDataContent();
             foreach (var file in rotten_files)
             {
                 var fileContent = new StreamContent(file.OpenReadStream(maxFileSize));
                 fileContent.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
-                content1.Add(
+                rottenContent.Add(
                     content: fileContent,
                     name: "\"files\"",
                     fileName: file.Name);
