@@ -60,7 +60,7 @@ namespace PelriRa.Client.Pages.MasterUser
     new BreadcrumbItem("Franchisee", href:"/all-franchisees", disabled:false),
     ];
 
-        private void OpenDialogEditProfile()
+        private void OpenDialogViewOwner()
         {
             visibleViewOwner = true;
         }

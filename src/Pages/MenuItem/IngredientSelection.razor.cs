@@ -47,12 +47,12 @@ namespace PelriRa.Client.Pages.MenuItem
             };
 
         bool visibleEditProduct;
-        bool productSelect = true;
-        bool buttonStatus = true;
+        bool showProductSelect = true;
+        bool isAddMode = true;
         bool showDeliveryItems;
         string selectedProductName = "";
 
-        private void OpenDialogEditProfile()
+        private void OpenDialogEditProduct()
         {
             visibleEditProduct = true;
         }
@@ -151,11 +151,11 @@ namespace PelriRa.Client.Pages.MenuItem
             var masterProduct = MasterProductList.FirstOrDefault(product => product.Id == id).Name;
             if (ingredients != null)
             {
-                productSelect = true;
+                showProductSelect = true;
                 // Binds the existing row object, not a copy, so edits made in the dialog change
                 // the listed ingredient directly.
                 IngredientsDTO = ingredients;
-                buttonStatus = false;
+                isAddMode = false;
                 selectedProductName = masterProduct;
             }
         }
@@ -219,7 +219,7 @@ namespace PelriRa.Client.Pages.MenuItem
                     }
                 }
 
-                productSelect = true;
+                showProductSelect = true;
                 // Clears the input-bound row so the count field no longer points at a removed or
                 // edited row.
                 IngredientsDTO = new IngredientsDTO();
