@@ -84,6 +84,7 @@ public class AccountTests : AppTestContext
     {
         var form = AskForCode("employee@pelrira.test");
         var code = Store.VerificationCodes["employee@pelrira.test"].Code;
+        form.WaitForAssertion(() => form.FindAll("button").Single(button => button.TextContent == "VERIFY"), Wait);
         form.Find("input").Input(code);
         form.FindAll("button").Single(button => button.TextContent == "VERIFY").Click();
 

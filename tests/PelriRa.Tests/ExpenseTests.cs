@@ -163,7 +163,7 @@ public class ExpenseTests : AppTestContext
         page.WaitForAssertion(() => Assert.Contains("Petron", page.Find("tbody").TextContent));
 
         page.FindComponent<ViewButton>().Find("button").Click();
-        Assert.Equal("http://localhost/single-expense/3", Navigation.Uri);
+        Navigation.WaitFor(() => Navigation.Uri == "http://localhost/single-expense/3");
     }
 
     [Fact]
